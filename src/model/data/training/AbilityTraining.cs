@@ -1,0 +1,8 @@
+using System;
+namespace model.data.training{
+	[Serializable]
+	public class AbilityTraining : BaseTraining {
+
+	}
+
+}

@@ -1,0 +1,22 @@
+using com.shephertz.app42.gaming.multiplayer.client.command;
+using com.shephertz.app42.gaming.multiplayer.client.events;
+using UnityEngine;
+using DG.Tweening;
+using HedgehogTeam.EasyTouch;
+
+
+namespace view.field
+{
+	/// <summary>
+	/// Needs a FlickShotSceneVP in the scene and a BilboardFaceToCam on the same object, so the
+	/// bubble faces the scene camera.
+	/// </summary>
+	public class ScoreBubble : MonoBehaviour {
+	    public Camera                       cam;
+
+	    private void Awake() {
+	        cam = GameObject.FindObjectOfType<FlickShotSceneVP>().sceneCam;
+	        GetComponent<view.common.BilboardFaceToCam>().cam = cam;
+	    }
+	}
+}

@@ -1,0 +1,76 @@
+using model.data.match;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using view.common;
+
+namespace view.matchscreen
+{
+    /// <summary>
+    /// Shows head-to-head counts as text pairs and sliders giving the home share.
+    /// </summary>
+    public class MatchStatisticPageVP : MonoBehaviour, IViewPresenter
+    {
+        public Text yellowHomeTxt;
+        public Text yellowVisitorTxt;
+        public Text redHomeTxt;
+        public Text redVisitorTxt;
+        public Text goalHomeTxt;
+        public Text goalVisitorTxt;
+        public Text cornerHomeTxt;
+        public Text cornerVisitorTxt;
+        public Text totalShotsHomeTxt;
+        public Text totalShotsVisitorTxt;
+        public Text savesHomeTxt;
+        public Text savesVisitorTxt;
+        public Text foulsHomeTxt;
+        public Text foulsVisitorTxt;
+        public Slider totalShotSlider;
+        public Slider yellowCardSlider;
+        public Slider redCardSlider;
+        public Slider cornerSlider;
+        public Slider foulsSlider;
+        public Slider savesSlider;
+
+        Match _match;
+
+        public void init() 
+        {
+
+        }
+
+        // set match details/ called once
+        public void updatePage(Match match)
+        {
+            _match = match;
+
+            updateViaChanges();
+        }
+
+        // scores and match stats update via changes
+        public void updateViaChanges(List<string> changes = null)
+        {
+            goalHomeTxt.text = _match.home_score.ToString();
+            goalVisitorTxt.text = _match.visitor_score.ToString();
+
+            // Each stats array holds home at index 0 and visitor at index 1.
+            updateSlider(yellowCardSlider, yellowHomeTxt, yellowVisitorTxt, _match.stats_yellow[0], _match.stats_yellow[1]);
+            updateSlider(redCardSlider, redHomeTxt, redVisitorTxt, _match.stats_red[0], _match.stats_red[1]);
+            updateSlider(totalShotSlider, totalShotsHomeTxt, totalShotsVisitorTxt, _match.stats_shoots[0], _match.stats_shoots[1]);
+
+            updateSlider(cornerSlider, cornerHomeTxt, cornerVisitorTxt, _match.stats_corners[0], _match.stats_corners[1]);
+            updateSlider(foulsSlider, foulsHomeTxt, foulsVisitorTxt, _match.stats_fouls[0], _match.stats_fouls[1]);
+        }
+
+        void updateSlider(Slider slider, Text homeTxt, Text visitorTxt, int homeValue, int visitorValue)
+        {
+            homeTxt.text = homeValue.ToString();
+            visitorTxt.text = visitorValue.ToString();
+
+            // When both values are 0, the slider keeps its previous value to avoid dividing by
+            // zero; 3 against 1 gives 0.75.
+            if(homeValue + visitorValue > 0)
+                slider.value = (float)homeValue / (homeValue + visitorValue);
+        }
+    }
+}
