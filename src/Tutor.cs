@@ -405,22 +405,22 @@ public class Tutor: MonoBehaviour
 		popSpeechLayout.gameObject.SetActive(false);
 	}
 
-	public void setupPopup(string text, MinMax2 vmm, Action fn = null, TutorHint hints = TutorHint.none) {
+	public void setupPopup(string text, MinMax2 vmm, Action push = null, TutorHint hint = TutorHint.none) {
 		pagerLayout.gameObject.SetActive(false);
 		// Listeners from the previous popup are removed first. Otherwise an old injectOnce handler
 		// would fire as well and skip ahead.
 		popSpeechBtnNext.onClick.RemoveAllListeners();
 		popSingleBtnNext.onClick.RemoveAllListeners();
 
-		setupHighlight(text, vmm, hints);
+		setupHighlight(text, vmm, hint);
 
 		if (null != popNext) {
 			injectOnce(popNext, () => {
-				if (!hints.has(TutorHint.noInjectNext)) { 
+				if (!hint.has(TutorHint.noInjectNext)) { 
 					nextWithFadeOut();
 				}
-				if (null != fn) {
-					fn();
+				if (null != push) {
+					push();
 				}
 			});
 		}

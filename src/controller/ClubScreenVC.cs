@@ -3,11 +3,8 @@ using UnityEngine.Events;
 using SimpleJSON;
 using view.clubscreen;
 using controller.popup;
-using controller.screen.home.club;
 using view.popup;
 using UnityEngine;
-using view.screen;
-using view.screen.home.club;
 
 namespace controller {
 	public class ClubScreenVC : BaseViewController<ClubScreenVP>, IViewController {

@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using view.mainscreen;
 using view.cupscreen;
 using model.data;
 using model.data.league;
-using model.data.person;
 using controller.popup;
-using model.data.map;
-using model.consts;
 using view.popup;
-using view.screen;
-using view.screen.home;
 
 namespace controller {
 	public class CupScreenVC : BaseViewController<CupScreenVP>, IViewController {

@@ -1,13 +1,8 @@
 using SimpleJSON;
+using UnityEngine;
 using view.financescreen;
-using view.mainscreen;
-using model.data.map;
 using model.data.finance;
-using controller.sponsorship;
 using System.Collections.Generic;
-using model.consts;
-using view.screen;
-using view.screen.home;
 
 namespace controller {
 	public class FinanceScreenVC : BaseViewController<FinanceScreenVP>, IViewController {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using model.data.league;
-using model.engine;
 
 using UnityEngine;
 

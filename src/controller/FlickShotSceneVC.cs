@@ -10,8 +10,6 @@ using AssetBundles;
 using SimpleJSON;
 
 using BestHTTP;
-using view.shooting;
-using view.play.field;
 using model.data.training;
 using view.field;
 using controller.popup;

@@ -12,7 +12,6 @@ using AssetBundles;
 using SimpleJSON;
 
 using BestHTTP;
-using view.shooting;
 using controller.popup;
 
 namespace controller{

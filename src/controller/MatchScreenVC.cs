@@ -7,7 +7,6 @@ namespace controller
 	using model.data;
 	using model.data.match;
 	using view.matchscreen;
-	using repeat;
 	using model.data.league;
 	using view.popup;
 

@@ -5,6 +5,7 @@ using System;
 using SimpleJSON;
 using Ionic.Zlib;
 using view.overviewscreen;
+using view;
 using controller.popup;
 using UnityEngine.UI;
 using model.data.league;

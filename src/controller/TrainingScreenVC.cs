@@ -50,17 +50,17 @@ namespace controller
 
             view.flickPage.freekickPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.FreeKick.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Freekick.ToString() });
             });
 
             view.flickPage.penaltyPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Penality.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Penalty.ToString() });
             });
 
             view.flickPage.passPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.FlickPass.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Pass.ToString() });
             });
 
             updateView();

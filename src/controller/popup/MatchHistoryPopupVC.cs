@@ -6,8 +6,6 @@ namespace controller.popup
 	
 	using model.data.match;
 	using model.data.league;
-	using model.data.club;
-	using model.data.points;
 	using view.popup.matchhistory;
 
 	/// <summary>

@@ -5,7 +5,6 @@ namespace controller.popup
 	using UnityEngine.UI;
 	
 	using model.data.team;
-	using model.data.store;
 	using view.popup;
 
     /// <summary>

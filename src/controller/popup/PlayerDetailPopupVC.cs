@@ -2,7 +2,6 @@ namespace controller.popup
 {
 	using model;
 	using model.data;
-	using model.data.market;
 	using model.data.team;
 	using p = view.popup.playerdetail;
 	using UnityEngine;

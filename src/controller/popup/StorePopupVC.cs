@@ -4,7 +4,6 @@ using view.common;
 using UnityEngine;
 using UnityEngine.UI;
 using view.popup.store;
-using animations;
 using SimpleJSON;
 using DG.Tweening;
 using UnityEngine.Purchasing;

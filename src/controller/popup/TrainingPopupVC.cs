@@ -8,7 +8,6 @@ using view.popup.training;
 using model;
 using model.data;
 using model.data.team;
-using model.data.squad;
 using model.data.training;
 
 namespace controller.popup
@@ -57,7 +56,7 @@ namespace controller.popup
                 {
                     AlertPopupVC alert = new AlertPopupVC(AlertTypes.YES_NO_DESCRIPTION, "INFO", "ALERT_SOME_PLAYERS_NO_COND".Translate(unavailablePlayerIds.Count.ToString()), true);
                     GameManager.instance.popupManager.show(alert, false);
-                    // Yes boosts every unfit player for coins; training is not sent here, so the
+                    // Yes boosts every unfit player for club condition; training is not sent here, so the
                     // player starts it again after the boost reply.
                     alert.view.yesBtn.onClick.AddListener(() =>
                     {
@@ -65,7 +64,7 @@ namespace controller.popup
                         if (unavailablePlayerIds.Count > 0)
                         {
                             //check price
-                            if (!ClubProxy.requirementControl(Requirement.create(coin: unavailablePlayerIds.Count * boostPrice)))
+                            if (!ClubProxy.requirementControl(Requirement.create(condition: unavailablePlayerIds.Count * boostPrice)))
                                 return;
 
                             string itemTypeName = Player.getBoostItemTypeName(PlayerBoostType.Condition);

@@ -5,10 +5,7 @@ using DG.Tweening;
 using System.Linq.Expressions;
 using view.common;
 using System;
-using model.helpers;
-using model.factories;
 using model.data;
-using view.clubkit;
 
 namespace view.clubscreen
 {

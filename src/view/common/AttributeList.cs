@@ -35,7 +35,7 @@ namespace view.common {
 		/// values and valuesToAdd must have at least as many entries as values, and values.Count
 		/// must not exceed colmCount, or indexing throws. Call init first.
 		/// </summary>
-		public void show(List<int> values,  List<int> valuesToAdd, bool apply, int level, bool showTotalValue = false) {
+		public void show(List<int> values,  List<int> valuesToAdd, bool apply, int level = 1, bool showTotalValue = false) {
 			for (int i = 0; i < values.Count; i++) {
 				Image nextBar = allItems [i].transform.Find ("nextBar").GetComponent<Image> ();
 				Image currBar = allItems [i].transform.Find ("currentBar").GetComponent<Image> ();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using model.data.team;
-using utils;
 
 namespace view.common {
 	[RequireComponent(typeof(PrefabInstance))]

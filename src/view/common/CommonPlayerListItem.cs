@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using utils;
 using model.data.team;
 
 namespace view.common {

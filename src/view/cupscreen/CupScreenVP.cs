@@ -25,6 +25,18 @@ namespace view.cupscreen
 
     private int _groupsCount;
 
+    /// <summary>
+    /// Sets up both pages, then follows the page view and the find-me button.
+    /// </summary>
+    public void init()
+    {
+      groupPage.init();
+      roundPage.init();
+      pageView.onPageChanged += onPageChanged;
+      findMeBtn.onClick.AddListener(findMeHandler);
+      isInited = true;
+    }
+
     private void OnDestroy()
     {
       findMeBtn.onClick.RemoveAllListeners();

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
-using TypeExtensions;
 using model.data.league;
 using view.popover;
 using view.standingscreen;

@@ -4,10 +4,7 @@ using UnityEngine;
 using DG.Tweening;
 using System.Collections;
 using view.common;
-using model.data.ws;
 using model.data.team;
-using model.data.service;
-using view.market;
 
 namespace view.field
 {

@@ -123,7 +123,7 @@ namespace view.field
         /// <summary>
         /// Online and not waiting hides the panel; offline shows the connect button.
         /// </summary>
-        public void showServerInfoPanel(bool isOnline, bool waitingServer)
+        public void showServerInfoPanel(bool isOnline, bool waitingServer = false)
         {
             serverInfoPanel.gameObject.SetActive(true);
             connectBtn.gameObject.SetActive(false);

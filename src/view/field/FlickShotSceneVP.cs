@@ -7,7 +7,6 @@ using view.field.gamemodes;
 using view.common;
 using view.popup;
 using controller.popup;
-using view.field.train;
 using DG.Tweening;
 using model.data.training;
 using model.data.team;

@@ -1,9 +1,6 @@
-using com.shephertz.app42.gaming.multiplayer.client.command;
-using com.shephertz.app42.gaming.multiplayer.client.events;
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
 
 
 namespace view.field

@@ -1,8 +1,5 @@
-using com.shephertz.app42.gaming.multiplayer.client.command;
-using com.shephertz.app42.gaming.multiplayer.client.events;
 using UnityEngine;
 using DG.Tweening;
-using HedgehogTeam.EasyTouch;
 
 namespace view.field
 {

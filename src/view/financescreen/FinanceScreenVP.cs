@@ -10,6 +10,18 @@ namespace view.financescreen
         public FinanceSponsorPageVP tvSponsorPage;
         public FinanceSponsorPageVP jerseySponsorPage;
 
+        /// <summary>
+        /// Sets up the three pages and follows the page view, starting on the overview.
+        /// </summary>
+        public void init()
+        {
+            overviewPage.init();
+            tvSponsorPage.init();
+            jerseySponsorPage.init();
+            pageView.onPageChanged += onPageChanged;
+            pageView.changeCurrentPage(0, true);
+        }
+
         private void OnDestroy()
         {
             // Detaches the page-change handler so the paging view does not call back into a

@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using Spine;
-using Spine.Unity;
-using Spine.Unity.Modules;
 using System.Collections.Generic;
 using model.data.finance;
 using model.data.ground;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using model.data;
 using model.data.inbox;
-using Core;
 using Facebook.Unity;
 
 namespace view.header

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using model.data;
-using Core;
 
 namespace view.matchscreen
 {

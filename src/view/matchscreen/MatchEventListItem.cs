@@ -42,20 +42,20 @@ namespace view.matchscreen
 
             // Shooting events name the acting player (from); the fallback branch names the
             // receiving player (to).
-            if(matchEvent.type == MatchEvent.TYPE_GOAL 
-                || matchEvent.type == MatchEvent.TYPE_PENALTY
-                || matchEvent.type == MatchEvent.TYPE_SHOOT)
+            if(matchEvent.type == MatchEventTypes.GOAL 
+                || matchEvent.type == MatchEventTypes.PENALTY
+                || matchEvent.type == MatchEventTypes.SHOOT)
             {
                 player = GameManager.instance.playerProxy.getDataById(matchEvent.from);
                 playerName = player.name;
             }
-            else if(matchEvent.type == MatchEvent.TYPE_REPLACE_PROCESS)
+            else if(matchEvent.type == MatchEventTypes.REPLACE_PROCESS)
             {
                 player = GameManager.instance.playerProxy.getDataById(matchEvent.from);
                 // Substitutions show "outgoing->incoming", which needs both ids to resolve.
                 playerName = player.name + "->" + GameManager.instance.playerProxy.getDataById(matchEvent.to).name;
             }
-            else if(matchEvent.type == MatchEvent.TYPE_WHISTLE)
+            else if(matchEvent.type == MatchEventTypes.WHISTLE)
             {
                 // Even a whistle looks up a player, because that player's team decides which side
                 // the row sits on.
@@ -112,35 +112,35 @@ namespace view.matchscreen
             // hidden.
             switch (matchEvent.type)
             {
-                case MatchEvent.TYPE_GOAL:
+                case MatchEventTypes.GOAL:
                     eventSprite = goal;
                 break;
 
-                case MatchEvent.TYPE_INJURY:
+                case MatchEventTypes.INJURY:
                     eventSprite = injury;
                 break;
 
-                case MatchEvent.TYPE_RED_CARD:
+                case MatchEventTypes.RED_CARD:
                     eventSprite = redCard;
                 break;
 
-                case MatchEvent.TYPE_YELLOW_CARD:
+                case MatchEventTypes.YELLOW_CARD:
                     eventSprite = yellowCard;
                 break;
 
-                case MatchEvent.TYPE_REPLACE_PROCESS:
+                case MatchEventTypes.REPLACE_PROCESS:
                     eventSprite = subtitute;
                 break;
 
-                case MatchEvent.TYPE_WHISTLE:
+                case MatchEventTypes.WHISTLE:
                     eventSprite = whistle;
                 break;
 
-                case MatchEvent.TYPE_CORNER: // not used for now
+                case MatchEventTypes.CORNER: // not used for now
                     eventSprite = corner;
                 break;
 
-                case MatchEvent.TYPE_PENALTY:
+                case MatchEventTypes.PENALTY:
                     eventSprite = penalty;
                 break;
             }

@@ -1,8 +1,6 @@
-using click;
 using model;
 using model.data.match;
 using model.data.team;
-using model.enums;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -50,7 +50,7 @@ namespace view.notification
             _data = GameManager.instance.inboxProxy.getDataById(messageId);
 
             messageTxt.text = _data.title;
-            if(_data.action_type == MessageData.ACT_TYPE_NONE) // if no action, don't show selection button
+            if(_data.action_type == ActionType.NONE) // if no action, don't show selection button
                 selectBtn.gameObject.SetActive(false);
             else
                 selectBtn.gameObject.SetActive(true);

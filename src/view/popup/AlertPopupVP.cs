@@ -39,7 +39,7 @@ namespace view.popup
 		/// Title and description go through translation. Every button is hidden first so earlier
 		/// calls leave none visible.
 		/// </summary>
-		public void show(AlertTypes type, string title, string desc, Sprite descSpr, Sprite spr)
+		public void show(AlertTypes type, string title, string desc, Sprite descSpr, Sprite spr = null)
 		{
 			this.descTxt.text = LocalizationManager.instance.translate(desc);
 			this.titleTxt.text = LocalizationManager.instance.translate(title);

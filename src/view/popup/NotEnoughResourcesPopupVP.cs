@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using view.common;
-using model.shop;
 #pragma warning disable 0108
 namespace view.popup
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using model.data.team;
+using view.common;
 
 namespace view.squadscreen
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using model.data.training;
 using model.data;
 using System;
-using model.proxy;
 
 namespace view.trainingscreen {
     /// <summary>

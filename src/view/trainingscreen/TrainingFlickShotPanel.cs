@@ -1,7 +1,6 @@
 using UnityEngine;
 using model.data.training;
 using UnityEngine.UI;
-using model.proxy;
 
 namespace view.trainingscreen {
     public class TrainingFlickShotPanel : MonoBehaviour {

@@ -25,6 +25,25 @@ namespace view.trainingscreen
         {
         }
 
+        /// <summary>
+        /// Sets up the four pages, with preSelectedPlayerId (-1 for none) chosen on the training
+        /// page, and joins the tabs and the page view, starting on the training page.
+        /// </summary>
+        public void init(int preSelectedPlayerId)
+        {
+            trainingPage.init(preSelectedPlayerId);
+            flickPage.init();
+            physioPage.init();
+            positionPage.init();
+
+            trainingBtn.onValueChanged.AddListener(onTrainingBtnChanged);
+            flickBtn.onValueChanged.AddListener(onFlickBtnChanged);
+            physioBtn.onValueChanged.AddListener(onPhysioBtnChanged);
+            positionBtn.onValueChanged.AddListener(onPositionBtnChanged);
+            pageView.onPageChanged += changeMenuByPage;
+            pageView.changeCurrentPage(0, true);
+        }
+
         private void OnDestroy()
         {
             trainingBtn.onValueChanged.RemoveAllListeners();

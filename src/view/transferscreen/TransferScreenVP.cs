@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using controller.popup;
 using System;
-using com.ralmedex.freefire.manager;
 using System.Linq.Expressions;
 using model.data.team;
 using DG.Tweening;
 using UnityEngine.UI;
-using com.ralmedex.freefire.util;
-using model.data.interfaces;
 
 
 namespace view.transferscreen
@@ -77,6 +74,73 @@ namespace view.transferscreen
         List<Player> _followingPlayers;
 
         Button _lastSortBtn = null;
+
+        /// <summary>
+        /// Hides the row samples, sets up the three lists (ids 0 to 2), follows the page view and
+        /// wires each sort button to its field; the digit in a button's name is the list id it
+        /// sorts. Starts on the auction page.
+        /// </summary>
+        public void init()
+        {
+            auctionListItemSample.gameObject.SetActive(false);
+            scoutListItemSample.gameObject.SetActive(false);
+            followingListItemSample.gameObject.SetActive(false);
+
+            auctionList.id = 0;
+            auctionList.listDelegate = this;
+            auctionList.fixedItemSize = new Vector2(0, 130);
+            scoutList.id = 1;
+            scoutList.listDelegate = this;
+            scoutList.fixedItemSize = new Vector2(0, 130);
+            followingList.id = 2;
+            followingList.listDelegate = this;
+            followingList.fixedItemSize = new Vector2(0, 130);
+
+            string positionField = PropertyUtil.GetName<Player>(p => p.positions);
+            string numberField = PropertyUtil.GetName<Player>(p => p.number);
+            string nameField = PropertyUtil.GetName<Player>(p => p.name);
+            string ageField = PropertyUtil.GetName<Player>(p => p.age);
+            string valueField = PropertyUtil.GetName<Player>(p => p.value);
+            string overallField = PropertyUtil.GetName<Player>(p => p.overall);
+            string timeField = PropertyUtil.GetName<Player>(p => p.auction_end_time);
+            string wageField = PropertyUtil.GetName<Player>(p => p.wage);
+            string priceField = PropertyUtil.GetName<Player>(p => p.price);
+
+            posSort0Btn.onClick.AddListener(() => sortPlayers(posSort0Btn, positionField, 0));
+            posSort1Btn.onClick.AddListener(() => sortPlayers(posSort1Btn, positionField, 1));
+            posSort2Btn.onClick.AddListener(() => sortPlayers(posSort2Btn, positionField, 2));
+
+            noSort0Btn.onClick.AddListener(() => sortPlayers(noSort0Btn, numberField, 0));
+            noSort1Btn.onClick.AddListener(() => sortPlayers(noSort1Btn, numberField, 1));
+            noSort2Btn.onClick.AddListener(() => sortPlayers(noSort2Btn, numberField, 2));
+
+            nameSort0Btn.onClick.AddListener(() => sortPlayers(nameSort0Btn, nameField, 0));
+            nameSort1Btn.onClick.AddListener(() => sortPlayers(nameSort1Btn, nameField, 1));
+            nameSort2Btn.onClick.AddListener(() => sortPlayers(nameSort2Btn, nameField, 2));
+
+            ageSort0Btn.onClick.AddListener(() => sortPlayers(ageSort0Btn, ageField, 0));
+            ageSort1Btn.onClick.AddListener(() => sortPlayers(ageSort1Btn, ageField, 1));
+            ageSort2Btn.onClick.AddListener(() => sortPlayers(ageSort2Btn, ageField, 2));
+
+            valueSort0Btn.onClick.AddListener(() => sortPlayers(valueSort0Btn, valueField, 0));
+            valueSort1Btn.onClick.AddListener(() => sortPlayers(valueSort1Btn, valueField, 1));
+            valueSort2Btn.onClick.AddListener(() => sortPlayers(valueSort2Btn, valueField, 2));
+
+            overallSort0Btn.onClick.AddListener(() => sortPlayers(overallSort0Btn, overallField, 0));
+            overallSort1Btn.onClick.AddListener(() => sortPlayers(overallSort1Btn, overallField, 1));
+            overallSort2Btn.onClick.AddListener(() => sortPlayers(overallSort2Btn, overallField, 2));
+
+            timeSort0Btn.onClick.AddListener(() => sortPlayers(timeSort0Btn, timeField, 0));
+
+            // sortPlayers treats every list id above 1 as the followed list, 3 included.
+            wageSort2Btn.onClick.AddListener(() => sortPlayers(wageSort2Btn, wageField, 2));
+            wageSort3Btn.onClick.AddListener(() => sortPlayers(wageSort3Btn, wageField, 3));
+
+            priceSort3Btn.onClick.AddListener(() => sortPlayers(priceSort3Btn, priceField, 3));
+
+            pageView.onPageChanged += onPageChanged;
+            pageView.changeCurrentPage(0, true);
+        }
 
         public List<Player> getAuctionPlayers()
         {

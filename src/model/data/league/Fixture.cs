@@ -13,6 +13,7 @@ namespace model.data.league{
 		public int score_home;
 		public int score_visitor;
 		public int status;
+		public static class Status { public const int Schedule = 0, Result = 2; }
 		public int league;
 		public int order_no;
 		public int week_no;

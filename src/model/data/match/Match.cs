@@ -18,6 +18,7 @@ namespace model.data.match{
 		public int stadium_capacity;
 		public string stadium_name;
 		public int weather_type;
+		public const int TYPE_WEATHER_SUNNY = 0, TYPE_WEATHER_PARTIALLY_CLOUDY = 1, TYPE_WEATHER_CLOUDY = 2, TYPE_WEATHER_RAINY = 3, TYPE_WEATHER_HEAVY_RAINY = 4, TYPE_WEATHER_SNOWY = 5;
 		public int weather_temp;
 		public bool home_challenge;
 		public bool visitor_challenge;

@@ -40,6 +40,10 @@ namespace model.data.match{
 
 	[Serializable]	
 	public class MatchEvent {
+		// Values of state: the match period an event happens in, in match order.
+		public const int STATE_TYPE_FIRST_HALF = 1, STATE_TYPE_FIRST_HALF_BREAK = 2, STATE_TYPE_SECOND_HALF = 3, STATE_TYPE_SECOND_HALF_BREAK = 4,
+			STATE_TYPE_ADDITIONAL_FIRST_HALF = 5, STATE_TYPE_ADDITIONAL_FIRST_HALF_BREAK = 6, STATE_TYPE_ADDITIONAL_SECOND_HALF = 7,
+			STATE_TYPE_ADDITIONAL_SECOND_HALF_BREAK = 8, STATE_TYPE_PENALTY_KICKS = 9, STATE_TYPE_END_OF_MATCH = 10;
 		public string type;
 		public int state;		
 		/// <summary>

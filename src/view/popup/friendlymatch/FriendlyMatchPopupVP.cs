@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using model.common;
 using model.data;
 using controller.popup;
 using DG.Tweening;

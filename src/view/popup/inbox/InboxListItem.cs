@@ -34,7 +34,7 @@ namespace view.popup.inbox
             if(lastReadTime > data.date){
                 readImg.gameObject.SetActive(false);
             }
-            if(data.action_type == MessageActionType.NONE){
+            if(data.action_type == ActionType.NONE){
                 actionBtn.gameObject.SetActive(false);
             }
 

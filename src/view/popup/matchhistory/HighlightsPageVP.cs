@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using controller.popup;
-using controller.common;
 using model.data.match;
 using view.common;
 using view.matchscreen;

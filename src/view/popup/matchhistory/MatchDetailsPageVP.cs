@@ -10,12 +10,8 @@ using model.data;
 using model.data.league;
 using model.data.match;
 using model.data.team;
-using model.data.competition;
-using model.data.shop;
 using model.data.ground;
-using controller.common;
 using System.Collections;
-using model.common;
 
 namespace view.popup.matchhistory
 {

@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using model.common;
 using model.data.match;
 using model.data.team;
-using model.data.competition;
-using controller.common;
 using controller.popup;
 using DG.Tweening;
 using view.common;

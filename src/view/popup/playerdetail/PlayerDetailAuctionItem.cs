@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using controller.popup;
 using view.common;
-using view.contract;
 using model.data;
 
 namespace view.popup.playerdetail

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using controller.popup;
 using view.common;
 using model.data;
-using model.data.competition;
 using model.data.team;
 
 namespace view.popup.playerdetail

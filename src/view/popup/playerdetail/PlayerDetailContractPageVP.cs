@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using view.common;
-using controller.call.team;
-using controller.call.transfer;
 using model.data.team;
-using RTLTMProAssets;
 
 namespace view.popup.playerdetail {
     /// <summary>

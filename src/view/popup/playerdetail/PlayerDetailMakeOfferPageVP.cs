@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using controller.call.team;
 using model.data.team;
-using RTLTMProAssets;
 
 namespace view.popup.playerdetail {
     /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using model.data;
-using RTLTMProAssets;
 
 namespace view.popup.playerdetail {
     /// <summary>

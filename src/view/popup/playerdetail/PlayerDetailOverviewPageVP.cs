@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using view.common;
 using model.data.team;
-using RTLTMProAssets;
 using controller.popup;
-using controller.call.team;
 
 namespace view.popup.playerdetail {
     /// <summary>

@@ -1,11 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using controller.call.team;
 using view.common;
 using model.data.team;
-using RTLTMProAssets;
 using System.Collections.Generic;
-using view.match;
 
 namespace view.popup.playerdetail {
     /// <summary>
@@ -61,6 +58,27 @@ namespace view.popup.playerdetail {
         /// </summary>
         void Awake () {
             closeBtn = popupBack.closeBtn;
+        }
+
+        /// <summary>
+        /// Sets up every page and joins the tabs and the contract warning to the page view. The
+        /// page view itself is joined on the first update, once the visible tabs are known.
+        /// </summary>
+        public void init () {
+            overviewPage.init();
+            statPage.init();
+            rewardPage.init();
+            contractPage.init();
+            makeOfferPage.init();
+            seeOffersPage.init();
+            auctionPage.init();
+            overviewBtn.onValueChanged.AddListener(onOverviewBtnChanged);
+            rewardBtn.onValueChanged.AddListener(onRewardBtnChanged);
+            statsBtn.onValueChanged.AddListener(onStatsBtnChanged);
+            contractBtn.onValueChanged.AddListener(onContractBtnChanged);
+            offersBtn.onValueChanged.AddListener(onOffersBtnChanged);
+            auctionBtn.onValueChanged.AddListener(onAuctionBtnChanged);
+            contractWarningPanel.GetComponent<Button>().onClick.AddListener(onContractWarningClick);
         }
 
 		void OnDestroy() {

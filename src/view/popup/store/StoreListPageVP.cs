@@ -28,6 +28,43 @@ namespace view.popup.store
 
 		string _currency = string.Empty;
 
+		/// <summary>
+		/// Shows the items of one type in a four-column grid, with that type's name and icon.
+		/// </summary>
+		public void init(StoreItemType type)
+		{
+			currentListItemType = type;
+			storeItemDataList = GameManager.instance.storeProxy.getStoreItemsByType (type);
+
+			sampleItem.gameObject.SetActive (false);
+			itemList.listDelegate = this;
+			itemList.colmCount = 4;
+			itemList.fixedItemSize = new Vector2 (340, 500);
+
+			// The resource's name ("TOKEN", "MONEY", "HEALTH", "MORALE", "CONDITION") is the
+			// translation key of the currency in the balance and of the description.
+			_currency = type.ToString ().ToUpper ();
+			descTxt.text = _currency.Translate ();
+			switch (type)
+			{
+			case StoreItemType.Token:
+				storeBundleTypeImg.sprite = tokenSp;
+				break;
+			case StoreItemType.Money:
+				storeBundleTypeImg.sprite = moneySp;
+				break;
+			case StoreItemType.Health:
+				storeBundleTypeImg.sprite = healthSp;
+				break;
+			case StoreItemType.Morale:
+				storeBundleTypeImg.sprite = moraleSp;
+				break;
+			case StoreItemType.Condition:
+				storeBundleTypeImg.sprite = conditionSp;
+				break;
+			}
+		}
+
 		void OnDestroy()
 		{
 			// Clears subscribers before the sample item that the list copies is destroyed.
@@ -62,7 +99,7 @@ namespace view.popup.store
 				break;
 			}
 
-			// _currency is never assigned here, so the empty string is passed to Translate.
+			// _currency is the currency key init set for this page's type.
 			balanceTxt.text = "STORE_BALANCE".Translate( balance.ToString().ToFormatedDigit() , _currency.Translate() );
 			itemList.showItems (0.05f, 1f);
 		}

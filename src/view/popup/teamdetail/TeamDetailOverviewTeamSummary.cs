@@ -1,6 +1,5 @@
 namespace view.popup.teamdetail
 {
-    using model.asyncs.national;
     using model.data;
     using model.data.team;
     using UnityEngine;
@@ -48,7 +47,7 @@ namespace view.popup.teamdetail
             this.managerPhoto.loadFromURL(team.clubObj.fb_image_url);
             this.overallStar.show(team.overall, team.quality);
             this.matchHistory.show(team.match_history);
-            Stadium data = GameManager.instance.groundProxy.getDataById(team.clubObj.stadium_id);
+            model.data.ground.StadBuilding data = GameManager.instance.groundProxy.getDataById(team.clubObj.stadium_id) as model.data.ground.StadBuilding;
             base.StartCoroutine(UIHelper.instance.loadStadThumb(data, this.stadImg, null));
         }
     }

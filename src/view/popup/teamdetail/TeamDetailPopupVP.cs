@@ -1,7 +1,6 @@
 namespace view.popup.teamdetail
 {
     using DG.Tweening;
-    using model.asyncs;
     using UnityEngine;
     using UnityEngine.Events;
     using UnityEngine.UI;
@@ -27,6 +26,25 @@ namespace view.popup.teamdetail
         {
             // The close button comes from the shared popup back panel.
             this.closeBtn = this.popupBack.closeBtn;
+        }
+
+        /// <summary>
+        /// Sets up both pages and joins the tabs and the page view, starting on the overview.
+        /// </summary>
+        public void init()
+        {
+            this.overviewPage.init();
+            this.playersPage.init();
+            this.pageView.onPageChanged += this.changeMenuByPage;
+            this.overviewBtn.onValueChanged.AddListener(this.OnOverviewBtnChange);
+            this.fixtureBtn.onValueChanged.AddListener(this.OnFixtureBtnChange);
+            this.playersBtn.onValueChanged.AddListener(delegate (bool value) {
+                if (value)
+                {
+                    this.pageView.changeCurrentPage(1, false);
+                }
+            });
+            this.pageView.changeCurrentPage(0, true);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 namespace view.popup.training
 {
     using DG.Tweening;
-    using model.asyncs.dataDefine;
     using model.data.team;
     using model.data.training;
     using System.Collections.Generic;
@@ -57,7 +56,7 @@ namespace view.popup.training
             this.attrList.show(this._playerAttrs, this._trainingAttr, false, level, true);
         }
 
-        public void updateConditionBar(bool apply, int level)
+        public void updateConditionBar(bool apply = false, int level = 1)
         {
             // Condition after training is current condition minus the cost per level times the
             // level, clamped to 0–100 and scaled to 0–1; for example 80 − 15 × 2 = 50 gives 0.5.

@@ -1,0 +1,43 @@
+// Stand-in for Unity's UnityEngine.EventSystems pointer handler interfaces: a component implementing one of
+// them is called by the event system (here: by the host that simulates the pointer).
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler
+	{
+	}
+
+	public interface IPointerDownHandler : IEventSystemHandler
+	{
+		void OnPointerDown(PointerEventData eventData);
+	}
+
+	public interface IPointerUpHandler : IEventSystemHandler
+	{
+		void OnPointerUp(PointerEventData eventData);
+	}
+
+	public interface IPointerClickHandler : IEventSystemHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public interface IDropHandler : IEventSystemHandler
+	{
+		void OnDrop(PointerEventData eventData);
+	}
+
+	public interface IBeginDragHandler : IEventSystemHandler
+	{
+		void OnBeginDrag(PointerEventData eventData);
+	}
+
+	public interface IDragHandler : IEventSystemHandler
+	{
+		void OnDrag(PointerEventData eventData);
+	}
+
+	public interface IEndDragHandler : IEventSystemHandler
+	{
+		void OnEndDrag(PointerEventData eventData);
+	}
+}
