@@ -1,0 +1,87 @@
+// Boots the game as the example host does (first scene, GameManager on the engine stand-in, the server
+// stand-in on a loopback port) and acts on the screen through the host's own player actions.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameHarness : IDisposable
+{
+	public GameServer.Server server;
+	public List<string> errors = new List<string>();
+	public int port;
+
+	/// <summary>Boots to the first screen; without a server the configured address has nobody listening.</summary>
+	public GameHarness(bool withServer = true)
+	{
+		EngineHost.Reset();
+		// A fresh player: listeners left by an earlier boot in this process are dropped.
+		((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Application.logMessageReceived += onLog;
+		if (withServer) {
+			startServer();
+		} else {
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+		}
+		Environment.SetEnvironmentVariable(Config.ServerUrlEnvVar, "ws://127.0.0.1:" + port + "/");
+		Host.startGame();
+	}
+
+	/// <summary>Starts the server stand-in, on the configured port once one is set.</summary>
+	public void startServer()
+	{
+		server = new GameServer.Server();
+		server.eventIntervalMs = 100;
+		port = server.start(port);
+	}
+
+	public GameManager game { get { return GameManager.instance; } }
+
+	/// <summary>The requests of that name the server received, oldest first.</summary>
+	public List<JsonObject> received(string cmd) { return server.received(cmd); }
+
+	public void act(string line)
+	{
+		Host.run(line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+		Host.settle();
+	}
+
+	public void click(string path) { act("click " + path); }
+
+	public List<string> screen() { return Host.screen(); }
+
+	/// <summary>The text shown at the object whose path ends with path.</summary>
+	public string text(string path)
+	{
+		return Host.find(path).GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	public bool shows(string path)
+	{
+		return Host.activeObjects().Any(o => o.path == path || o.path.EndsWith("/" + path));
+	}
+
+	private void onLog(string message, string stackTrace, LogType type)
+	{
+		if (type == LogType.Exception || type == LogType.Error) errors.Add(message);
+	}
+
+	public void Dispose()
+	{
+		Application.logMessageReceived -= onLog;
+		if (server != null) server.stop();
+		EngineHost.Reset();
+	}
+}
