@@ -150,12 +150,14 @@ namespace UnityEngine
 			}
 		}
 
-		// go and its descendants whose own active flag is set (the ones whose hierarchy state follows go's)
+		// go and its descendants whose own active flag is set (the ones whose hierarchy state follows go's),
+		// children before their parent: a parent's Awake sees what its children's Awake set up (as the game's
+		// popup views expect of their PrefabInstance children)
 		static void CollectChanged(GameObject go, List<GameObject> list)
 		{
-			list.Add(go);
 			foreach (Transform child in go._transform._children)
 				if (child._go._activeSelf) CollectChanged(child._go, list);
+			list.Add(go);
 		}
 
 		internal static void EnabledChanged(MonoBehaviour mb)
