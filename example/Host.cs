@@ -34,16 +34,29 @@ public static class Host
 			case "wait": stepFor(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 			case "click": case "toggle":
 				GameObject target = find(w[1]);
+				// a tap: press, release, click, as the event system sends them
+				foreach (IPointerDownHandler h in handlers<IPointerDownHandler>(target)) h.OnPointerDown(pointer);
+				foreach (IPointerUpHandler h in handlers<IPointerUpHandler>(target)) h.OnPointerUp(pointer);
 				foreach (IPointerClickHandler h in handlers<IPointerClickHandler>(target)) h.OnPointerClick(pointer);
 				break;
 			case "type": find(w[1]).GetComponent<InputField>().text = w.Length > 2 ? w[2] : ""; break;
-			case "slide": find(w[1]).GetComponent<Slider>().value = float.Parse(w[2], CultureInfo.InvariantCulture); break;
+			case "slide":
+				GameObject slid = find(w[1]);
+				float value = float.Parse(w[2], CultureInfo.InvariantCulture);
+				// on a drop-down: the chosen option's index
+				if (slid.GetComponent<Dropdown>() != null) slid.GetComponent<Dropdown>().value = (int)value;
+				else slid.GetComponent<Slider>().value = value;
+				break;
 			case "drag":
 				GameObject from = find(w[1]), to = find(w[2]);
 				pointer.pointerDrag = from;
 				pointer.pointerPress = from;
 				foreach (IPointerDownHandler h in handlers<IPointerDownHandler>(from)) h.OnPointerDown(pointer);
+				// held long enough for a long press to pick the object up
+				EngineHost.pointerHeld = true;
+				stepFor(0.5f);
 				foreach (IDropHandler h in handlers<IDropHandler>(to)) h.OnDrop(pointer);
+				EngineHost.pointerHeld = false;
 				foreach (IPointerUpHandler h in handlers<IPointerUpHandler>(from)) h.OnPointerUp(pointer);
 				break;
 			default: Console.WriteLine("! unknown command " + w[0]); break;
@@ -53,13 +66,19 @@ public static class Host
 	// Steps frames until the server's replies are handled and the screen has had a few quiet frames.
 	public static void settle()
 	{
-		int quiet = 0;
-		double deadline = clock.Elapsed.TotalSeconds + 15;
-		while (quiet < 10 && clock.Elapsed.TotalSeconds < deadline) {
+		// quiet long enough for the screens' short slides (0.2 s) to end
+		// and for 10 frames at least, as a loaded machine may take that long for one frame
+		double quietSince = clock.Elapsed.TotalSeconds;
+		double deadline = quietSince + 15;
+		int quietFrames = 0;
+		while ((clock.Elapsed.TotalSeconds - quietSince < 0.3 || quietFrames < 10) && clock.Elapsed.TotalSeconds < deadline) {
 			step();
+			quietFrames++;
 			GameManager gm = GameManager.instance;
-			bool waiting = gm != null && gm.serverConnector != null && gm.serverConnector.isWaitingForReplies;
-			quiet = waiting ? 0 : quiet + 1;
+			if (gm != null && gm.serverConnector != null && gm.serverConnector.isWaitingForReplies) {
+				quietSince = clock.Elapsed.TotalSeconds;
+				quietFrames = 0;
+			}
 		}
 	}
 
@@ -101,10 +120,14 @@ public static class Host
 			foreach (var item in walk(t.GetChild(i), path + "/" + t.GetChild(i).name)) yield return item;
 	}
 
+	// "PATH#N" is the N-th such object (from 1), for list rows that share one name.
 	public static GameObject find(string path)
 	{
+		int hash = path.LastIndexOf('#'), n;
+		if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out n)) n = 1;
+		else path = path.Substring(0, hash);
 		foreach (var (p, go) in activeObjects())
-			if (p == path || p.EndsWith("/" + path)) return go;
+			if ((p == path || p.EndsWith("/" + path)) && --n == 0) return go;
 		throw new Exception("no active object " + path);
 	}
 
@@ -120,6 +143,7 @@ public static class Host
 					Toggle g => "Toggle  " + path + " isOn=" + g.isOn,
 					InputField f => "Input   " + path + " = " + f.text,
 					Slider s => "Slider  " + path + " = " + s.value.ToString(CultureInfo.InvariantCulture),
+					Dropdown d => "Dropdown " + path + " = " + d.value,
 					_ => null
 				};
 				if (line != null) lines.Add(line);

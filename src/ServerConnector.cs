@@ -206,6 +206,7 @@ public class ServerConnector
 	public void registerEmail(string mail, string password) { send (ServerRequests.REGISTER_EMAIL, mailData (mail, password)); }
 	public void resetEmailPassword(string mail) { send (ServerRequests.RESET_EMAIL_PASSWORD, obj ("email", mail)); }
 	public void chooseAccount(int user) { send (ServerRequests.CHOOSE_ACCOUNT, obj ("user", user)); }
+	public void changeLangReq(string langCode) { send (ServerRequests.CHANGE_LANG, obj ("lang_code", langCode)); }
 
 	public void userReportReq(int teamId, string issue) {
 		JSONClass data = obj ("team_id", teamId);
@@ -360,6 +361,13 @@ public class ServerConnector
 
 		if (cmd == ServerRequests.NEW_MATCH_EVENT_GROUP) {
 			gm.matchProxy.addNewMatchEventGroup (data);
+		}
+
+		// A link to an account that already exists: the player keeps one of the two ("user_id" is the other's).
+		if (cmd == ServerRequests.ACCOUNT_CONFLICT) {
+			controller.popup.ChooseAccountPopupVC chooseAccount = new controller.popup.ChooseAccountPopupVC ();
+			gm.popupManager.show (chooseAccount, true);
+			chooseAccount.updateView (gm.clubProxy.getClubByUserId (data ["user_id"].AsInt));
 		}
 
 		if (cmd == ServerRequests.LOGIN || cmd == ServerRequests.GET_GAME_STATE) {

@@ -104,8 +104,8 @@ public class ViewManager{
             GameManager.instance.popupManager.show(alert);
             alert.view.noBtn.onClick.AddListener(onAlertCancelHandler);
             alert.view.yesBtn.onClick.AddListener(onAlertSaveHandler);
-            // This subscription is added on every prompt and never removed, so repeated prompts
-            // stack handlers.
+            // Removed first so that repeated prompts keep a single subscription.
+            header.onSaveComplete -= onSaveComplete;
             header.onSaveComplete += onSaveComplete;
             return;
         }
@@ -142,13 +142,13 @@ public class ViewManager{
 			// Navigating somewhere new after going back drops the forward entries; for example,
 			// with index 1 of 4 entries, entries 2 and 3 are removed.
 			if (_history.Count > 0 && _currHistoryIndex != _history.Count - 1) {
-				// Only _history is trimmed here, so _historyParams can hold more entries than
-				// _history and the params for an index can stop matching its view.
 				_history.RemoveRange (_currHistoryIndex + 1, _history.Count - 1 - _currHistoryIndex);
+				_historyParams.RemoveRange (_currHistoryIndex + 1, _historyParams.Count - 1 - _currHistoryIndex);
 			}
 
-			// Opening the view that is already current adds no duplicate entry.
-			if (_history.Count == 0 || (_history.Count > 0 && _history [_currHistoryIndex] != type)) {
+			// Opening the view that is already current adds no duplicate entry; the params tell the
+			// cup from the champions league.
+			if (_history.Count == 0 || (_history.Count > 0 && (_history [_currHistoryIndex] != type || string.Join (",", _historyParams [_currHistoryIndex]) != string.Join (",", paramsString)))) {
 				_history.Add (type);
 				_historyParams.Add (paramsString);
 

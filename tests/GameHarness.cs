@@ -18,10 +18,13 @@ public class GameHarness : IDisposable
 	public GameServer.Server server;
 	public List<string> errors = new List<string>();
 	public int port;
+	/// <summary>The server stand-in's data file (null: its own gamestate.json).</summary>
+	public string dataFile;
 
 	/// <summary>Boots to the first screen; without a server the configured address has nobody listening.</summary>
-	public GameHarness(bool withServer = true)
+	public GameHarness(bool withServer = true, string dataFile = null)
 	{
+		this.dataFile = dataFile;
 		EngineHost.Reset();
 		// A fresh player: listeners left by an earlier boot in this process are dropped.
 		((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -37,12 +40,16 @@ public class GameHarness : IDisposable
 		}
 		Environment.SetEnvironmentVariable(Config.ServerUrlEnvVar, "ws://127.0.0.1:" + port + "/");
 		Host.startGame();
+		// a loaded machine may take longer than one settle from the login to the first screen
+		System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
+		while (withServer && wait.Elapsed.TotalSeconds < 20 && !(game.gameStateReady && game.viewManager.getCurrentView() is controller.OverviewScreenVC))
+			Host.settle();
 	}
 
 	/// <summary>Starts the server stand-in, on the configured port once one is set.</summary>
 	public void startServer()
 	{
-		server = new GameServer.Server();
+		server = new GameServer.Server(dataFile);
 		server.eventIntervalMs = 100;
 		port = server.start(port);
 	}

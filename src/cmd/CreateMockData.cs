@@ -18,12 +18,15 @@ namespace cmd {
 		public static void forMatchProxy () {
 			JSONClass obj = new JSONClass ();
 			// A match id of -1 keeps this mock match apart from any real match id.
-			obj ["match_id"].AsInt = -1;
-			obj ["home"] = createTeam ();
-			obj ["visitor"] = createTeam ();
+			obj ["match_state"] ["match_id"].AsInt = -1;
+			obj ["teams"].Add (createTeam ());
+			obj ["teams"].Add (createTeam ());
+			obj ["match_state"] ["home"].AsInt = obj ["teams"] [0] ["id"].AsInt;
+			obj ["match_state"] ["visitor"].AsInt = obj ["teams"] [1] ["id"].AsInt;
 			obj ["home_players"] = createPlayers ();
 			obj ["visitor_players"] = createPlayers ();
 
+			GameManager.instance.teamProxy.update (obj);
 			GameManager.instance.matchProxy.update (obj);
 		}
 
@@ -32,9 +35,8 @@ namespace cmd {
 		/// </summary>
 		public static void forUserProxy () {
 			JSONClass obj = new JSONClass ();
-			obj ["id"].AsInt = 0;
-			obj ["username"] = "Mock User";
-			obj ["coins"].AsInt = 1232;
+			obj ["user"] ["id"].AsInt = 0;
+			obj ["user"] ["username"] = "Mock User";
 
 			// The log below reads the name back from the store after update, confirming the object
 			// was parsed.
@@ -47,8 +49,8 @@ namespace cmd {
 		/// To make Team for TeamProxy
 		/// </summary>
 		public static void forTeamProxy () {
-			JSONArray obj = new JSONArray ();
-			obj.Add (createTeam ());
+			JSONClass obj = new JSONClass ();
+			obj ["teams"].Add (createTeam ());
 			GameManager.instance.teamProxy.update (obj);
 		}
 
@@ -60,10 +62,10 @@ namespace cmd {
 			JSONClass obj = new JSONClass ();
 			JSONArray formation = new JSONArray ();
 
-			// Eleven slots with playerId 0 to 10, all placed at (0, 0).
+			// Eleven slots with player_id 0 to 10, all placed at (0, 0).
 			for (int i = 0; i < 11; i++) {
 				JSONClass slot = new JSONClass ();
-				slot ["playerId"].AsInt = i; 
+				slot ["player_id"].AsInt = i; 
 				slot ["x"].AsInt = 0; 
 				slot ["y"].AsInt = 0;
 
@@ -74,7 +76,7 @@ namespace cmd {
 			// gives the name "Mock Team 4211".
 			obj ["id"].AsInt = UnityEngine.Random.Range (0, 999999);
 			obj ["name"] = "Mock Team " + obj ["id"].AsInt;  
-			obj ["user"].AsInt = 0;
+			obj ["club_id"].AsInt = 0;
 			obj ["type"] = "standard";
 			obj ["formation"] = formation;
 
@@ -102,20 +104,24 @@ namespace cmd {
 		/// To make club0 in ClubProxy
 		/// </summary>
 		public static void forClubProxy () {
-			JSONArray obj = new JSONArray ();
+			JSONClass obj = new JSONClass ();
 			JSONClass club = new JSONClass ();
 			JSONClass ground = new JSONClass ();
 
-			ground ["0"].AsInt = 0;
+			ground ["0"] ["id"].AsInt = 0;
 
 			club ["id"].AsInt = 0;
 			club ["name"] = "Mock Club";
 			club ["user"].AsInt = 0;
-			// SimpleJSON creates the missing "ground" node as an array on this Add. The club then
-			// holds one ground entry {"0": 0}.
-			club ["ground"].Add (ground);
+			club ["token"].AsInt = 1232;
+			// The header draws the club logo and jerseys from the kit, which needs three colours.
+			club ["kit"] ["home_colors"].Add ("#FFFFFF");
+			club ["kit"] ["home_colors"].Add ("#000000");
+			club ["kit"] ["home_colors"].Add ("#FFFFFF");
+			// The club holds building 0 (forGroundProxy) under the order {"id": 0}.
+			club ["ground"] = ground;
 
-			obj.Add (club);
+			obj ["clubs"].Add (club);
 
 			GameManager.instance.clubProxy.update (obj);
 		}
@@ -124,7 +130,7 @@ namespace cmd {
 		/// To make building in mySever.user.club.ground
 		/// </summary>
 		public static void forGroundProxy () {
-			JSONArray obj = new JSONArray ();
+			JSONClass obj = new JSONClass ();
 
 			// Two carpark buildings, with ids and levels 0 and 1.
 			for (int i = 0; i < 2; i++) {
@@ -132,15 +138,15 @@ namespace cmd {
 				building ["id"].AsInt = i;
 				building ["type"] = "carpark";
 				building ["level"].AsInt = i;
-				building ["asset"] = "PitchLevel0";
+				building ["asset_name"] = "PitchLevel0";
 				building ["upgrade_needs_time"].AsInt = 5;
 				JSONClass requireHash = new JSONClass();
-				requireHash ["coin"].AsInt = 5;
-				requireHash ["cash"].AsInt = 10;
+				requireHash ["token"].AsInt = 5;
+				requireHash ["money"].AsInt = 10;
 				building ["require"] = requireHash;
 				// require and quick_require point at the same node, so editing one edits both.
 				building ["quick_require"] = requireHash;
-				obj.Add ("building", building);
+				obj ["ground"].Add (building);
 			}
 			GameManager.instance.groundProxy.update (obj);
 		}
@@ -153,13 +159,13 @@ namespace cmd {
 		/// To make mock fixtures
 		/// </summary>
 		public static void forFixtureProxy () {
-			JSONArray obj = new JSONArray ();
+			JSONClass obj = new JSONClass ();
 			for (int i = 0; i < 5; i++) {
 				JSONClass fixture = new JSONClass ();
 				fixture ["id"].AsInt = i;
-				obj.Add ("fixtures", fixture);
+				obj ["fixtures"].Add (fixture);
 			}
-			GameManager.instance.themeProxy.update (obj);
+			GameManager.instance.fixtureProxy.update (obj);
 		}
 	}
 }

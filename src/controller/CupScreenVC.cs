@@ -71,6 +71,8 @@ namespace controller {
 			}
 
 			//리스트로 된걸 일일이 검사해서 전의 리스트에 추가해줌.
+			_groups.Clear ();
+			_fixtureAsRounds.Clear ();
 
 			var fixtureList = GameManager.instance.fixtureProxy.getFixturesByLeagType (leagType).Values.ToList ();
 

@@ -53,6 +53,8 @@ namespace controller
 			Messenger.AddListener<SimpleJSON.JSONClass>("sync", obj => view.updateStats());
 			// Login only refreshes stats once the game state is ready; sync refreshes every time.
 			Messenger.AddListener<SimpleJSON.JSONClass>("login", obj => {if (GameManager.instance.gameStateReady) view.updateStats();});
+			// The server pushes a new inbox message with its id; the banner shows its title.
+			Messenger.AddListener<SimpleJSON.JSONClass>("show_notif", obj => view.notifcationBar.show(obj["message_id"].AsInt));
 
 			view.changePanels(HeaderLeftPanelTypes.leftTitlePanel, HeaderRightPanelTypes.rightStatPanel);
 			// if user is logged in already and club data is ready
@@ -387,10 +389,12 @@ namespace controller
 
 		private void onServerResponse(SimpleJSON.JSONClass res)
 		{
+			// hideSaveCancelButtons clears onSaveComplete, so the handler is kept first.
+			SaveComplete saveComplete = onSaveComplete;
 			hideSaveCancelButtons(true);
 
-			if (onSaveComplete != null)
-				onSaveComplete();
+			if (saveComplete != null)
+				saveComplete();
 		}
 
 

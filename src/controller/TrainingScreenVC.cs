@@ -41,26 +41,26 @@ namespace controller
             Messenger.AddListener<SimpleJSON.JSONClass>("apply_training", onServerResponse);
             Messenger.AddListener<SimpleJSON.JSONClass>("use_boost", onServerResponse);
 
-            // Each start button opens the FlickShot view and passes the drill mode as its enum
-            // name string.
+            // Each start button opens the FlickShot view and passes the drill mode as its number,
+            // which ViewManager parses back.
             view.flickPage.cornerPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Corner.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ ((int)model.data.training.SpecialTrainingType.Corner).ToString() });
             });
 
             view.flickPage.freekickPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Freekick.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ ((int)model.data.training.SpecialTrainingType.Freekick).ToString() });
             });
 
             view.flickPage.penaltyPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Penalty.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ ((int)model.data.training.SpecialTrainingType.Penalty).ToString() });
             });
 
             view.flickPage.passPanel.startBtn.onClick.AddListener(()=>
             {
-                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ model.data.training.SpecialTrainingType.Pass.ToString() });
+                GameManager.instance.viewManager.changeView(ViewType.FlickShot, false, new[]{ ((int)model.data.training.SpecialTrainingType.Pass).ToString() });
             });
 
             updateView();

@@ -19,7 +19,9 @@ namespace GameServer
 			{
 				["login"] = d => wholeState(),
 				["get_gamestate"] = d => wholeState(),
-				["choose_account"] = d => wholeState(),
+				["choose_account"] = chooseAccount,
+				["change_lang"] = changeLang,
+				["user_report"] = d => { need("teams", I(d, "team_id")); return new JsonObject(); },
 				["sync"] = sync,
 				["login_email"] = loginEmail,
 				["register_email"] = registerEmail,
@@ -104,8 +106,52 @@ namespace GameServer
 			return reply;
 		}
 
+		/// <summary>
+		/// A link to another registered account (the data file's "_accounts") is not made: the server
+		/// pushes account_conflict with that account's user id and club, and the player picks one.
+		/// </summary>
+		private JsonObject accountConflict(JsonObject other)
+		{
+			JsonObject conflict = new JsonObject { ["user_id"] = I(other, "id") };
+			foreach (JsonObject club in arr("clubs"))
+				if (I(club, "user") == I(other, "id")) put(conflict, "clubs", club);
+			push("account_conflict", conflict);
+			return new JsonObject();
+		}
+
+		private JsonObject otherAccount(string key, string value)
+		{
+			foreach (JsonObject account in arr("_accounts"))
+				if (!string.IsNullOrEmpty(value) && S(account, key) == value) return account;
+			return null;
+		}
+
+		/// <summary>Makes the chosen account (this one or one of "_accounts") the logged-in one.</summary>
+		private JsonObject chooseAccount(JsonObject d)
+		{
+			JsonObject chosen = otherAccount("id", I(d, "user").ToString());
+			if (chosen == null && I(d, "user") != I(user, "id")) throw new RequestFailed("no account " + I(d, "user"));
+			if (chosen != null)
+			{
+				JsonObject current = user;
+				_state.Remove("user");
+				arr("_accounts").Remove(chosen);
+				_state["user"] = chosen;
+				arr("_accounts").Add(current);
+			}
+			return wholeState();
+		}
+
+		private JsonObject changeLang(JsonObject d)
+		{
+			user["lang_code"] = S(d, "lang_code") ?? "";
+			return new JsonObject { ["user"] = outgoing(user) };
+		}
+
 		private JsonObject loginEmail(JsonObject d)
 		{
+			JsonObject other = otherAccount("email", S(d, "email"));
+			if (other != null && S(d, "password") == S(other, "_password")) return accountConflict(other);
 			if (S(d, "email") != S(user, "email") || S(d, "password") != S(user, "_password"))
 				return new JsonObject { ["success"] = false };
 			return wholeState();
@@ -120,6 +166,8 @@ namespace GameServer
 
 		private JsonObject loginGoogle(JsonObject d)
 		{
+			JsonObject other = otherAccount("google_id", S(d, "google_id"));
+			if (other != null) return accountConflict(other);
 			user["google_id"] = S(d, "google_id") ?? "";
 			user["google_name"] = S(d, "google_name") ?? "";
 			user["google_auth"] = true;
@@ -349,13 +397,16 @@ namespace GameServer
 		}
 
 		/// <summary>Each player loses require.condition x level and gains the training's xp x level;
-		/// 100 xp of an ability raise it by one.</summary>
+		/// 100 xp of an ability raise it by one. A position training is paid by my club and adds the
+		/// position to the player at once, with its order running for needs_time.</summary>
 		private JsonObject applyTraining(JsonObject d)
 		{
 			JsonObject training = need("training", I(d, "training_id"));
 			int level = Math.Max(1, I(d, "level", 1));
 			List<JsonObject> players = new List<JsonObject>();
 			foreach (int id in ints(d["player_ids"])) players.Add(need("players", id));
+			string position = S(training, "type") == "position" ? S(training, "position_type") : null;
+			if (position != null) payRequirement(myClub, training["require"]);
 			foreach (JsonObject p in players)
 			{
 				p["condition"] = Math.Max(0, I(p, "condition") - I(training["require"], "condition") * level);
@@ -365,6 +416,12 @@ namespace GameServer
 					p[a] = I(p, a) + xp / 100;
 					p[a + "_xp"] = xp % 100;
 				}
+				if (position == null) continue;
+				JsonArray positions = (JsonArray)p["positions"];
+				bool has = false;
+				foreach (JsonNode n in positions) has |= (string)n == position;
+				if (!has) positions.Add(position);
+				((JsonObject)p["position_training"])[position] = new JsonObject { ["id"] = newId(), ["start_time"] = now(), ["end_time"] = now() + I(training, "needs_time") };
 			}
 			JsonObject reply = clubsReply();
 			put(reply, "players", players);
@@ -547,12 +604,11 @@ namespace GameServer
 		private JsonObject sendToAuction(JsonObject d)
 		{
 			JsonObject player = myPlayer(d);
-			if (B(player, "waiting_for_transfer")) throw new RequestFailed("already on auction");
+			if (I(player, "auction_end_time") > now() || B(player, "waiting_for_transfer")) throw new RequestFailed("already on auction");
 			JsonObject club = myClub;
 			pay(club, "token", 1);
-			player["waiting_for_transfer"] = true;
 			player["auction_end_time"] = now() + I(settings, "auction_days") * 86400;
-			player["auction_round"] = 1;
+			player["auction_round"] = 0;
 			player["price"] = (int)(I(player, "value") * D(settings, "player_auction_value_ratio"));
 			player["auction_offers"] = new JsonArray();
 			List<int> auction = ints(transfer["auction_players"]);
@@ -596,6 +652,7 @@ namespace GameServer
 			}
 			player["team_id"] = 0;
 			player["waiting_for_transfer"] = false;
+			player["auction_end_time"] = 0;
 			player["offers"] = new JsonArray();
 			player["auction_offers"] = new JsonArray();
 			foreach (string list in new[] { "auction_players", "scout_players" })
@@ -611,7 +668,7 @@ namespace GameServer
 		private JsonObject bidToAuction(JsonObject d)
 		{
 			JsonObject player = need("players", I(d, "player_id"));
-			if (isMine(player) || !B(player, "waiting_for_transfer")) throw new RequestFailed("not on auction");
+			if (isMine(player) || I(player, "auction_end_time") <= now()) throw new RequestFailed("not on auction");
 			JsonObject club = myClub;
 			int best = I(player, "price");
 			JsonArray offers = (JsonArray)player["auction_offers"];
@@ -629,23 +686,26 @@ namespace GameServer
 		{
 			for (int i = offers.Count - 1; i >= 0; i--)
 				if (I(offers[i], "club_id") == I(club, "id")) offers.RemoveAt(i);
-			offers.Add(new JsonObject { ["id"] = newId(), ["club_id"] = I(club, "id"), ["club_name"] = S(club, "name"), ["money"] = money });
+			// the newest (for a bid, the best) offer first, where the client reads an auction's best bid
+			offers.Insert(0, new JsonObject { ["id"] = newId(), ["club_id"] = I(club, "id"), ["club_name"] = S(club, "name"), ["money"] = money });
 		}
 
 		/// <summary>An offer for a player of an AI club (user -1) at or above its price buys him at
-		/// once; any other offer is stored on the player.</summary>
+		/// once; any other offer is stored on the player. A scouted player is bought for his price in
+		/// tokens (the client's "BUY" fee), with whatever money is offered.</summary>
 		private JsonObject makeOffer(JsonObject d)
 		{
 			JsonObject player = need("players", I(d, "player_id"));
 			if (isMine(player)) throw new RequestFailed("my own player");
 			int money = I(d, "money");
 			JsonObject club = myClub;
-			if (money <= 0 || money > I(settings, "player_max_offer", int.MaxValue)) throw new RequestFailed("bad offer");
+			bool scouted = ints(transfer["scout_players"]).Contains(I(player, "id"));
+			if ((money <= 0 && !scouted) || money < 0 || money > I(settings, "player_max_offer", int.MaxValue)) throw new RequestFailed("bad offer");
 			if (I(club, "money") < money) throw new RequestFailed("not enough money");
-			pay(club, "token", I(settings, "price_for_make_offer"));
+			pay(club, "token", scouted ? I(player, "price") : I(settings, "price_for_make_offer"));
 			JsonObject reply = clubsReply();
 			JsonObject seller = clubOfTeam(I(player, "team_id"));
-			if (seller != null && I(seller, "user") == -1 && money >= I(player, "price"))
+			if (seller != null && I(seller, "user") == -1 && (scouted || money >= I(player, "price")))
 			{
 				JsonObject from = need("teams", I(player, "team_id"));
 				JsonObject to = teamOf(I(club, "id"), "standard");
@@ -771,7 +831,6 @@ namespace GameServer
 			JsonObject reply = clubsReply();
 			reply["cross_store_id"] = crossStoreId;
 			reply["is_validated"] = valid;
-			reply["success"] = valid;
 			return reply;
 		}
 	}

@@ -2,7 +2,8 @@
 // line-ups (kick-off, shots, saves, a corner, a foul with a yellow card, goals, a substitution, half
 // time, the end); the score comes from the teams' overall values. start_match plays it live: one
 // event group is pushed as "new_match_events_group" every eventIntervalMs, the match state follows
-// the events, and at the end the final "match_state" is pushed with the fixture, teams and standings.
+// the events, and at the end the final "match_state" is pushed with the fixture, teams and standings,
+// then a new inbox message with the score as "show_notif".
 // A played fixture of the data file without a match_history gets the same script at once.
 using System;
 using System.Collections.Generic;
@@ -260,7 +261,7 @@ namespace GameServer
 		/// <summary>Plays the next event group; returns true when the match is over.</summary>
 		private bool tick()
 		{
-			JsonObject groupMessage = null, finalMessage = null;
+			JsonObject groupMessage = null, finalMessage = null, notifMessage = null;
 			lock (_lock)
 			{
 				if (_pendingGroups == null) return true;
@@ -276,12 +277,14 @@ namespace GameServer
 				if (_pendingGroups.Count == 0)
 				{
 					finalMessage = finishMatch(match, _liveFixture);
+					notifMessage = resultMessage(_liveFixture);
 					_pendingGroups = null;
 					_liveFixture = null;
 				}
 			}
 			if (groupMessage != null) push("new_match_events_group", groupMessage);
 			if (finalMessage != null) push("match_state", finalMessage);
+			if (notifMessage != null) push("show_notif", notifMessage);
 			return finalMessage != null;
 		}
 
@@ -342,6 +345,28 @@ namespace GameServer
 				for (int i = 0; i < table.Count; i++) table[i]["order"] = i + 1;
 				put(reply, "standings", table);
 			}
+			return reply;
+		}
+
+		/// <summary>A new inbox message telling the final score (its action opens the fixtures), for the
+		/// "show_notif" push: the message under "messages" and its id as "message_id".</summary>
+		private JsonObject resultMessage(JsonObject fixture)
+		{
+			JsonObject home = clubOfTeam(I(fixture, "home")), visitor = clubOfTeam(I(fixture, "visitor"));
+			JsonObject message = new JsonObject
+			{
+				["id"] = newId(),
+				["date"] = now(),
+				["title"] = "Full time: " + S(home, "name") + " " + I(fixture, "score_home") + " - " + I(fixture, "score_visitor") + " " + S(visitor, "name"),
+				["message"] = "The match is over. The result is in your fixtures.",
+				["action_type"] = 3,
+				["image_type"] = 0,
+				["is_popup"] = 0,
+				["param"] = new JsonObject(),
+			};
+			arr("messages").Add(message);
+			JsonObject reply = new JsonObject { ["message_id"] = I(message, "id") };
+			put(reply, "messages", message);
 			return reply;
 		}
 

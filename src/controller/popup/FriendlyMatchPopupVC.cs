@@ -50,6 +50,7 @@ namespace controller.popup
 			Messenger.AddListener<JSONClass>("get_facebook_friends", onFacebookFriendsHandler);
 			Messenger.AddListener<JSONClass>("friendly_match", onFriendlyMatchHandler);
 			Messenger.AddListener<JSONClass>("login_facebook", onLoginFacebookHandler);
+			Messenger.AddListener<JSONClass>("eventrequestfailed", onRequestFailedHandler);
 
 			// The friend list is only drawn once the server answers, in onFacebookFriendsHandler.
 			GameManager.instance.serverConnector.getFacebookFriends ();
@@ -63,6 +64,7 @@ namespace controller.popup
 			Messenger.RemoveListener<JSONClass>("get_facebook_friends", onFacebookFriendsHandler);
 			Messenger.RemoveListener<JSONClass>("friendly_match", onFriendlyMatchHandler);
 			Messenger.RemoveListener<JSONClass>("login_facebook", onLoginFacebookHandler);
+			Messenger.RemoveListener<JSONClass>("eventrequestfailed", onRequestFailedHandler);
 		}
 
 		public PopupTypes getType()
@@ -152,6 +154,14 @@ namespace controller.popup
 			}
 		}
 		
+		// Without the friends' clubs there is nothing to list, so a failed friends request closes
+		// the popup as a failed Facebook login does.
+		private void onRequestFailedHandler(JSONClass res) {
+			if (res ["cmd"].Value == "get_facebook_friends") {
+				GameManager.instance.popupManager.removePopupById (getId ());
+			}
+		}
+
 		int IPopupViewController.getId ()
 		{
 			return this.getId ();

@@ -143,13 +143,12 @@ namespace controller.popup
 		}
 		
 		/// <summary>
-		/// Shows an alert and returns false for an invalid password; the text key used here is
-		/// LOGIN_INVALID_MAIL.
+		/// Shows an alert and returns false for an invalid password.
 		/// </summary>
 		private bool passwordControl(string password)	{
 			// PASS VALIDATION
 			if (!password.isValidPassword()) {
-				AlertPopupVC alert = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "LOGIN_INVALID_MAIL");
+				AlertPopupVC alert = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "LOGIN_INVALID_PASS");
 				GameManager.instance.popupManager.show(alert);
 				return false;
 			}

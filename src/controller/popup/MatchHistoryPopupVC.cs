@@ -55,9 +55,7 @@ namespace controller.popup
 		
 		public PopupTypes getType()
 		{
-			// The type reported is PLAYER_DETAIL, so anything that looks popups up by type will
-			// treat this one as a player detail popup.
-			return PopupTypes.PLAYER_DETAIL;
+			return PopupTypes.MATCH_HISTORY;
 		}
 		
 		public GameObject getView()

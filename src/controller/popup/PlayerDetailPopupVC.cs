@@ -151,7 +151,7 @@ namespace controller.popup
 			});
 
 			view.contractPage.contractAcceptBtn.onClick.AddListener (() => {
-				if (ClubProxy.requirementControl (Requirement.create (1, _player.value, 0, 0, 0, 20, 0))) {
+				if (ClubProxy.requirementControl (Requirement.create (1, Mathf.CeilToInt (_player.wage * GameManager.instance.settingsProxy.data.player_contract_renew_ratio), 0, 0, 0, 20, 0))) {
 					GameManager.instance.serverConnector.extendContractReq (playerId);
 				}
 			});

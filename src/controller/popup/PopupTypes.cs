@@ -15,6 +15,7 @@ namespace controller.popup
 		FRIENDLY_MATCH,
 		INBOX,
 		LOGIN,
+		MATCH_HISTORY,
 		NOT_ENOUGH_RESOURCES,
 		PLAYER_DETAIL,
 		STORE,

@@ -97,7 +97,9 @@ namespace controller.popup
 			if (item.storeProduct != null) { //cross
 				GameManager.instance.storeProxy.buyProduct(item.storeItemData.cross_store_id);
 			} else { //inner
-				bool condn = ClubProxy.requirementControl (Requirement.create (item.storeItemData.price, 0, 0, 0, 0, 20, 0));
+				// The price checked is the one the row shows: discounted while the campaign runs.
+				int price = GameManager.instance.settingsProxy.serverTime > item.storeItemData.discount_end_time ? item.storeItemData.price : (int)Mathf.Round (item.storeItemData.price * (1f - (item.storeItemData.discount_ratio / 100f)));
+				bool condn = ClubProxy.requirementControl (Requirement.create (price, 0, 0, 0, 0, 20, 0));
 				if (condn) {
 					// Kept so the buy_store_item response can report the bought item to analytics;
 					// cleared once the response is handled.
@@ -132,7 +134,7 @@ namespace controller.popup
 		{
 			DebugUtil.LogJS ("StorePopupVC onTransactionValidateResult : " + res.ToString (), DebugTags.CHECK_POINT);
 
-			if (res ["success"].AsBool) {
+			if (res ["is_validated"].AsBool) {
 				var storeItem = GameManager.instance.storeProxy.getStoreItemsByCrossId ((string)res ["cross_store_id"]);
 				Product product = GameManager.instance.storeProxy.purchaseController.products.WithID (storeItem.cross_store_id);
 				GameAnalytics.NewBusinessEvent (product.metadata.localizedPriceString, 1, "Token", product.definition.id, "Store");

@@ -92,6 +92,7 @@ namespace controller.popup
 			view.playersPage.updatePage (playersInOrder);
 			// Gets my current team as well as the shown team, so the overview can compare the two.
 			view.overviewPage.updatePage (GameManager.instance.teamProxy.myCurrentTeam,team);
+			view.fixturePage.updatePage (GameManager.instance.fixtureProxy.getFixturesByTeamId (team.id).Values.ToList (), team);
 			
 		}
 

@@ -33,6 +33,7 @@ namespace controller.popup
 					selectionPopover.useLanguagesAsData();
 					selectionPopover.onSelectItem = (selectedIndex, data, item) => {
 						LocalizationManager.instance.currentLocal = LocalizationManager.instance.localizationList[selectedIndex];
+						GameManager.instance.serverConnector.changeLangReq(LocalizationManager.instance.currentLocal.cultureCode);
 						this.view.langTitleTxt.text = data.title;
 						this.view.langIconImg.sprite = data.icon;
 						this.view.updateDescs();

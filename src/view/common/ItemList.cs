@@ -128,7 +128,7 @@ namespace view.common
 				GameObject item;
 				if (listDelegate is IItemListRecycleHandler) {
 					// get new item
-					if (i < _allItems.Count - 1) {	
+					if (i < _allItems.Count) {	
 						// reuse if it is possible
 						oldItem = _allItems [i];
 					}

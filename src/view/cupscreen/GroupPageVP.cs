@@ -95,8 +95,8 @@ namespace view.cupscreen {
 			if (listId == 0) {
 				return _standings.Count;
 			} else if (listId == 1) {
-				// Two fixtures share one row of the two-column list, so 5 fixtures give 3 rows.
-				return Mathf.CeilToInt(_selectedGroup.fixtures.Count / 2f);
+				// One item per fixture; the two-column list puts two fixtures on each row.
+				return _selectedGroup.fixtures.Count;
 			}
 			return 0;
 		}

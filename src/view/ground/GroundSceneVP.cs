@@ -195,8 +195,8 @@ namespace view.ground
             // The timer starts from the order's start time measured against server time, so
             // progress continues from any earlier start.
             timerController.startTimer(order.start_time, building.upgrade_needs_time, GameManager.instance.settingsProxy.serverTime, building.id);
-            // Adds a handler on every call, so each extra call adds another handler to the same
-            // timer.
+            // Removed first so that repeated constructions keep a single handler on the one timer.
+            timerController.onTimer -= onNewBuildingProgressTimer;
             timerController.onTimer += onNewBuildingProgressTimer;
 
             // Maps several building sub-types onto the collider that hosts them; for example

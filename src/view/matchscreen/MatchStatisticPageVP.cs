@@ -60,6 +60,7 @@ namespace view.matchscreen
 
             updateSlider(cornerSlider, cornerHomeTxt, cornerVisitorTxt, _match.stats_corners[0], _match.stats_corners[1]);
             updateSlider(foulsSlider, foulsHomeTxt, foulsVisitorTxt, _match.stats_fouls[0], _match.stats_fouls[1]);
+            updateSlider(savesSlider, savesHomeTxt, savesVisitorTxt, _match.stats_saves[0], _match.stats_saves[1]);
         }
 
         void updateSlider(Slider slider, Text homeTxt, Text visitorTxt, int homeValue, int visitorValue)

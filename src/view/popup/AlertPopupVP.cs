@@ -36,13 +36,13 @@ namespace view.popup
 		}
 
 		/// <summary>
-		/// Title and description go through translation. Every button is hidden first so earlier
-		/// calls leave none visible.
+		/// Title and description are shown as the controller gives them (it has translated them
+		/// already). Every button is hidden first so earlier calls leave none visible.
 		/// </summary>
 		public void show(AlertTypes type, string title, string desc, Sprite descSpr, Sprite spr = null)
 		{
-			this.descTxt.text = LocalizationManager.instance.translate(desc);
-			this.titleTxt.text = LocalizationManager.instance.translate(title);
+			this.descTxt.text = desc;
+			this.titleTxt.text = title;
 			this.yesBtn.gameObject.SetActive(false);
 			this.noBtn.gameObject.SetActive(false);
 			this.okBtn.gameObject.SetActive(false);

@@ -57,7 +57,7 @@ namespace view.popup
             // The old and updated lists are compared slot by slot, so both must keep the same
             // attribute order.
             List<int> oldAttrs = new List<int>()         { playerData.attack_xp,         playerData.defense_xp,          playerData.dribbling_xp,        playerData.pass_xp,         playerData.physical_xp,         playerData.set_xp,      playerData.shoot_xp,        playerData.speed_xp,        playerData.gk_xp };
-            List<int> updatedAttrs = new List<int>() { training.attack_xp, training.defense_xp, training.dribbling_xp, training.pass_xp, training.physical_xp, training.set_xp, training.shoot_xp, training.speed_xp, playerData.gk};
+            List<int> updatedAttrs = new List<int>() { training.attack_xp, training.defense_xp, training.dribbling_xp, training.pass_xp, training.physical_xp, training.set_xp, training.shoot_xp, training.speed_xp, training.gk_xp};
             playerItem.attrList.show(oldAttrs, updatedAttrs, false);
             playerItem.updateConditionBar();
         }

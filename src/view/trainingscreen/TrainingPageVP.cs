@@ -308,8 +308,9 @@ namespace view.trainingscreen
                 }
             }
 
+            // The rows are built at once, so filterTrainings below reads every row's check box.
             this.playerList.verticalNormalizedPosition = 1;
-            this.playerList.showItems(0.02f);
+            this.playerList.showItems();
 
             this.filterTrainings();
         }

@@ -75,7 +75,7 @@ namespace UnityEngine
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { _texture = texture, _rect = rect, _name = texture != null ? texture.name : "" };
+			return new Sprite { _texture = texture, _rect = rect, };
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Camera, Canvas and CanvasGroup. The camera draws nothing; it is a perspective camera
 // (60 degree field of view) on the 1280x720 screen whose point conversions follow its transform.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,20 +10,25 @@ namespace UnityEngine
 		const float FieldOfView = 60f;
 		const float NearClipPlane = 0.3f;
 
+		static readonly List<Camera> _cameras = new List<Camera>();
+
+		Camera()
+		{
+			_cameras.Add(this);
+		}
+
 		// the enabled camera on an active object tagged MainCamera (or named "Main Camera")
 		public static Camera main
 		{
 			get
 			{
 				Camera named = null;
-				foreach (GameObject root in EngineHost.RootObjects())
+				_cameras.RemoveAll(c => c._destroyed);
+				foreach (Camera c in _cameras)
 				{
-					foreach (Camera c in root.GetComponentsInChildren<Camera>())
-					{
-						if (!c.enabled) continue;
-						if (c.gameObject.tag == "MainCamera") return c;
-						if (named == null && c.gameObject.name == "Main Camera") named = c;
-					}
+					if (!c.isActiveAndEnabled) continue;
+					if (c.gameObject.tag == "MainCamera") return c;
+					if (named == null && c.gameObject.name == "Main Camera") named = c;
 				}
 				return named;
 			}

@@ -112,6 +112,8 @@ namespace UnityEngine
 			if (v is Delegate) return Keep;
 			if (v is Array a)
 			{
+				// Unity serializes no multi-dimensional array: the copy keeps its own (initializer's) value
+				if (a.Rank != 1) return Keep;
 				Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++)
 				{
@@ -132,7 +134,7 @@ namespace UnityEngine
 			}
 			// a serializable plain class is copied member by member (as Unity's serializer does, a few levels deep);
 			// anything else (dictionaries, unserializable classes) is not copied: the copy keeps its own value
-			if (!Attribute.IsDefined(t, typeof(SerializableAttribute)) || depth > 7) return Keep;
+			if (!Attribute.IsDefined(t, typeof(SerializableAttribute)) || t.Assembly == typeof(object).Assembly || depth > 7) return Keep;
 			object clone = RuntimeHelpers.GetUninitializedObject(t);
 			for (Type c = t; c != null && c != typeof(object); c = c.BaseType)
 				foreach (FieldInfo f in c.GetFields(FieldFlags))

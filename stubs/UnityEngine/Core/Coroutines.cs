@@ -28,6 +28,7 @@ namespace UnityEngine
 		internal bool _waitTime;
 		internal float _resumeTime;
 		internal object _waitFor;
+		internal List<Coroutine> _waiters;
 
 		internal Coroutine() { }
 	}
@@ -35,10 +36,9 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool _isDone;
-		internal float _progress;
 
 		public bool isDone => _isDone;
-		public float progress => _isDone ? 1f : _progress;
+		public float progress => _isDone ? 1f : 0f;
 	}
 
 	internal static class Scheduler
@@ -106,7 +106,9 @@ namespace UnityEngine
 						co._resumeTime = Time.time + w._seconds;
 						return;
 					case Coroutine other:
-						if (!other._done) co._waitFor = other;
+						if (other._done) continue;
+						co._waitFor = other;
+						(other._waiters ??= new List<Coroutine>()).Add(co);
 						return;
 					case AsyncOperation op:
 						if (!op.isDone) co._waitFor = op;
@@ -126,6 +128,16 @@ namespace UnityEngine
 			co._done = true;
 			_running.Remove(co);
 			co._owner?._coroutines.Remove(co);
+			if (co._waiters == null) return;
+			// a coroutine waiting for this one goes on in the same frame
+			foreach (Coroutine w in co._waiters)
+			{
+				if (w._done || w._waitFor != co) continue;
+				w._waitFor = null;
+				MonoBehaviour o = w._owner;
+				if (!o._destroyed && o._go != null && o._go.activeInHierarchy) Advance(w);
+			}
+			co._waiters = null;
 		}
 
 		internal static void Stop(MonoBehaviour mb, Coroutine co)

@@ -34,6 +34,9 @@ namespace UnityEngine
 			set => _persistentDataPath = value;
 		}
 
+		/// <summary>The host holds the pointer's (left) button down: Input.GetMouseButton(0) is true.</summary>
+		public static bool pointerHeld { get; set; }
+
 		//FRAME
 		public static void Step(float deltaTime = 1f / 30f)
 		{
@@ -145,6 +148,7 @@ namespace UnityEngine
 			PlayerPrefs.Unload();
 			SceneManagement.SceneManager.Reset();
 			Time.Reset();
+			pointerHeld = false;
 		}
 	}
 }

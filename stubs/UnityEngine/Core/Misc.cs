@@ -1,5 +1,5 @@
 // Stand-in for Unity's small engine helpers: UnityEngine.Screen and Resolution (a 1280x720 screen), SystemInfo (this
-// machine's values) with DeviceType / NPOTSupport / Rendering.GraphicsDeviceType, Input and Touch (no pointer, no touch),
+// machine's values) with DeviceType / NPOTSupport / Rendering.GraphicsDeviceType, Input and Touch (a button the host holds, no touch),
 // the attributes HideInInspector / RequireComponent / SpaceAttribute / RangeAttribute, and ColorUtility.
 using System;
 using System.Globalization;
@@ -80,13 +80,13 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	// no mouse and no touch screen are attached
+	// no touch screen; the mouse only has the left button that the host holds down (EngineHost.pointerHeld), at (0, 0)
 	public static class Input
 	{
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount => 0;
 		public static Vector3 mousePosition => Vector3.zero;
-		public static bool GetMouseButton(int button) => false;
+		public static bool GetMouseButton(int button) => button == 0 && EngineHost.pointerHeld;
 		public static bool GetMouseButtonDown(int button) => false;
 		public static bool GetMouseButtonUp(int button) => false;
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");

@@ -1,4 +1,4 @@
-// Part of the stand-in for Unity's prefab assets: reads a prefab written as JSON (root "active", "components" by full type
+// Part of the stand-in for Unity's prefab assets: reads a prefab written as JSON (root "active", "tag", "components" by full type
 // name with field values, named "children" of the same shape) into a GameObject template, then fills the still-null public
 // GameObject / Component / Sprite fields as an authored prefab would have them (see the engine contract).
 using System;
@@ -22,6 +22,7 @@ namespace UnityEngine
 			public string file;
 			public GameObject root;
 			public readonly List<(Component component, JsonElement values)> values = new List<(Component, JsonElement)>();
+			public readonly List<(Component component, string member)> leftEmpty = new List<(Component, string)>();
 		}
 
 		internal static GameObject Load(string file, string name)
@@ -42,7 +43,7 @@ namespace UnityEngine
 				ctx.root = Build(doc.RootElement, name, null, ctx);
 				foreach ((Component component, JsonElement values) in ctx.values)
 					Populate(component, values, ctx);
-				NullFill(ctx.root);
+				NullFill(ctx.root, ctx.leftEmpty);
 				return ctx.root;
 			}
 		}
@@ -59,6 +60,8 @@ namespace UnityEngine
 			if (el.ValueKind != JsonValueKind.Object) return go;
 			if (el.TryGetProperty("active", out JsonElement active) && (active.ValueKind == JsonValueKind.False || active.ValueKind == JsonValueKind.True))
 				go._activeSelf = active.GetBoolean();
+			if (el.TryGetProperty("tag", out JsonElement tag) && tag.ValueKind == JsonValueKind.String)
+				go.tag = tag.GetString();
 			if (el.TryGetProperty("components", out JsonElement comps) && comps.ValueKind == JsonValueKind.Object)
 			{
 				foreach (JsonProperty p in comps.EnumerateObject())
@@ -108,6 +111,8 @@ namespace UnityEngine
 					continue;
 				}
 				Type memberType = f != null ? f.FieldType : prop.PropertyType;
+				// an explicit null is a reference the prefab leaves empty: null-filling passes it by
+				if (p.Value.ValueKind == JsonValueKind.Null && target is Component owner) ctx.leftEmpty.Add((owner, p.Name));
 				try
 				{
 					object value = Convert(p.Value, memberType, ctx);
@@ -248,13 +253,13 @@ namespace UnityEngine
 		}
 
 		//NULL-FILLING
-		static void NullFill(GameObject root)
+		static void NullFill(GameObject root, List<(Component component, string member)> leftEmpty)
 		{
 			List<(Component component, int depth)> queue = new List<(Component, int)>();
 			HashSet<Component> queued = new HashSet<Component>(ReferenceEqualityComparer.Instance);
 			CollectComponents(root, queue, queued);
 			for (int i = 0; i < queue.Count; i++)
-				Fill(queue[i].component, queue[i].depth, queue, queued);
+				Fill(queue[i].component, queue[i].depth, queue, queued, leftEmpty);
 		}
 
 		static void CollectComponents(GameObject go, List<(Component, int)> queue, HashSet<Component> queued)
@@ -264,11 +269,12 @@ namespace UnityEngine
 			foreach (Transform child in go._transform._children) CollectComponents(child._go, queue, queued);
 		}
 
-		static void Fill(Component c, int depth, List<(Component, int)> queue, HashSet<Component> queued)
+		static void Fill(Component c, int depth, List<(Component, int)> queue, HashSet<Component> queued, List<(Component component, string member)> leftEmpty)
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
-				if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+				if (leftEmpty.Exists(e => ReferenceEquals(e.component, c) && e.member == f.Name)) continue;
+				if (f.IsInitOnly || f.IsLiteral || Attribute.IsDefined(f, typeof(NonSerializedAttribute))) continue;
 				if (!ReferenceEquals(f.GetValue(c), null)) continue;
 				Type ft = f.FieldType;
 				if (SerializedDefault(f, ft, c)) continue;
@@ -288,7 +294,8 @@ namespace UnityEngine
 				{
 					Component up = null;
 					for (Transform t = owner._transform; t != null && up == null; t = t._parent)
-						up = t._go.GetComponent(ft);
+						foreach (Component held in t._go._components)
+							if (held != c && ft.IsInstanceOfType(held)) { up = held; break; }
 					if (up != null)
 					{
 						f.SetValue(c, up);
@@ -333,16 +340,30 @@ namespace UnityEngine
 		// Unity's serializer never leaves a serialized string, array, list, UnityEvent or serializable class null
 		static bool SerializedDefault(FieldInfo f, Type ft, Component c)
 		{
-			object value;
-			if (ft == typeof(string)) value = "";
-			else if (ft.IsArray && ft.GetArrayRank() == 1) value = Array.CreateInstance(ft.GetElementType(), 0);
-			else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-			else if (!ft.IsAbstract && Cloner.IsUnityEvent(ft)) value = Activator.CreateInstance(ft, true);
-			else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-				&& Attribute.IsDefined(ft, typeof(SerializableAttribute)) && ft.GetConstructor(Type.EmptyTypes) != null) value = Activator.CreateInstance(ft);
-			else return false;
+			object value = DefaultFor(ft, 0);
+			if (value == null) return false;
 			f.SetValue(c, value);
 			return true;
+		}
+
+		// the default the serializer gives a member of that type; a serializable class gets its own members' defaults too
+		static object DefaultFor(Type ft, int depth)
+		{
+			if (ft == typeof(string)) return "";
+			if (ft.IsArray && ft.GetArrayRank() == 1) return Array.CreateInstance(ft.GetElementType(), 0);
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+			if (!ft.IsAbstract && Cloner.IsUnityEvent(ft)) return Activator.CreateInstance(ft, true);
+			if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+				&& Attribute.IsDefined(ft, typeof(SerializableAttribute)) && ft.Assembly != typeof(object).Assembly && ft.GetConstructor(Type.EmptyTypes) != null
+				&& depth < 7)
+			{
+				object value = Activator.CreateInstance(ft);
+				foreach (FieldInfo f in ft.GetFields(BindingFlags.Instance | BindingFlags.Public))
+					if (!f.IsInitOnly && !f.IsNotSerialized && f.GetValue(value) == null)
+						f.SetValue(value, DefaultFor(f.FieldType, depth + 1));
+				return value;
+			}
+			return null;
 		}
 	}
 }

@@ -141,10 +141,10 @@ namespace view.popup.playerdetail {
                 return itemId == player.id;
             })>-1) {
                 isFollowing = true;
-                overviewPage.followBtn.GetComponentInChildren<Text>().text = "UNFOLLOW".Translate().ToUpper();
+                overviewPage.followBtn.GetComponentInChildren<Text>(true).text = "UNFOLLOW".Translate().ToUpper();
             } else {
                 isFollowing = false;
-                overviewPage.followBtn.GetComponentInChildren<Text>().text = "FOLLOW".Translate().ToUpper();
+                overviewPage.followBtn.GetComponentInChildren<Text>(true).text = "FOLLOW".Translate().ToUpper();
             }
             // Unknown peak values fall through to the late label.
             switch (_player.peak) {
@@ -232,8 +232,9 @@ namespace view.popup.playerdetail {
             _pages.Add(auctionBtn, auctionPage.gameObject);
 
 
-            // All pages are switched on before filtering so pages hidden for a previous player can
-            // come back.
+            // All pages and tabs are switched on before filtering so those hidden for a previous
+            // state of the player can come back.
+            _menuBtns.ForEach(btn => btn.gameObject.SetActive(true));
             overviewPage.gameObject.SetActive(true);
             statPage.gameObject.SetActive(true);
             rewardPage.gameObject.SetActive(true);

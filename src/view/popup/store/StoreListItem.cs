@@ -70,7 +70,7 @@ namespace view.popup.store
 				if (storeProduct != null) {
 					buyBtn.gameObject.GetComponentInChildren<Text>().text = storeProduct.metadata.localizedPriceString;
 				} else {
-					buyBtn.gameObject.GetComponentInChildren<Text>().text = storeItemData.price.ToString();
+					buyBtn.gameObject.GetComponentInChildren<Text>(true).text = storeItemData.price.ToString();
 				}
 			}
 			else {
@@ -84,7 +84,7 @@ namespace view.popup.store
 					buyBtn.gameObject.GetComponentInChildren<Text>().text = storeProduct.metadata.localizedPriceString;
 				} else {
 					// Discounted in-game price, rounded, e.g. price 250 with 20% off gives 200.
-					buyBtn.gameObject.GetComponentInChildren<Text>().text = (Mathf.Round(storeItemData.price * (1f - (storeItemData.discount_ratio / 100f)))).ToString();
+					buyBtn.gameObject.GetComponentInChildren<Text>(true).text = (Mathf.Round(storeItemData.price * (1f - (storeItemData.discount_ratio / 100f)))).ToString();
 				}
 			}
 

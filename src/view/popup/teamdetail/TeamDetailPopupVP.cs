@@ -17,6 +17,7 @@ namespace view.popup.teamdetail
         public PopupBack popupBack;
         public TeamDetailOverviewPageVP overviewPage;
         public TeamDetailPlayersPageVP playersPage;
+        public TeamDetailFixturePageVP fixturePage;
         public ScrollPaging pageView;
         public Toggle overviewBtn;
         public Toggle fixtureBtn;
@@ -29,12 +30,13 @@ namespace view.popup.teamdetail
         }
 
         /// <summary>
-        /// Sets up both pages and joins the tabs and the page view, starting on the overview.
+        /// Sets up the pages and joins the tabs and the page view, starting on the overview.
         /// </summary>
         public void init()
         {
             this.overviewPage.init();
             this.playersPage.init();
+            this.fixturePage.init();
             this.pageView.onPageChanged += this.changeMenuByPage;
             this.overviewBtn.onValueChanged.AddListener(this.OnOverviewBtnChange);
             this.fixtureBtn.onValueChanged.AddListener(this.OnFixtureBtnChange);
@@ -48,8 +50,8 @@ namespace view.popup.teamdetail
         }
 
         /// <summary>
-        /// Marks the toggle for the shown page as on and non-interactive; pages 0 and 1 map to
-        /// overview and players.
+        /// Marks the toggle for the shown page as on and non-interactive; pages 0, 1 and 2 map to
+        /// overview, players and fixtures.
         /// </summary>
         private void changeMenuByPage(int page, int totalPage)
         {
@@ -65,6 +67,10 @@ namespace view.popup.teamdetail
 
                 case 1:
                     toggle = this.playersBtn;
+                    break;
+
+                case 2:
+                    toggle = this.fixtureBtn;
                     break;
             }
             toggle.interactable = false;

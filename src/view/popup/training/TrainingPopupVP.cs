@@ -89,7 +89,7 @@ namespace view.popup.training
             titleTxt.text = training.name;
             startBtn.GetComponentInChildren<Text>().text = "TRAINING_START".Translate();
 
-            // The popup keeps this list itself, so sorting reorders the list owned by the caller.
+            // The popup keeps this list itself; reversing a sort reorders the caller's list too.
             this.players = players;
             this.training = training;
 
@@ -269,16 +269,17 @@ namespace view.popup.training
             }
             else
             {
-                // The name passed in must match a public property of Player, because it is
-                // resolved by reflection here.
-                var propertyInfo = typeof(Player).GetProperty(sortFieldName);
-                players.OrderBy((p) => propertyInfo.GetValue(p, null));
+                // The name passed in must match a public field of Player, because it is resolved
+                // by reflection here.
+                var fieldInfo = typeof(Player).GetField(sortFieldName);
+                players = players.OrderBy((p) => fieldInfo.GetValue(p)).ToList();
             }
             _lastSortBtn = sortBtn;
 
-            // Scrolls back to the top so the reordered list is shown from its first row.
+            // Scrolls back to the top so the reordered list is shown from its first row. The rows
+            // are built at once, so updateList below reaches every one of them.
             playerList.verticalNormalizedPosition = 1f;
-            playerList.showItems(0.02f, -1);
+            playerList.showItems(0, -1);
             updateList();
         }
 
@@ -321,14 +322,14 @@ namespace view.popup.training
             // The slider value is truncated, so the cost here matches the cost shown in
             // conditionTxt and in each row.
             int level = (int)levelSlider.value;
-            // The cost scales linearly with level, so at level 0 every member with 30 or more
-            // condition qualifies.
+            // The cost scales linearly with level, so at level 0 every member with at least the
+            // settings' minimum condition qualifies.
             int t_condition = training.require.condition * level;
 
-            // A member qualifies only if at least 30 condition would remain after paying the cost.
-            // With require.condition 10 at level 3 the cost is 30, so 60 qualifies (30 left) and
-            // 59 does not (29 left).
-            if (player.condition - t_condition < 30)
+            // A member qualifies only if at least player_min_attribute (30) condition would remain
+            // after paying the cost. With require.condition 10 at level 3 the cost is 30, so 60
+            // qualifies (30 left) and 59 does not (29 left).
+            if (player.condition - t_condition < GameManager.instance.settingsProxy.data.player_min_attribute)
                 return false;
 
             return true;

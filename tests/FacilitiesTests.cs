@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using controller;
+using model.data.ground;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using view.field;
+using view.ground;
+using Xunit;
+
+/// <summary>
+/// The facilities (Ground) and flick-shot (Field) screens live in engine scenes, which are not written: the stand-in's
+/// LoadScene gives an empty scene. Each test loads that scene first and places in it what the authored scene holds
+/// (the view presenter and the parts its code reads), written as a prefab so the engine fills the unset fields as an
+/// authored object's are; the game then opens the screen from its own button, finds the scene already active and joins
+/// its presenter (FindObjectOfType). 3D taps are physics raycasts the host cannot make: a test calls what the tap calls.
+/// </summary>
+public class FacilitiesTests
+{
+	const string T = "{\"components\":{\"UnityEngine.UI.Text\":{}}}";
+
+	const string GroundScene = "{\"components\":{\"view.TimerControl\":{},\"view.ground.GroundSceneVP\":{\"mainCam\":\"@mainCam\",\"boards\":[]," +
+		"\"stadCollider\":\"@stadium\",\"hospitalCollider\":\"@hospital\",\"trainingCollider\":\"@training\",\"carparkCollider\":\"@carpark\"," +
+		"\"hotelCollider\":\"@hotel\",\"storeCollider\":\"@store\",\"cafeCollider\":\"@cafe\"}},\"children\":{" +
+		"\"mainCam\":{\"components\":{\"UnityEngine.Camera\":{},\"OrbitCam\":{}}}," +
+		"\"stadium\":{},\"hospital\":{},\"training\":{},\"carpark\":{},\"hotel\":{},\"store\":{},\"cafe\":{}," +
+		"\"upgradePanel\":{\"components\":{\"view.ground.UpgradePanelVP\":{}},\"children\":{" +
+		"\"upgradeBtn\":{\"components\":{\"UnityEngine.UI.Button\":{}},\"children\":{\"priceTxt\":" + T + "}}," +
+		"\"quickCompleteBtn\":{\"components\":{\"UnityEngine.UI.Button\":{}},\"children\":{\"priceTxt\":" + T + "}}," +
+		"\"timerSlider\":{\"components\":{\"UnityEngine.UI.Slider\":{}},\"children\":{\"Text\":" + T + "}}}}," +
+		"\"subMenu\":{\"components\":{\"view.ground.SubMenu\":{\"mainCam\":\"@mainCam\"}}}}}";
+
+	const string Area = "{\"components\":{\"UnityEngine.MeshRenderer\":{}}}";
+	const string Zone = "{\"components\":{\"view.field.ScoreCollider\":{}}}";
+
+	// The field's own frame loop (the swipe and the ball's flight, which need physics) stays off: the presenter is disabled.
+	const string FieldScene = "{\"components\":{\"view.field.FlickShotSceneVP\":{\"enabled\":false,\"ball\":\"@ball\",\"goalkeeper\":\"@goalkeeper\"," +
+		"\"goalPostTrans\":\"@goalPost\",\"sceneCam\":\"@sceneCam\",\"hud\":\"@hud\"}},\"children\":{" +
+		"\"CenterCloseArea\":" + Area + ",\"LeftCloseArea\":" + Area + ",\"RightCloseArea\":" + Area + ",\"CenterMidArea\":" + Area + "," +
+		"\"LeftFarArea\":" + Area + ",\"RightFarArea\":" + Area + ",\"CenterFarArea\":" + Area + ",\"PassArea\":" + Area + ",\"CornerArea\":" + Area + "," +
+		"\"ball\":{\"components\":{\"UnityEngine.Rigidbody\":{},\"UnityEngine.TrailRenderer\":{},\"view.field.Ball\":{}}}," +
+		"\"goalPost\":{\"components\":{\"view.field.GoalPostTarget\":{\"scoreCollList\":[\"@goalPost/z1\",\"@goalPost/z2\",\"@goalPost/z3\",\"@goalPost/z4\"]}}," +
+		"\"children\":{\"z1\":" + Zone + ",\"z2\":" + Zone + ",\"z3\":" + Zone + ",\"z4\":" + Zone + "}}," +
+		"\"goalkeeper\":{\"components\":{\"UnityEngine.Animator\":{},\"view.field.GoalKeeper\":{\"targetBall\":\"@ball\",\"goalPost\":\"@goalPost\"}}}," +
+		"\"sceneCam\":{\"components\":{\"UnityEngine.Camera\":{},\"FollowCam\":{\"enabled\":false}}}," +
+		"\"hud\":{\"components\":{\"view.field.FlickShotHUD\":{}},\"children\":{" +
+		"\"attitudeSlider\":{\"components\":{\"view.field.FlickAttitudeSlider\":{},\"UnityEngine.EventSystems.EventTrigger\":{}}}}}}}";
+
+	/// <summary>Loads the scene and places in it the content that its authored scene holds.</summary>
+	static void loadScene(GameHarness h, string scene, string content)
+	{
+		SceneManager.LoadScene(scene);
+		string dir = Path.Combine(EngineHost.persistentDataPath, "scenes");
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, scene + ".prefab"), content);
+		string game = EngineHost.resourcesPath;
+		EngineHost.resourcesPath = dir;
+		GameObject authored = Resources.Load<GameObject>(scene);
+		EngineHost.resourcesPath = game;
+		UnityEngine.Object.Instantiate(authored);
+		h.act("wait 0");
+	}
+
+	/// <summary>Boots, leaves the Overview (where the header is hidden) and opens the facilities from the menu.</summary>
+	static GameHarness openGround(string dataFile = null)
+	{
+		GameHarness h = new GameHarness(dataFile: dataFile);
+		for (int i = 0; i < 50 && h.game.viewManager.currentViewType != ViewType.Overview; i++) h.act("wait 0.1");
+		h.click("OverviewScreen(Clone)/leagueBtn");
+		loadScene(h, "Ground", GroundScene);
+		h.click("menuBtn");
+		h.click("headerMenu/groundBtn");
+		Assert.Equal(ViewType.Ground, h.game.viewManager.currentViewType);
+		return h;
+	}
+
+	static GroundSceneVP ground(GameHarness h) { return ((GroundSceneVC)h.game.viewManager.getCurrentView()).view; }
+
+	/// <summary>A copy of the server stand-in's data file with change applied.</summary>
+	static string gameState(Action<JsonObject> change)
+	{
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
+		change(state);
+		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, state.ToJsonString());
+		return file;
+	}
+
+	[Fact]
+	public void upgradeStartsAConstructionThatQuickCompleteFinishes()
+	{
+		using (GameHarness h = openGround()) {
+			var dbg = new System.Collections.Generic.List<string>(); Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception) dbg.Add(m + st); };
+			// tapping the cafe opens its sub-menu, which has only the cafe: its upgrade panel opens
+			ground(h).subMenu.show("cafe");
+			Assert.Equal("160,000", h.text("upgradeBtn/priceTxt"));
+			h.click("upgradePanel/upgradeBtn");
+			Assert.Equal("cafe", (string)Assert.Single(h.received("upgrade_building"))["data"]["type"]);
+			Assert.Equal(340000, h.game.clubProxy.myClub.money);
+			// the reply's building (cafe level 2) is under construction, with its quick price
+			Assert.Equal(102, ground(h).buildingInConstruction.id);
+			Assert.True(h.shows("ConstructionBuilding(Clone)"));
+			Assert.False(h.shows("upgradePanel/upgradeBtn"));
+			Assert.Equal("20", h.text("quickCompleteBtn/priceTxt"));
+
+			h.click("upgradePanel/quickCompleteBtn");
+			int order = (int)Assert.Single(h.received("quick_complete"))["data"]["order_id"];
+			Assert.Equal(h.game.clubProxy.myClub.ground[102].id, order);
+			Assert.Equal(130, h.game.clubProxy.myClub.token);
+			Assert.Null(ground(h).buildingInConstruction);
+			Assert.False(h.shows("ConstructionBuilding(Clone)"));
+			Assert.Equal("Level\n2", ground(h).upgradePanel.levelTxt.text);
+			Assert.False(h.shows("upgradePanel/quickCompleteBtn"));
+			Assert.Equal("", string.Join("\n", dbg.Distinct()));
+		}
+	}
+
+	[Fact]
+	public void upgradeNeedsTheNextLevelsMoneyAndNoOtherConstruction()
+	{
+		using (GameHarness h = openGround()) {
+			h.game.clubProxy.myClub.money = 159999;
+			ground(h).subMenu.show("hotel");
+			h.click("upgradePanel/upgradeBtn");
+			Assert.True(h.shows("NotEnoughResourcesPopup(Clone)"));
+			Assert.Empty(h.received("upgrade_building"));
+
+			h.game.clubProxy.myClub.money = 160000;
+			h.click("upgradePanel/upgradeBtn");
+			Assert.Single(h.received("upgrade_building"));
+			ground(h).subMenu.show("store");
+			h.click("upgradePanel/upgradeBtn");
+			Assert.Contains("Hotel is under construction", h.text("AlertPopup(Clone)/descTxt"));
+			Assert.Single(h.received("upgrade_building"));
+		}
+	}
+
+	[Fact]
+	public void aConstructionIsDoneOnceItsTimeHasPassed()
+	{
+		// cafe level 1 needs 7200 s
+		string data = gameState(state => {
+			JsonObject orders = (JsonObject)state["clubs"][0]["ground"];
+			orders["101"]["start_time"] = "now-7100";
+			orders["161"]["start_time"] = "now-7300";
+		});
+		using (GameHarness h = openGround(data)) {
+			Assert.Equal("cafe", ground(h).buildingInConstruction.type);
+			Assert.Single(Host.activeObjects(), o => o.path == "ConstructionBuilding(Clone)");
+			ground(h).subMenu.show("cafe");
+			Assert.Equal("10", h.text("quickCompleteBtn/priceTxt"));
+			Assert.Empty(h.errors);
+		}
+	}
+}
