@@ -100,13 +100,9 @@ public class Tutor: MonoBehaviour
 			this.onLoad = fn;
 			this.desc = desc;
 		}
-		/// <summary>
-		/// The name and result are reversed: this returns true when at least one substep is not yet
-		/// presented.
-		/// </summary>
 		public bool allSubStepsPresented {
 			get {
-				return null != subSteps.Find( e => {
+				return null == subSteps.Find( e => {
 					return !e.presented;
 				});
 			}
@@ -307,13 +303,13 @@ public class Tutor: MonoBehaviour
 		var m = GameManager.instance;
 
 		// The order matters: isNotPresented must be false before notifyHeader, so the saved step
-		// index is reset to 0.
-		m.serverConnector.syncTutorData();
+		// index is reset to 0, and both before the sync, which sends them.
 		// close the screen
 		gameObject.SetActive(false);
 		isNotPresented = false;
 
 		notifyHeader();
+		m.serverConnector.syncTutorData();
 		meow.note("TUTOR END");
 	}
 
@@ -779,7 +775,11 @@ public class Tutor: MonoBehaviour
 
 	public void sample() {
 		steps = new List<Step>();
+		addSteps();
+		restart();
+	}
 
+	private void addSteps() {
 		controller.ClubScreenVC.tutorAddSteps(this);
 		controller.StandingScreenVC.tutorAddSteps(this);
 		controller.FixtureScreenVC.tutorAddSteps(this);
@@ -787,20 +787,20 @@ public class Tutor: MonoBehaviour
 		controller.TrainingScreenVC.tutorAddSteps(this);
 		controller.TransferScreenVC.tutorAddSteps(this);
 		controller.FinanceScreenVC.tutorAddSteps(this);
-
-		restart();
 	}
 
+	/// <summary>
+	/// The descriptions of the steps that apply now, as sample() makes them: the fixture and
+	/// transfer steps depend on the game state. A running step list is left as it is.
+	/// </summary>
 	public static List<string> gatherTutorialStepInfo() {
-		return new List<string>() {
-			controller.ClubScreenVC.tutorStepInfo(),
-			controller.StandingScreenVC.tutorStepInfo(),
-			controller.FixtureScreenVC.tutorStepInfo(),
-			controller.SquadScreenVC.tutorStepInfo(),
-			controller.TrainingScreenVC.tutorStepInfo(),
-			controller.TransferScreenVC.tutorStepInfo(),
-			controller.FinanceScreenVC.tutorStepInfo(),
-		};
+		var tutor = GameManager.instance.viewManager.mainCanvasTutor.GetComponent<Tutor>();
+		var running = tutor.steps;
+		tutor.steps = new List<Step>();
+		tutor.addSteps();
+		var infos = tutor.steps.Select(e => e.desc).ToList();
+		tutor.steps = running;
+		return infos;
 	}
 
 	public static void moveToView(ViewType viewTo, Action onMove) {

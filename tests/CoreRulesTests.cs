@@ -64,9 +64,7 @@ public class CoreRulesTests
 	public void translateFormatsArgumentsAndGivesBackAMissingKey()
 	{
 		Assert.Equal("Loading...", "LOADING".Translate());
-		string withArgument = "ALERT_PURCHASE_COMPLETE".Translate("Gold pack");
-		Assert.Contains("Gold pack", withArgument);
-		Assert.NotEqual("ALERT_PURCHASE_COMPLETE", withArgument);
+		Assert.Equal("Do you want to upgrade Head Coach?", "STAFF_WANT_UPGRADE".Translate("Head Coach"));
 		Assert.Equal("NO_SUCH_KEY", "NO_SUCH_KEY".Translate("x"));
 	}
 }

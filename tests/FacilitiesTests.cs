@@ -33,6 +33,7 @@ public class FacilitiesTests
 		"\"subMenu\":{\"components\":{\"view.ground.SubMenu\":{\"mainCam\":\"@mainCam\"}}}}}";
 
 	const string Area = "{\"components\":{\"UnityEngine.MeshRenderer\":{}}}";
+	const string Img = "{\"components\":{\"UnityEngine.UI.Image\":{}}}";
 	const string Zone = "{\"components\":{\"view.field.ScoreCollider\":{}}}";
 
 	// The field's own frame loop (the swipe and the ball's flight, which need physics) stays off: the presenter is disabled.
@@ -46,7 +47,10 @@ public class FacilitiesTests
 		"\"goalkeeper\":{\"components\":{\"UnityEngine.Animator\":{},\"view.field.GoalKeeper\":{\"targetBall\":\"@ball\",\"goalPost\":\"@goalPost\"}}}," +
 		"\"sceneCam\":{\"components\":{\"UnityEngine.Camera\":{},\"FollowCam\":{\"enabled\":false}}}," +
 		"\"hud\":{\"components\":{\"view.field.FlickShotHUD\":{}},\"children\":{" +
-		"\"attitudeSlider\":{\"components\":{\"view.field.FlickAttitudeSlider\":{},\"UnityEngine.EventSystems.EventTrigger\":{}}}}}}}";
+		"\"attitudeSlider\":{\"components\":{\"view.field.FlickAttitudeSlider\":{},\"UnityEngine.EventSystems.EventTrigger\":{}}}," +
+		"\"logo\":{\"components\":{\"PrefabInstance\":{\"visualPrefab\":\"@_templates/logo\"},\"view.common.ClubLogo\":{}}}}}," +
+		"\"_templates\":{\"active\":false,\"children\":{\"logo\":{\"children\":{\"backImg\":" + Img + ",\"symbolImg\":" + Img + "," +
+		"\"overlayShapeImg\":" + Img + ",\"maskShapeImg\":{\"components\":{\"UnityEngine.UI.Image\":{}},\"children\":{\"patternImg\":" + Img + "}}}}}}}}";
 
 	/// <summary>Loads the scene and places in it the content that its authored scene holds.</summary>
 	static void loadScene(GameHarness h, string scene, string content)
@@ -93,7 +97,6 @@ public class FacilitiesTests
 	public void upgradeStartsAConstructionThatQuickCompleteFinishes()
 	{
 		using (GameHarness h = openGround()) {
-			var dbg = new System.Collections.Generic.List<string>(); Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception) dbg.Add(m + st); };
 			// tapping the cafe opens its sub-menu, which has only the cafe: its upgrade panel opens
 			ground(h).subMenu.show("cafe");
 			Assert.Equal("160,000", h.text("upgradeBtn/priceTxt"));
@@ -114,7 +117,7 @@ public class FacilitiesTests
 			Assert.False(h.shows("ConstructionBuilding(Clone)"));
 			Assert.Equal("Level\n2", ground(h).upgradePanel.levelTxt.text);
 			Assert.False(h.shows("upgradePanel/quickCompleteBtn"));
-			Assert.Equal("", string.Join("\n", dbg.Distinct()));
+			Assert.Empty(h.errors);
 		}
 	}
 
@@ -153,6 +156,100 @@ public class FacilitiesTests
 			ground(h).subMenu.show("cafe");
 			Assert.Equal("10", h.text("quickCompleteBtn/priceTxt"));
 			Assert.Empty(h.errors);
+		}
+	}
+	/// <summary>Opens the training screen, places the field in the Field scene and starts the penalty drill.</summary>
+	static GameHarness openPenaltyDrill(string dataFile = null)
+	{
+		GameHarness h = new GameHarness(dataFile: dataFile);
+		for (int i = 0; i < 50 && h.game.viewManager.currentViewType != ViewType.Overview; i++) h.act("wait 0.1");
+		h.click("OverviewScreen(Clone)/leagueBtn");
+		h.click("menuBtn");
+		h.click("headerMenu/trainingBtn");
+		// the training lists add their rows one by one, from the scene's root
+		h.act("wait 1");
+		loadScene(h, "Field", FieldScene);
+		h.click("flickPage/penaltyPanel/startBtn");
+		Assert.Equal(ViewType.FlickShot, h.game.viewManager.currentViewType);
+		return h;
+	}
+
+	static FlickShotSceneVP field(GameHarness h) { return ((FlickShotSceneVC)h.game.viewManager.getCurrentView()).view; }
+
+	/// <summary>The path of that child of the picker's row showing that player.</summary>
+	static string pickerRow(string player, string child)
+	{
+		var rows = Host.activeObjects().Where(o => o.path.Contains("FlickShotModePopup(Clone)/playerList/content/") && o.path.EndsWith(")/nameTxt")).ToList();
+		int n = rows.FindIndex(o => o.go.GetComponent<UnityEngine.UI.Text>().text == player);
+		Assert.True(n >= 0, player + " is not listed");
+		return "playerList/content/" + rows[n].go.transform.parent.name + "/" + child + "#" + (n + 1);
+	}
+
+	[Fact]
+	public void aPickedPlayersShotIsRecordedAndReported()
+	{
+		// Carlos Rossi has no condition left; Jonas Garcia has enough for one penalty (the drill costs 5)
+		string data = gameState(state => {
+			foreach (JsonNode p in (JsonArray)state["players"]) {
+				if ((int)p["id"] == 1103) p["condition"] = 0;
+				if ((int)p["id"] == 1110) {
+					p["condition"] = 5;
+					p["special_training"]["2"] = new JsonObject { ["special_type"] = 2, ["total_score"] = 150, ["goal"] = 3, ["wasted"] = 1 };
+				}
+			}
+		});
+		using (GameHarness h = openPenaltyDrill(data)) {
+			// the picker opens first and cannot be closed
+			Assert.False(h.shows("FlickShotModePopup(Clone)/popupBack/(Visual)/closeBtn"));
+			Assert.Equal(19, Host.activeObjects().Count(o => o.path.EndsWith("FlickShotModePopup(Clone)/playerList/content/playerRow(Clone)/nameTxt")));
+			Assert.True(Host.find("modes/penaltyBtn").GetComponent<UnityEngine.UI.Toggle>().isOn);
+			h.click(pickerRow("Carlos Rossi", "checkClickAreaBtn"));
+			Assert.Equal("This player has no condition left. Pick another player.", h.text("AlertPopup(Clone)/descTxt"));
+			h.click("AlertPopup(Clone)/okBtn");
+			Assert.True(h.shows("FlickShotModePopup(Clone)"));
+			Assert.Equal("", h.text("hud/playerNameTxt"));
+
+			h.click(pickerRow("Jonas Garcia", "checkClickAreaBtn"));
+			Assert.False(h.shows("FlickShotModePopup(Clone)"));
+			Assert.Equal("Jonas Garcia", h.text("hud/playerNameTxt"));
+			Assert.Equal("4", h.text("hud/totalAttemptTxt"));
+
+			// the ball's time is up: the field scores the shot (a miss)
+			field(h).calcScore();
+			h.act("wait 0.1");
+			JsonNode shot = Assert.Single(h.received("special_training"))["data"];
+			Assert.Equal("{\"player_id\":1110,\"special_type\":2,\"is_goal\":false,\"score\":0}", shot.ToJsonString());
+			Assert.Equal("5", h.text("hud/totalAttemptTxt"));
+			Assert.Equal("2", h.text("hud/outTxt"));
+			// his condition is used up: the picker is forced again, with the alert
+			Assert.Equal("%0", h.text("hud/condTxt"));
+			Assert.True(h.shows("FlickShotModePopup(Clone)"));
+			Assert.Equal("This player has no condition left. Pick another player.", h.text("AlertPopup(Clone)/descTxt"));
+
+			h.click("hud/reportBtn");
+			Assert.Equal("5", h.text("FlickShotReportPopup(Clone)/actionTxt"));
+			Assert.Equal("3", h.text("FlickShotReportPopup(Clone)/successTxt"));
+			Assert.Equal("%60", h.text("FlickShotReportPopup(Clone)/successRateTxt"));
+			Assert.Equal("150", h.text("FlickShotReportPopup(Clone)/scoreTxt"));
+			Assert.Equal("Jonas Garcia", h.text("FlickShotReportPopup(Clone)/playerItem/nameTxt"));
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
+	public void offlineShotsAreNotSentAndTheFieldResets()
+	{
+		using (GameHarness h = openPenaltyDrill()) {
+			h.click(pickerRow("Jonas Garcia", "checkClickAreaBtn"));
+			h.server.stop();
+			h.act("wait 0.5");
+			Assert.Equal("Offline: your shots are not recorded.", h.text("hud/connStatTxt"));
+			Assert.True(h.shows("hud/connectBtn"));
+			field(h).calcScore();
+			h.act("wait 0.1");
+			Assert.Empty(h.received("special_training"));
+			Assert.Equal("Jonas Garcia", field(h).playerData.name);
+			Assert.Equal(model.data.training.SpecialTrainingType.Penalty, field(h).currentGameType);
 		}
 	}
 }

@@ -21,14 +21,15 @@ public class GameHarness : IDisposable
 	/// <summary>The server stand-in's data file (null: its own gamestate.json).</summary>
 	public string dataFile;
 
-	/// <summary>Boots to the first screen; without a server the configured address has nobody listening.</summary>
-	public GameHarness(bool withServer = true, string dataFile = null)
+	/// <summary>Boots to the first screen; without a server the configured address has nobody listening.
+	/// dataPath: the player's data folder (PlayerPrefs) of an earlier boot, to boot the same player again.</summary>
+	public GameHarness(bool withServer = true, string dataFile = null, string dataPath = null)
 	{
 		this.dataFile = dataFile;
 		EngineHost.Reset();
 		// A fresh player: listeners left by an earlier boot in this process are dropped.
 		((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		EngineHost.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineHost.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Application.logMessageReceived += onLog;
 		if (withServer) {
 			startServer();

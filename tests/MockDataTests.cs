@@ -18,7 +18,6 @@ public class MockDataTests
 
 			Assert.Equal("Mock User", h.game.userProxy.myUser.username);
 			Assert.Equal("Mock Club", h.game.clubProxy.myClub.name);
-			Assert.Equal(1232, h.game.clubProxy.myClub.token);
 			Assert.Equal("PitchLevel0", h.game.clubProxy.myClub.groundObjs["carpark"].asset_name);
 			Assert.Equal(10, h.game.groundProxy.getDataById(1).quick_require.money);
 			Assert.Equal(10, h.game.teamProxy.myCurrentTeam.formation[10].player_id);
@@ -28,6 +27,8 @@ public class MockDataTests
 			Assert.Equal(5, h.game.fixtureProxy.dataDic.Count);
 			Assert.Empty(h.game.themeProxy.dataDic);
 			Assert.Equal("standard", h.game.leagueProxy.getDataById(1).league_type);
+			Assert.Equal("1,232", h.text("rightStatPanel/tokenBtn/Text"));
+			Assert.Empty(h.errors);
 		}
 	}
 }

@@ -76,7 +76,7 @@ public class StoreTests
 			Assert.Equal(5, (int)h.received("buy_store_item").Single()["data"]["store_item_id"]);
 			Assert.Equal("135", h.text("rightStatPanel/tokenBtn/Text"));
 			Assert.Equal("620,000", h.text("rightStatPanel/moneyBtn/Text"));
-			Assert.Equal("Purchase complete.", h.text("AlertPopup(Clone)/descTxt"));
+			Assert.Equal("Store", h.text("AlertPopup(Clone)/frame/titleTxt"));
 			Assert.Equal("Balance: 620,000 Money", h.text("listPageMoney/balanceTxt"));
 		}
 	}

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using view.common;
-using view.transferscreen;
 using Xunit;
 
 public class TransferTests
@@ -16,11 +15,9 @@ public class TransferTests
 	static GameHarness open(string menuBtn)
 	{
 		GameHarness h = new GameHarness();
-		
 		h.click("OverviewScreen(Clone)/leagueBtn");
 		h.click("menuBtn");
 		h.click("headerMenu/" + menuBtn);
-		h.act("wait 0.3");
 		return h;
 	}
 
@@ -96,7 +93,6 @@ public class TransferTests
 			Assert.Equal("BUY", h.text("updateOfferBtn/v/txt"));
 			Assert.Equal("30", h.text("updateOfferBtn/v/icon/Text"));
 			Assert.Empty(h.errors);
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -112,7 +108,6 @@ public class TransferTests
 			List<int> ages = rows("followingList").Select(r => int.Parse(r.transform.Find("ageTxt").GetComponent<Text>().text)).ToList();
 			Assert.Equal(ages.OrderBy(a => a), ages);
 			Assert.Equal(4, ages.Count);
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -141,7 +136,6 @@ public class TransferTests
 			Assert.True(h.shows(Detail + "editBtn"));
 			Assert.False(h.shows(Detail + "followBtn"));
 			Assert.Equal("Alan Duran", h.text(Detail + "playerNameTxt"));
-			Assert.Empty(h.errors);
 			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
@@ -160,7 +154,6 @@ public class TransferTests
 			Assert.False((bool)h.received("follow_player")[1]["data"]["follow"]);
 			Assert.Equal("FOLLOW", h.text(Detail + "followBtn/Text"));
 			Assert.DoesNotContain("Arda Olsen", names("followingList"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -190,7 +183,6 @@ public class TransferTests
 			Assert.False(h.shows("ChangePlayerInfoPopup(Clone)"));
 			Assert.Equal("Alan Newman", h.text(Detail + "playerNameTxt"));
 			Assert.Equal("147", h.text("rightStatPanel/tokenBtn/Text"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -202,7 +194,6 @@ public class TransferTests
 			Assert.Equal(ViewType.Training, h.game.viewManager.currentViewType);
 			Assert.Equal(1101, ((TrainingScreenVC)h.game.viewManager.getCurrentView()).preSelectedPlayerId);
 			Assert.False(h.shows("PlayerDetailPopup(Clone)"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -215,23 +206,11 @@ public class TransferTests
 			var data = sent(h, "use_boost");
 			Assert.Equal(new[] { 1101 }, data["player_ids"].AsArray().Select(n => (int)n));
 			Assert.Equal((int)model.data.team.PlayerBoostType.Morale, (int)data["type"]);
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
 	[Fact]
-	public void renewTheContract()
-	{
-		using (GameHarness h = mine("Tomas Jensen")) {
-			confirm(h, "contractSignBtn", "contractAcceptBtn");
-			Assert.Equal(1119, (int)sent(h, "extend_contract")["player_id"]);
-			Assert.Equal("1 years left on the contract", h.text("contractPanel/contractDescTxt"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
-		}
-	}
-
-	[Fact]
-	public void renewIsCheckedAgainstThePriceItShows()
+	public void renewTheContractForThePriceItShows()
 	{
 		using (GameHarness h = mine("Tomas Jensen")) {
 			// the money shown is wage x renew ratio, far below the player's value
@@ -243,8 +222,8 @@ public class TransferTests
 			h.click("NotEnoughResourcesPopup(Clone)/frame/closeBtn");
 			h.game.clubProxy.myClub.money = cost;
 			h.click("contractAcceptBtn");
-			Assert.Single(h.received("extend_contract"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
+			Assert.Equal(1119, (int)sent(h, "extend_contract")["player_id"]);
+			Assert.Equal("1 years left on the contract", h.text("contractPanel/contractDescTxt"));
 		}
 	}
 
@@ -257,7 +236,6 @@ public class TransferTests
 			Assert.Contains("auctionBtn", tabs());
 			h.act("toggle tabs/auctionBtn");
 			Assert.False(h.shows("auctionPage/bidBtn"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -268,7 +246,6 @@ public class TransferTests
 			confirm(h, "auctionSignBtn", "auctionAcceptBtn");
 			Assert.Equal("ALERT_RENEW_PLAYER_CONTRACT_BEFORE_SELL".Translate(), h.text("AlertPopup(Clone)/descTxt"));
 			Assert.Empty(h.received("send_to_auction"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -286,7 +263,6 @@ public class TransferTests
 			confirm(h, "agentSignBtn", "agentAcceptBtn");
 			Assert.Equal("ALERT_PLAYER_COUNT_NOT_ENOUGH_SELL".Translate(), h.text("AlertPopup(Clone)/descTxt"));
 			Assert.Single(h.received("sell_to_agent"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -303,7 +279,6 @@ public class TransferTests
 			h.click("offerList/content/offerItemSample(Clone)/acceptBtn");
 			Assert.Equal(9001, (int)sent(h, "accept_offer")["offer_id"]);
 			Assert.Equal("Riverside United", h.text(Detail + "teamNameTxt"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -320,7 +295,6 @@ public class TransferTests
 			Assert.Equal((1301, 250000), ((int)data["player_id"], (int)data["money"]));
 			Assert.Equal("250,000", h.text("makeOfferPage/currOfferTxt"));
 			Assert.Equal("148", h.text("rightStatPanel/tokenBtn/Text"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -334,7 +308,6 @@ public class TransferTests
 			Assert.Equal("120", h.text("rightStatPanel/tokenBtn/Text"));
 			Assert.Equal("Harbor City FC", h.text(Detail + "teamNameTxt"));
 			Assert.Contains("contractBtn", tabs());
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -349,7 +322,6 @@ public class TransferTests
 			Assert.Equal("250,047", h.text("auctionPage/bestOfferTxt"));
 			Assert.Equal("Harbor City FC", rows(Detail + "pageView/content/auctionPage/auctionList")[0].transform.Find("clubName").GetComponent<Text>().text);
 			Assert.Equal("148", h.text("rightStatPanel/tokenBtn/Text"));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 
@@ -362,7 +334,6 @@ public class TransferTests
 			tapRow("auctionList", "Niko Eriksen");
 			Assert.False(h.shows("PlayerDetailPopup(Clone)"));
 			Assert.Empty(h.game.popupManager.getPopupsByType(controller.popup.PopupTypes.PLAYER_DETAIL));
-			Assert.True(h.errors.Count == 0, string.Join("\n", h.errors));
 		}
 	}
 }

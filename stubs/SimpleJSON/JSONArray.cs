@@ -1,5 +1,5 @@
-// Stand-in for SimpleJSON's JSONArray: an ordered list of nodes. Add(key, item) ignores the key, as the
-// game's CreateMockData expects (`array.Add("building", building)` appends).
+// Stand-in for SimpleJSON's JSONArray: an ordered list of nodes. Add(key, item), the form Add(item) goes
+// through, ignores the key and appends.
 using System.Collections.Generic;
 using System.Text;
 

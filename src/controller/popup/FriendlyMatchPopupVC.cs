@@ -93,7 +93,7 @@ namespace controller.popup
 
 				// This alert opens again every time the friend list arrives, including after a
 				// Facebook login.
-				AlertPopupVC popup = new AlertPopupVC (AlertTypes.YES_NO_DESCRIPTION, "INFO", "ALERT_SOME_PLAYERS_NO_COND".Translate (unavailablePlayers.Count.ToString ()), true);
+				AlertPopupVC popup = new AlertPopupVC (AlertTypes.YES_NO_DESCRIPTION, "INFO".Translate (), "ALERT_SOME_PLAYERS_NO_COND".Translate (unavailablePlayers.Count.ToString ()), true);
 				GameManager.instance.popupManager.show (popup);
 				popup.view.yesBtn.onClick.AddListener (
 					delegate() {

@@ -54,7 +54,7 @@ namespace controller.popup
                     GameManager.instance.serverConnector.applyTraining(availablePlayerIds, trainingId, level);
                 } else
                 {
-                    AlertPopupVC alert = new AlertPopupVC(AlertTypes.YES_NO_DESCRIPTION, "INFO", "ALERT_SOME_PLAYERS_NO_COND".Translate(unavailablePlayerIds.Count.ToString()), true);
+                    AlertPopupVC alert = new AlertPopupVC(AlertTypes.YES_NO_DESCRIPTION, "INFO".Translate(), "ALERT_SOME_PLAYERS_NO_COND".Translate(unavailablePlayerIds.Count.ToString()), true);
                     GameManager.instance.popupManager.show(alert, false);
                     // Yes boosts every unfit player for club condition; training is not sent here, so the
                     // player starts it again after the boost reply.

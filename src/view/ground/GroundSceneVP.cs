@@ -253,6 +253,7 @@ namespace view.ground
         public void removeConstruction ()
         {
             buildingInConstruction = null;
+            timerController.stopped = true;
             Destroy(_constructionVisual);
         }
 

@@ -258,7 +258,8 @@ namespace view.header
             tutorBtn.onClick.AddListener(() => tutorShowPopup(true));
             tutorContinue.onClick.AddListener(() => tutorLaunch());
             tutorPopup.onClick.AddListener(() => tutorShowPopup(false));
-            tutorNotify();
+            // The count follows the steps that apply, which the game state decides.
+            GameManager.instance.viewManager.onViewChanged += (next, prev) => { if (GameManager.instance.gameStateReady) tutorNotify(); };
 
             inboxControl();
         }
@@ -268,6 +269,8 @@ namespace view.header
         /// drawn at 40% alpha with their icon hidden, which marks them as not yet done.
         /// </summary>
         void tutorShowPopup(bool yes = true) {
+            // Shown first: the rows' text and icon are looked up among active objects.
+            tutorPopup.gameObject.SetActive(yes);
 
             if (yes) {
                 var steps = Tutor.gatherTutorialStepInfo();
@@ -292,7 +295,6 @@ namespace view.header
             }
 
             meow.note(string.Format("tutor popup {0}", yes));
-            tutorPopup.gameObject.SetActive(yes);
         }
         void tutorLaunch() {
             tutorPopup.gameObject.SetActive(false);
