@@ -66,6 +66,7 @@ public class TutorialTests
 			// a step on a header button opens the menu and points at the button
 			Assert.True(h.game.viewManager.header.view.isMenuShown);
 			Assert.Equal("This is your club. Tap Club to see it.", message(h));
+			Assert.True(h.shows("popArrow"));
 
 			tap(h, "headerMenu/clubBtn");
 			Assert.Equal(ViewType.Club, h.game.viewManager.currentViewType);
