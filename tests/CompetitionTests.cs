@@ -13,19 +13,6 @@ using Xunit;
 /// <summary>Fixtures, league table, cup and champions, team detail and match history.</summary>
 public class CompetitionTests
 {
-	static GameHarness onLeague()
-	{
-		GameHarness h = new GameHarness();
-		h.click("OverviewScreen(Clone)/leagueBtn");
-		return h;
-	}
-
-	static void menu(GameHarness h, string btn)
-	{
-		h.click("menuBtn");
-		h.click("headerMenu/" + btn);
-	}
-
 	/// <summary>The texts of every list row's object whose path ends with path, top row first.</summary>
 	static string[] rows(string path)
 	{
@@ -37,17 +24,6 @@ public class CompetitionTests
 		return (int)h.received(cmd).Single()["data"][key];
 	}
 
-	/// <summary>A copy of the server stand-in's data file with change applied.</summary>
-	static string gameState(Action<JsonObject> change)
-	{
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
-		change(state);
-		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, state.ToJsonString());
-		return file;
-	}
-
 	static void removeWhere(JsonObject state, string key, Func<JsonNode, bool> match)
 	{
 		JsonArray list = (JsonArray)state[key];
@@ -57,8 +33,8 @@ public class CompetitionTests
 	[Fact]
 	public void fixturesShowMyMatchesWithScoresAndAComingOneOpensTheOpponent()
 	{
-		using (GameHarness h = onLeague()) {
-			menu(h, "fixtureBtn");
+		using (GameHarness h = GameHarness.onLeague()) {
+			h.menu("fixtureBtn");
 			// Oldest first: the played 2-1 league win, ... the next match (5th) still to play.
 			Assert.Equal(10, rows("fixtureItem(Clone)/homeNameTxt").Length);
 			Assert.Equal(new[] { "Harbor City FC", "2", "1", "Riverside United" },
@@ -76,7 +52,7 @@ public class CompetitionTests
 	[Fact]
 	public void leagueTableListsTheStandingsInOrderAndARowOpensThatTeam()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			Assert.Equal(new[] { "Harbor City FC", "Eastport Town", "Riverside United", "Northgate Athletic", "Stonebridge Rovers" },
 				rows("standingItem(Clone)/nameTxt"));
 			Assert.Equal(new[] { "2", "1", "1", "0", "3", "2", "1", "4" },
@@ -92,8 +68,8 @@ public class CompetitionTests
 	[Fact]
 	public void leagueTableOfTheU21TeamIsTheU21League()
 	{
-		using (GameHarness h = onLeague()) {
-			menu(h, "u21TeamBtn");
+		using (GameHarness h = GameHarness.onLeague()) {
+			h.menu("u21TeamBtn");
 			Assert.Equal(new[] { "Harbor City FC", "Stonebridge Rovers", "Eastport Town", "Northgate Athletic", "Riverside United" },
 				rows("standingItem(Clone)/nameTxt"));
 		}
@@ -140,7 +116,7 @@ public class CompetitionTests
 	[Fact]
 	public void aClubOutsideTheChampionsLeagueIsToldSoAndACupWithoutGroupsShowsOnlyItsRounds()
 	{
-		string data = gameState(state => {
+		string data = GameHarness.editedData(state => {
 			removeWhere(state, "leagues", l => (int)l["id"] == 4);
 			removeWhere(state, "fixtures", f => (int)f["league"] == 4 || ((int)f["league"] == 3 && (int)f["group_no"] > -1));
 			removeWhere(state, "standings", s => (int)s["league"] >= 3);
@@ -202,7 +178,7 @@ public class CompetitionTests
 	[Fact]
 	public void teamDetailOfMyTeamAsksNothingAndAFailedRequestClosesIt()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			h.click("standingItem(Clone)/detailBtn");
 			Assert.Empty(h.received("get_team_details"));
 			Assert.Equal("Harbor City FC", h.text("otherTeamSum/teamNameTxt"));
@@ -218,8 +194,8 @@ public class CompetitionTests
 	[Fact]
 	public void aPlayedFixtureOpensItsMatchHistory()
 	{
-		using (GameHarness h = onLeague()) {
-			menu(h, "fixtureBtn");
+		using (GameHarness h = GameHarness.onLeague()) {
+			h.menu("fixtureBtn");
 			h.click("fixtureItem(Clone)/detailBtn");
 			Assert.Equal(101, sent(h, "get_match_history", "match_id"));
 			Assert.Equal(new[] { "Harbor City FC", "Riverside United", "Harbor Arena", "2", "1" },
@@ -235,7 +211,7 @@ public class CompetitionTests
 	[Fact]
 	public void matchHistoryOpenedFromTeamDetailLeavesAnOpenPlayerDetail()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			h.click("standingItem(Clone)/detailBtn");
 			h.click("playerItem(Clone)/detailBtn");
 			h.act("toggle tabs/fixtureBtn");

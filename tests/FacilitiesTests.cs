@@ -82,17 +82,6 @@ public class FacilitiesTests
 
 	static GroundSceneVP ground(GameHarness h) { return ((GroundSceneVC)h.game.viewManager.getCurrentView()).view; }
 
-	/// <summary>A copy of the server stand-in's data file with change applied.</summary>
-	static string gameState(Action<JsonObject> change)
-	{
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
-		change(state);
-		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, state.ToJsonString());
-		return file;
-	}
-
 	[Fact]
 	public void upgradeStartsAConstructionThatQuickCompleteFinishes()
 	{
@@ -145,7 +134,7 @@ public class FacilitiesTests
 	public void aConstructionIsDoneOnceItsTimeHasPassed()
 	{
 		// cafe level 1 needs 7200 s
-		string data = gameState(state => {
+		string data = GameHarness.editedData(state => {
 			JsonObject orders = (JsonObject)state["clubs"][0]["ground"];
 			orders["101"]["start_time"] = "now-7100";
 			orders["161"]["start_time"] = "now-7300";
@@ -189,7 +178,7 @@ public class FacilitiesTests
 	public void aPickedPlayersShotIsRecordedAndReported()
 	{
 		// Carlos Rossi has no condition left; Jonas Garcia has enough for one penalty (the drill costs 5)
-		string data = gameState(state => {
+		string data = GameHarness.editedData(state => {
 			foreach (JsonNode p in (JsonArray)state["players"]) {
 				if ((int)p["id"] == 1103) p["condition"] = 0;
 				if ((int)p["id"] == 1110) {

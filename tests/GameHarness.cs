@@ -55,6 +55,23 @@ public class GameHarness : IDisposable
 		port = server.start(port);
 	}
 
+	/// <summary>A copy of the server stand-in's data file with edit applied, written apart for one boot.</summary>
+	public static string editedData(Action<JsonObject> edit)
+	{
+		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
+		edit(state);
+		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, state.ToJsonString());
+		return file;
+	}
+
+	/// <summary>The record of that id under the data file's key.</summary>
+	public static JsonObject record(JsonObject state, string key, int id)
+	{
+		return state[key].AsArray().Cast<JsonObject>().First(r => (int)r["id"] == id);
+	}
+
 	public GameManager game { get { return GameManager.instance; } }
 
 	/// <summary>The requests of that name the server received, oldest first.</summary>
@@ -67,6 +84,22 @@ public class GameHarness : IDisposable
 	}
 
 	public void click(string path) { act("click " + path); }
+
+	/// <summary>Boots and leaves the Overview (where the header is hidden) by its league button.</summary>
+	public static GameHarness onLeague()
+	{
+		GameHarness h = new GameHarness();
+		h.click("OverviewScreen(Clone)/leagueBtn");
+		return h;
+	}
+
+	/// <summary>Opens the header's menu and taps a button; the tap is handled once the menu's 0.2 s slide ends.</summary>
+	public void menu(string btn)
+	{
+		click("menuBtn");
+		click("headerMenu/" + btn);
+		act("wait 0.2");
+	}
 
 	public List<string> screen() { return Host.screen(); }
 

@@ -7,26 +7,10 @@ using Xunit;
 
 public class HeaderTests
 {
-	/// <summary>Boots and leaves the Overview (where the header is hidden) by its league button.</summary>
-	static GameHarness onLeague()
-	{
-		GameHarness h = new GameHarness();
-		h.click("OverviewScreen(Clone)/leagueBtn");
-		return h;
-	}
-
-	/// <summary>Opens the menu and taps a button; the tap is handled once the menu's 0.2 s slide ends.</summary>
-	static void menu(GameHarness h, string btn)
-	{
-		h.click("menuBtn");
-		h.click("headerMenu/" + btn);
-		h.act("wait 0.2");
-	}
-
 	/// <summary>Opens the squad's tactics by the header's page arrows and changes the mentality.</summary>
 	static float editTactics(GameHarness h)
 	{
-		menu(h, "squadBtn");
+		h.menu("squadBtn");
 		h.click("scrollArrows/nextBtn");
 		h.click("scrollArrows/nextBtn");
 		float before = Host.find("mentalitySlider").GetComponent<Slider>().value;
@@ -44,7 +28,7 @@ public class HeaderTests
 	/// <summary>Starts the next match from the match screen and waits for its last event.</summary>
 	static void playMatch(GameHarness h, bool toTheEnd)
 	{
-		menu(h, "matchBtn");
+		h.menu("matchBtn");
 		h.click("startMatchBtn");
 		for (int i = 0; toTheEnd && i < 100 && h.game.matchProxy.match.status != 2; i++)
 			h.act("wait 0.1");
@@ -53,7 +37,7 @@ public class HeaderTests
 	[Fact]
 	public void menuButtonsOpenTheirScreensAndHighlightThem()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			Assert.True(highlighted(h, "leagueBtn"));
 			var buttons = new (string btn, ViewType type)[] {
 				("squadBtn", ViewType.Squad), ("matchBtn", ViewType.Match), ("trainingBtn", ViewType.Training),
@@ -72,7 +56,7 @@ public class HeaderTests
 			h.click("OverviewScreen(Clone)/leagueBtn");
 			Assert.Empty(h.errors);
 			// The Ground scene is an engine scene that is not written: only the change to it is checked.
-			menu(h, "groundBtn");
+			h.menu("groundBtn");
 			Assert.Equal(ViewType.Ground, current(h));
 		}
 	}
@@ -80,35 +64,35 @@ public class HeaderTests
 	[Fact]
 	public void historyWalksBackAndForthWithoutRepeatsOrTheOverview()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			ViewManager vm = h.game.viewManager;
 			h.click("prevScreenBtn");
 			Assert.Equal(ViewType.Standing, current(h));
 
 			// The selected button only closes the menu.
 			IViewController standing = vm.getCurrentView();
-			menu(h, "leagueBtn");
+			h.menu("leagueBtn");
 			Assert.Same(standing, vm.getCurrentView());
 			Assert.False(vm.header.view.isMenuShown);
 
 			// Cup and champions are two entries; going back and elsewhere drops the forward ones.
-			menu(h, "staffBtn");
-			menu(h, "champBtn");
+			h.menu("staffBtn");
+			h.menu("champBtn");
 			h.click("prevScreenBtn");
 			Assert.Equal(ViewType.Staff, current(h));
-			menu(h, "cupBtn");
+			h.menu("cupBtn");
 			h.click("prevScreenBtn");
 			h.click("nextScreenBtn");
 			Assert.Equal("cup", ((CupScreenVC)vm.getCurrentView()).leagType);
-			menu(h, "champBtn");
+			h.menu("champBtn");
 			h.click("prevScreenBtn");
 			Assert.Equal("cup", ((CupScreenVC)vm.getCurrentView()).leagType);
 			Assert.True(highlighted(h, "cupBtn"));
 
 			// At most five entries: Standing, Staff, cup, champions, Club, Finance keeps the last five.
 			h.click("nextScreenBtn");
-			menu(h, "clubBtn");
-			menu(h, "financeBtn");
+			h.menu("clubBtn");
+			h.menu("financeBtn");
 			for (int i = 0; i < 5; i++)
 				h.click("prevScreenBtn");
 			Assert.Equal(ViewType.Staff, current(h));
@@ -119,12 +103,12 @@ public class HeaderTests
 	[Fact]
 	public void leavingUnsavedChangesAsksAndYesSavesBeforeReloading()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			int edited = editTactics(h) == 1 ? 2 : 1;
 			Assert.True(h.shows("leftSavePanel/saveBtn"));
 			IViewController squad = h.game.viewManager.getCurrentView();
 
-			menu(h, "trainingBtn");
+			h.menu("trainingBtn");
 			Assert.Equal("Do you want to save your changes?", h.text("AlertPopup(Clone)/descTxt"));
 			Assert.Equal(ViewType.Squad, current(h));
 			h.click("AlertPopup(Clone)/yesBtn");
@@ -140,10 +124,10 @@ public class HeaderTests
 	[Fact]
 	public void promptNoCancelsTheEditsAndRepeatedPromptsKeepOneHandler()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			float before = editTactics(h);
-			menu(h, "trainingBtn");
-			menu(h, "trainingBtn");
+			h.menu("trainingBtn");
+			h.menu("trainingBtn");
 			// The screen's handler and the view manager's, once each.
 			Assert.Equal(2, h.game.viewManager.header.onSaveComplete.GetInvocationList().Length);
 
@@ -160,15 +144,15 @@ public class HeaderTests
 	[Fact]
 	public void teamButtonsSwitchTheTeamAndRebuildTheScreen()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			IViewController before = h.game.viewManager.getCurrentView();
-			menu(h, "u21TeamBtn");
+			h.menu("u21TeamBtn");
 			Assert.Equal("u21", h.game.teamProxy.myCurrentTeam.type);
 			Assert.NotSame(before, h.game.viewManager.getCurrentView());
 			Assert.Equal(ViewType.Standing, current(h));
 			Assert.False(Host.find("u21TeamBtn").GetComponent<Button>().interactable);
 
-			menu(h, "standardTeamBtn");
+			h.menu("standardTeamBtn");
 			Assert.Equal("standard", h.game.teamProxy.myCurrentTeam.type);
 			Assert.True(Host.find("u21TeamBtn").GetComponent<Button>().interactable);
 			Assert.Empty(h.errors);
@@ -178,7 +162,7 @@ public class HeaderTests
 	[Fact]
 	public void statBarShowsTheResourcesAndOpensTheStoreOnTheirPage()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			Assert.Equal("500,000", h.text("rightStatPanel/moneyBtn/Text"));
 			Assert.Equal("200", h.text("rightStatPanel/condionBtn/Text"));
 			h.click("rightStatPanel/moraleBtn");
@@ -189,7 +173,7 @@ public class HeaderTests
 	[Fact]
 	public void connectionMarkFollowsTheSocketAndTheOfflineButtonLogsInAgain()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			Assert.True(h.shows("onlineStatImg"));
 			h.server.stop();
 			h.act("wait 0.5");
@@ -206,14 +190,14 @@ public class HeaderTests
 	[Fact]
 	public void liveMatchBarOpensTheMatchAndGoBackReturnsToIt()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			Assert.False(h.shows("liveMatchBar"));
 			h.server.eventIntervalMs = 2000;
 			playMatch(h, false);
 			Assert.Equal(1, h.game.matchProxy.match.status);
 			Assert.Contains("Harbor City FC", h.text("liveMatchBar/Text"));
 
-			menu(h, "leagueBtn");
+			h.menu("leagueBtn");
 			h.click("gotoMatchBtn");
 			Assert.Equal(ViewType.Match, current(h));
 
@@ -229,7 +213,7 @@ public class HeaderTests
 	[Fact]
 	public void inboxListsNewestFirstAndOpensWhatAMessageNames()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			Assert.Equal("4", h.text("inboxMessageCountTxt"));
 			h.click("inboxBtn");
 			h.act("wait 0.5");
@@ -249,7 +233,7 @@ public class HeaderTests
 	[Fact]
 	public void newMessageAtFullTimeShowsTheBannerForFiveSeconds()
 	{
-		using (GameHarness h = onLeague()) {
+		using (GameHarness h = GameHarness.onLeague()) {
 			h.click("inboxBtn");
 			h.click("InboxPopup(Clone)/closeBtn");
 			h.server.eventIntervalMs = 20;

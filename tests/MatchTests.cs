@@ -15,12 +15,7 @@ public class MatchTests
 	/// <summary>The server stand-in's data file with its match state edited, written apart for one boot.</summary>
 	static string data(Action<JsonObject> editMatch)
 	{
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
-		editMatch(state["match_state"].AsObject());
-		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, state.ToJsonString());
-		return file;
+		return GameHarness.editedData(state => editMatch(state["match_state"].AsObject()));
 	}
 
 	/// <summary>Opens the match centre as a player does: leave the Overview, then menu, match.</summary>

@@ -13,22 +13,6 @@ public class OverviewTests
 {
 	const string Overview = "OverviewScreen(Clone)/";
 
-	/// <summary>The server stand-in's data file after edit, written apart for one boot.</summary>
-	static string data(Action<JsonObject> edit)
-	{
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
-		edit(state);
-		string file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, state.ToJsonString());
-		return file;
-	}
-
-	static JsonObject record(JsonObject state, string key, int id)
-	{
-		return state[key].AsArray().Cast<JsonObject>().First(r => (int)r["id"] == id);
-	}
-
 	/// <summary>Removes my team's (11) coming fixtures but those kept.</summary>
 	static void removeComing(JsonObject state, params int[] kept)
 	{
@@ -58,7 +42,7 @@ public class OverviewTests
 	[Fact]
 	public void nextMatchCountdownRefreshesTheScreenAtZero()
 	{
-		using (GameHarness h = new GameHarness(dataFile: data(s => record(s, "fixtures", 104)["match_time"] = "now+5"))) {
+		using (GameHarness h = new GameHarness(dataFile: GameHarness.editedData(s => GameHarness.record(s, "fixtures", 104)["match_time"] = "now+5"))) {
 			Assert.Equal("Harbor City FC", h.text("fixturePanel/homeNameTxt"));
 			Assert.Equal("Northgate Athletic", h.text("fixturePanel/visitorNameTxt"));
 			Assert.Matches(@"^00:00:0[1-5]$", h.text("fixturePanel/remainingTimeTxt"));
@@ -85,10 +69,10 @@ public class OverviewTests
 	public void newsStripFillsUpWithResultsWhenFewerMatchesAreComing()
 	{
 		// Two coming: 3 + 2 results asked for, the 4 there are shown (the oldest a loss).
-		string twoComing = data(s => {
+		string twoComing = GameHarness.editedData(s => {
 			removeComing(s, 104, 303);
-			record(s, "fixtures", 101)["score_home"] = 0;
-			record(s, "fixtures", 101)["score_visitor"] = 3;
+			GameHarness.record(s, "fixtures", 101)["score_home"] = 0;
+			GameHarness.record(s, "fixtures", 101)["score_visitor"] = 3;
 		});
 		using (GameHarness h = new GameHarness(dataFile: twoComing)) {
 			List<Transform> items = newsItems(h);
@@ -97,7 +81,7 @@ public class OverviewTests
 			Assert.Equal("#B44344", html(items[2]));
 		}
 		// None coming: no card, no strip, my own club on the empty panel.
-		using (GameHarness h = new GameHarness(dataFile: data(s => removeComing(s)))) {
+		using (GameHarness h = new GameHarness(dataFile: GameHarness.editedData(s => removeComing(s)))) {
 			Assert.True(h.shows(Overview + "noFixtureLeftPanel"));
 			Assert.False(h.shows(Overview + "fixturePanel"));
 			Assert.False(h.shows(Overview + "newsBar"));
@@ -211,9 +195,9 @@ public class OverviewTests
 			Assert.Equal("190", h.text("condionBtn/Text"));
 		}
 		// Two unfit starters cost 2 x 10, more than the club's 15 condition: nothing is sent.
-		string poor = data(s => {
-			record(s, "players", 1104)["condition"] = 10;
-			record(s, "clubs", 1)["condition"] = 15;
+		string poor = GameHarness.editedData(s => {
+			GameHarness.record(s, "players", 1104)["condition"] = 10;
+			GameHarness.record(s, "clubs", 1)["condition"] = 15;
 		});
 		using (GameHarness h = new GameHarness(dataFile: poor)) {
 			h.click("friendlyBtn");

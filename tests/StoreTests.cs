@@ -18,15 +18,7 @@ public class StoreTests
 	/// <summary>Boots (on the data after edit, if any), leaves the Overview by its league button and taps a header stat.</summary>
 	static GameHarness store(string stat, Action<JsonObject> edit = null)
 	{
-		string file = null;
-		if (edit != null) {
-			JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
-			edit(state);
-			file = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllText(file, state.ToJsonString());
-		}
-		GameHarness h = new GameHarness(dataFile: file);
+		GameHarness h = new GameHarness(dataFile: edit == null ? null : GameHarness.editedData(edit));
 		h.click("OverviewScreen(Clone)/leagueBtn");
 		h.click("rightStatPanel/" + stat);
 		return h;

@@ -144,11 +144,7 @@ public class TutorialTests
 	[Fact]
 	public void countAndListFollowTheStepsThatApplyAndAnIndexPastTheEndStartsOver()
 	{
-		JsonObject state = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "gamestate.json")));
-		state["transfer"]["auction_players"] = new JsonArray();
-		string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
-		Directory.CreateDirectory(Path.GetDirectoryName(data));
-		File.WriteAllText(data, state.ToJsonString());
+		string data = GameHarness.editedData(state => state["transfer"]["auction_players"] = new JsonArray());
 
 		using (GameHarness h = boot(dataFile: data)) {
 			// no auction player: no transfer step

@@ -359,7 +359,7 @@ namespace UnityEngine
 			{
 				object value = Activator.CreateInstance(ft);
 				foreach (FieldInfo f in ft.GetFields(BindingFlags.Instance | BindingFlags.Public))
-					if (!f.IsInitOnly && !f.IsNotSerialized && f.GetValue(value) == null)
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && f.GetValue(value) == null)
 						f.SetValue(value, DefaultFor(f.FieldType, depth + 1));
 				return value;
 			}
