@@ -204,6 +204,9 @@ public class CompetitionTests
 			// Highlights: each goal on its scorer's side.
 			Assert.Equal(2, rows("eventItem(Clone)/homePlayerTxt").Count(t => t.StartsWith("Goal : ")));
 			Assert.Equal(1, rows("eventItem(Clone)/visitorPlayerTxt").Count(t => t.StartsWith("Goal : ")));
+			// The tabs turn the pages.
+			h.click("MatchHistoryPopup(Clone)/menuGroup/statisticsBtn");
+			Assert.Equal(2, UnityEngine.Object.FindObjectOfType<view.popup.matchhistory.MatchHistoryPopupVP>().pageView.currPageNumber);
 			Assert.Empty(h.errors);
 		}
 	}

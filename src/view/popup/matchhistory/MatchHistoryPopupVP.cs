@@ -28,6 +28,11 @@ namespace view.popup.matchhistory
 
         public PopupBack popupBack;
 
+        void Awake(){
+            menuGroup.onSelect += onTogglePage;
+            pageView.onPageChanged += onChangePage;
+        }
+
         void OnDestroy(){
         }
 
