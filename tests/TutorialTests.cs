@@ -116,6 +116,7 @@ public class TutorialTests
 			Assert.Equal("Tap Finance to see your club's money.", message(h));
 			tap(h, "headerMenu/financeBtn");
 			for (int i = 0; i < 4; i++) next(h);
+			h.act("wait 0.3");
 
 			Assert.False(running(h));
 			JsonNode sent = h.received("sync").Single()["data"];
