@@ -89,10 +89,10 @@ public class ServerConnector
 		JSONClass data = new JSONClass ();
 		JSONArray formationArr = new JSONArray ();
 		foreach (Formation formation in formations) {
-			formationArr.Add (serialize (formation));
+			formationArr.Add (SimpleJSONSerializer.serialize (formation));
 		}
 		data ["formation"] = formationArr;
-		data ["strategy"] = serialize (strategy);
+		data ["strategy"] = SimpleJSONSerializer.serialize (strategy);
 		data ["is_live"].AsBool = isLive;
 		data ["takers_penalty"] = ints (penaltyTakers);
 		data ["takers_freekick"] = ints (freekickTakers);
@@ -154,7 +154,7 @@ public class ServerConnector
 
 	public void saveClubKitReq(ClubKit kit) {
 		JSONClass data = new JSONClass ();
-		data ["kit"] = serialize (kit);
+		data ["kit"] = SimpleJSONSerializer.serialize (kit);
 		send (ServerRequests.SAVE_CLUB_KIT, data);
 	}
 
@@ -411,18 +411,5 @@ public class ServerConnector
 			array.Add (new JSONData (value));
 		}
 		return array;
-	}
-
-	/// <summary>
-	/// SimpleJSONSerializer writes bools as 1/0; the protocol wants real JSON bools.
-	/// </summary>
-	private static JSONClass serialize(object record) {
-		JSONClass json = SimpleJSONSerializer.serialize (record);
-		foreach (System.Reflection.FieldInfo field in record.GetType ().GetFields ()) {
-			if (field.FieldType == typeof(bool)) {
-				json [field.Name].AsBool = (bool)field.GetValue (record);
-			}
-		}
-		return json;
 	}
 }

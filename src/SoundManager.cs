@@ -1,14 +1,11 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// Music and sound-effect switches. The game ships no audio, so playing a sound effect records its
-/// name in playedSFX (when effects are not muted) instead of playing it.
+/// Music and sound-effect switches. The game ships no audio, so there is nothing to play; the
+/// switches keep their state.
 /// </summary>
 public static class SoundManager
 {
 	public static bool isMusicMuted { get; private set; }
 	public static bool isSFXMuted { get; private set; }
-	public static readonly List<string> playedSFX = new List<string>();
 
 	public static void MuteMusic(bool mute)
 	{
@@ -22,9 +19,5 @@ public static class SoundManager
 
 	public static void PlaySFX(string name)
 	{
-		if (isSFXMuted) {
-			return;
-		}
-		playedSFX.Add(name);
 	}
 }

@@ -17,15 +17,15 @@ public class GameHarness : IDisposable
 {
 	public GameServer.Server server;
 	public List<string> errors = new List<string>();
-	public int port;
+	private int _port;
 	/// <summary>The server stand-in's data file (null: its own gamestate.json).</summary>
-	public string dataFile;
+	private string _dataFile;
 
 	/// <summary>Boots to the first screen; without a server the configured address has nobody listening.
 	/// dataPath: the player's data folder (PlayerPrefs) of an earlier boot, to boot the same player again.</summary>
 	public GameHarness(bool withServer = true, string dataFile = null, string dataPath = null)
 	{
-		this.dataFile = dataFile;
+		_dataFile = dataFile;
 		EngineHost.Reset();
 		// A fresh player: listeners left by an earlier boot in this process are dropped.
 		((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -36,10 +36,10 @@ public class GameHarness : IDisposable
 		} else {
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
-			port = ((IPEndPoint)free.LocalEndpoint).Port;
+			_port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
 		}
-		Environment.SetEnvironmentVariable(Config.ServerUrlEnvVar, "ws://127.0.0.1:" + port + "/");
+		Environment.SetEnvironmentVariable(Config.ServerUrlEnvVar, "ws://127.0.0.1:" + _port + "/");
 		Host.startGame();
 		// a loaded machine may take longer than one settle from the login to the first screen
 		System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
@@ -50,9 +50,9 @@ public class GameHarness : IDisposable
 	/// <summary>Starts the server stand-in, on the configured port once one is set.</summary>
 	public void startServer()
 	{
-		server = new GameServer.Server(dataFile);
+		server = new GameServer.Server(_dataFile);
 		server.eventIntervalMs = 100;
-		port = server.start(port);
+		_port = server.start(_port);
 	}
 
 	/// <summary>A copy of the server stand-in's data file with edit applied, written apart for one boot.</summary>

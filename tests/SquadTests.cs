@@ -71,8 +71,8 @@ public class SquadTests
 			Assert.Equal("On", h.text("tacticPage/offsideValueTxt"));
 			h.click("saveBtn");
 			Assert.Equal(3, (int)saved(h)["strategy"]["attack"]);
-			Assert.True((bool)saved(h)["strategy"]["offside"]);
-			Assert.False((bool)saved(h)["strategy"]["counter"]);
+			Assert.Equal(1, (int)saved(h)["strategy"]["offside"]);
+			Assert.Equal(0, (int)saved(h)["strategy"]["counter"]);
 		}
 	}
 

@@ -22,7 +22,6 @@ namespace Facebook.Unity
 
 	public interface IAppRequestResult : IResult
 	{
-		string RequestID { get; }
 	}
 
 	public class AccessToken
@@ -49,7 +48,6 @@ namespace Facebook.Unity
 		public string Error { get; set; }
 		public bool Cancelled { get; set; }
 		public AccessToken AccessToken { get; set; }
-		public string RequestID { get; set; }
 	}
 
 	public static class FB

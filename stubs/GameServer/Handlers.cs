@@ -331,12 +331,7 @@ namespace GameServer
 			startMatch(fixture);
 			JsonObject reply = new JsonObject { ["match_state"] = outgoing(matchState) };
 			put(reply, "fixtures", fixture);
-			foreach (string side in new[] { "home", "visitor" })
-			{
-				put(reply, "teams", find("teams", I(fixture, side)));
-				put(reply, "clubs", clubOfTeam(I(fixture, side)));
-				put(reply, "players", playersOf(I(fixture, side)));
-			}
+			putSides(reply, fixture);
 			return reply;
 		}
 
@@ -516,13 +511,19 @@ namespace GameServer
 			if (fixture["match_history"] == null) throw new RequestFailed("the match has not been played");
 			JsonObject reply = new JsonObject();
 			put(reply, "fixtures", fixture);
+			putSides(reply, fixture);
+			return reply;
+		}
+
+		/// <summary>Both sides of the fixture: their teams, clubs and players.</summary>
+		private void putSides(JsonObject reply, JsonObject fixture)
+		{
 			foreach (string side in new[] { "home", "visitor" })
 			{
 				put(reply, "teams", find("teams", I(fixture, side)));
 				put(reply, "clubs", clubOfTeam(I(fixture, side)));
 				put(reply, "players", playersOf(I(fixture, side)));
 			}
-			return reply;
 		}
 
 		private JsonObject getFacebookFriends(JsonObject d)

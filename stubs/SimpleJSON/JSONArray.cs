@@ -23,7 +23,7 @@ namespace SimpleJSON
 			}
 		}
 
-		public override int Count
+		public int Count
 		{
 			get { return _items.Count; }
 		}

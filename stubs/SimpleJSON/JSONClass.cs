@@ -27,11 +27,6 @@ namespace SimpleJSON
 			set { Add(key, value); }
 		}
 
-		public override int Count
-		{
-			get { return _keys.Count; }
-		}
-
 		/// <summary>The keys in insertion order (a copy, so the object may change while it is walked).</summary>
 		public IEnumerable<string> Keys
 		{

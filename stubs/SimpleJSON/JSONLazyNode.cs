@@ -49,11 +49,6 @@ namespace SimpleJSON
 			}
 		}
 
-		public override int Count
-		{
-			get { return _made is null ? 0 : _made.Count; }
-		}
-
 		public override JSONArray AsArray
 		{
 			get { return _made is null ? null : _made.AsArray; }

@@ -1,5 +1,5 @@
 // Stand-in for the SimpleJSON library (the old API with JSONClass / JSONData): JSONNode, the base of every
-// node. Written from the game's callers: indexers, Value, Count, Add, the As* readers and writers, AsArray /
+// node. Written from the game's callers: indexers, Value, Add, the As* readers and writers, AsArray /
 // AsObject, the string conversions, the null comparison and Parse. Reading a missing key or index gives a
 // "lazy" node that compares equal to null and, when assigned to, creates what it names in its parent.
 using System;
@@ -33,11 +33,6 @@ namespace SimpleJSON
 		{
 			get { return string.Empty; }
 			set { throw new InvalidOperationException("SimpleJSON: cannot set a value on a " + GetType().Name); }
-		}
-
-		public virtual int Count
-		{
-			get { return 0; }
 		}
 
 		public virtual JSONArray AsArray

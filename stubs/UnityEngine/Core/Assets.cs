@@ -1,5 +1,5 @@
 // Stand-in for Unity's asset types UnityEngine.Texture, Texture2D, Sprite and TextAsset: no pixels are kept; a texture knows
-// its size (read from a PNG/JPEG header), a sprite its name, texture and rect, a text asset its text and bytes.
+// its size (read from a PNG/JPEG header), a sprite its name, a text asset its text.
 using System;
 using System.Text;
 
@@ -65,28 +65,14 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		internal Texture2D _texture;
-		internal Rect _rect;
-
 		internal Sprite() { }
 
-		public Texture2D texture => _texture;
-		public Rect rect => _rect;
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return new Sprite { _texture = texture, _rect = rect, };
-		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
 	}
 
 	public class TextAsset : Object
 	{
 		readonly byte[] _bytes;
-
-		public TextAsset(string text)
-		{
-			_bytes = Encoding.UTF8.GetBytes(text ?? "");
-		}
 
 		internal TextAsset(byte[] bytes)
 		{
@@ -101,7 +87,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(_bytes, skip, _bytes.Length - skip);
 			}
 		}
-		public byte[] bytes => _bytes;
 		public override string ToString() => text;
 	}
 }

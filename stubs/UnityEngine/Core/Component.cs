@@ -16,15 +16,12 @@ namespace UnityEngine
 
 		public GameObject gameObject => _go;
 		public Transform transform => _go?._transform;
-		public string tag { get => _go.tag; set => _go.tag = value; }
 
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component GetComponent(Type type) => _go.GetComponent(type);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => _go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
 	}
 
 	public class Behaviour : Component

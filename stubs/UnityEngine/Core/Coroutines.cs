@@ -38,7 +38,6 @@ namespace UnityEngine
 		internal bool _isDone;
 
 		public bool isDone => _isDone;
-		public float progress => _isDone ? 1f : 0f;
 	}
 
 	internal static class Scheduler
@@ -143,12 +142,6 @@ namespace UnityEngine
 		internal static void Stop(MonoBehaviour mb, Coroutine co)
 		{
 			if (co != null && co._owner == mb) Finish(co);
-		}
-
-		internal static void Stop(MonoBehaviour mb, IEnumerator routine)
-		{
-			foreach (Coroutine co in mb._coroutines.ToArray())
-				if (co._routine == routine) Finish(co);
 		}
 
 		internal static void StopAll(MonoBehaviour mb)

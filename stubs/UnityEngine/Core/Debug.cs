@@ -7,7 +7,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
@@ -16,7 +15,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Write(LogType.Log, Str(message), "");
-		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), "");
 		public static void LogWarning(object message) => Write(LogType.Warning, Str(message), "");
 		public static void LogError(object message) => Write(LogType.Error, Str(message), new System.Diagnostics.StackTrace(1, true).ToString());
 		public static void LogException(Exception exception)

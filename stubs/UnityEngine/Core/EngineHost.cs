@@ -128,7 +128,6 @@ namespace UnityEngine
 		}
 
 		internal static void RemoveRoot(GameObject go) => _roots.Remove(go);
-		internal static int RootIndex(GameObject go) => _roots.IndexOf(go);
 		internal static void MoveRoot(GameObject go, int index)
 		{
 			if (!_roots.Remove(go)) return;

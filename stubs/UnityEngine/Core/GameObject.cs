@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal string _sceneName;       // meaningful on root objects
 		string _tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool template)

@@ -24,24 +24,17 @@ namespace UnityEngine
 
 	public enum DeviceType
 	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
 		Desktop = 3
 	}
 
 	public enum NPOTSupport
 	{
-		None = 0,
-		Restricted = 1,
-		Full = 2
+		None = 0
 	}
 
 	// a player without a graphics device: the values Unity reports when it runs with no graphics
 	public static class SystemInfo
 	{
-		public const string unsupportedIdentifier = "n/a";
-
 		public static string deviceModel => "PC";
 		public static string deviceName => Environment.MachineName;
 		public static DeviceType deviceType => DeviceType.Desktop;
@@ -76,14 +69,13 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
+		public int fingerId { get; }
 	}
 
 	// no touch screen; the mouse only has the left button that the host holds down (EngineHost.pointerHeld), at (0, 0)
 	public static class Input
 	{
-		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool multiTouchEnabled => true;
 		public static int touchCount => 0;
 		public static Vector3 mousePosition => Vector3.zero;
 		public static bool GetMouseButton(int button) => button == 0 && EngineHost.pointerHeld;
@@ -130,7 +122,6 @@ namespace UnityEngine
 	public static class ColorUtility
 	{
 		public static string ToHtmlStringRGB(Color color) => Hex(color.r) + Hex(color.g) + Hex(color.b);
-		public static string ToHtmlStringRGBA(Color color) => Hex(color.r) + Hex(color.g) + Hex(color.b) + Hex(color.a);
 
 		static string Hex(float v) => ((int)Math.Round(Mathf.Clamp01(v) * 255f)).ToString("X2");
 
@@ -159,14 +150,6 @@ namespace UnityEngine.Rendering
 {
 	public enum GraphicsDeviceType
 	{
-		OpenGL2 = 0,
-		Direct3D9 = 1,
-		Direct3D11 = 2,
-		Null = 4,
-		OpenGLES2 = 8,
-		OpenGLES3 = 11,
-		Metal = 16,
-		OpenGLCore = 17,
-		Vulkan = 21
+		Null = 4
 	}
 }

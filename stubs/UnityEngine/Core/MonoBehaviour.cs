@@ -16,12 +16,8 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine);
 		public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
-		public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, routine);
 		public void StopAllCoroutines() => Scheduler.StopAll(this);
 
 		public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time);
-		public void CancelInvoke() => Scheduler.CancelInvoke(this);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

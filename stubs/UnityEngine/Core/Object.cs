@@ -49,7 +49,6 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target) => SceneManagement.SceneManager.MarkDontDestroy(target);
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original);
-		public static Object Instantiate(Object original) => Cloner.Instantiate(original);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type)

@@ -47,32 +47,7 @@ namespace UnityEngine
 		}
 		public static void SetInt(string key, int value) => Set(key, "int", value.ToString(CultureInfo.InvariantCulture));
 
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue)
-		{
-			return Prefs.TryGetValue(key, out var v) && v.type == "float" ? float.Parse(v.value, CultureInfo.InvariantCulture) : defaultValue;
-		}
-		public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
-
-		public static string GetString(string key) => GetString(key, "");
-		public static string GetString(string key, string defaultValue)
-		{
-			return Prefs.TryGetValue(key, out var v) && v.type == "string" ? v.value : defaultValue;
-		}
-		public static void SetString(string key, string value) => Set(key, "string", value ?? "");
-
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-
-		public static void DeleteKey(string key)
-		{
-			if (Prefs.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
-		}
 
 		public static void Save()
 		{

@@ -283,7 +283,7 @@ namespace UnityEngine
 				bool isComponent = typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract;
 				if (ft == typeof(Sprite))
 				{
-					f.SetValue(c, new Sprite { _name = f.Name, _texture = new Texture2D(1, 1) { _name = f.Name }, _rect = new Rect(0f, 0f, 1f, 1f) });
+					f.SetValue(c, new Sprite { _name = f.Name });
 					continue;
 				}
 				if (!isGameObject && !isComponent) continue;

@@ -72,7 +72,7 @@ namespace UnityEngine
 				default:
 					Texture2D tex = new Texture2D(0, 0) { _name = name };
 					tex.LoadImage(File.ReadAllBytes(file));
-					asset = kind == "texture" ? (Object)tex : new Sprite { _name = name, _texture = tex, _rect = new Rect(0f, 0f, tex.width, tex.height) };
+					asset = kind == "texture" ? (Object)tex : new Sprite { _name = name };
 					break;
 			}
 			if (asset != null) _cache[key] = asset;

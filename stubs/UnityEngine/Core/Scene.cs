@@ -1,8 +1,6 @@
 // Stand-in for Unity's UnityEngine.SceneManagement (Scene, SceneManager): one active scene at a time; loading a scene (at the
 // end of the current frame, or at once outside a frame) destroys every root object that is not DontDestroyOnLoad and gives the
 // new scene a "Main Camera". Scene content is not written.
-using System.Collections.Generic;
-
 namespace UnityEngine.SceneManagement
 {
 	public struct Scene
@@ -12,15 +10,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(string name) { _name = name; }
 
 		public string name => _name;
-		public bool isLoaded => _name != null;
-
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject g in EngineHost.RootObjects())
-				if (g._sceneName == _name) list.Add(g);
-			return list.ToArray();
-		}
 	}
 
 	public static class SceneManager

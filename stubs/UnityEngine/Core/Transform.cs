@@ -24,12 +24,7 @@ namespace UnityEngine
 		internal Transform() { }
 
 		//TREE
-		public Transform parent
-		{
-			get => _parent;
-			set => SetParent(value, true);
-		}
-		public Transform root => _go.root._transform;
+		public Transform parent => _parent;
 		public int childCount => _children.Count;
 		public Transform GetChild(int index)
 		{
@@ -64,13 +59,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		List<Transform> Siblings => _parent != null ? _parent._children : null;
-
-		public int GetSiblingIndex()
-		{
-			if (_parent != null) return _parent._children.IndexOf(this);
-			return EngineHost.RootIndex(_go);
-		}
 		public void SetSiblingIndex(int index)
 		{
 			if (_parent == null) { EngineHost.MoveRoot(_go, index); return; }
@@ -79,7 +67,6 @@ namespace UnityEngine
 			s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
 		}
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
 		public IEnumerator GetEnumerator() => new List<Transform>(_children).GetEnumerator();
 
@@ -87,7 +74,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
 		public Quaternion localRotation { get => _localRotation; set => _localRotation = value.Normalized(); }
 		public Vector3 localScale { get => _localScale; set => _localScale = value; }
-		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
 		//WORLD
 		public Vector3 position
@@ -103,9 +89,8 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -130,9 +115,7 @@ namespace UnityEngine
 			else position += TransformDirection(translation);
 		}
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-		public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
 
-		public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulers);
@@ -147,7 +130,6 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -175,7 +157,6 @@ namespace UnityEngine
 		public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
 		public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-		public Vector2 pivot { get => _pivot; set => _pivot = value; }
 
 		public Vector2 offsetMin
 		{

@@ -31,13 +31,7 @@ namespace UnityEngine.EventSystems
 
 		public List<Entry> triggers
 		{
-			get
-			{
-				if (_triggers == null)
-					_triggers = new List<Entry>();
-				return _triggers;
-			}
-			set { _triggers = value; }
+			get { return _triggers; }
 		}
 
 		private void execute(EventTriggerType id, BaseEventData eventData)

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class AnimationClip : Object
 	{
-		public float length { get; private set; }
+		public float length { get; }
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -78,18 +78,13 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		private RuntimeAnimatorController _runtimeAnimatorController;
 		private readonly Dictionary<int, string> _stateNames = new Dictionary<int, string>();
 		private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 		private readonly Dictionary<AvatarIKGoal, Vector3> _ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
 		private readonly Dictionary<AvatarIKGoal, float> _ikWeights = new Dictionary<AvatarIKGoal, float>();
 		private float _speed = 1f;
 
-		public RuntimeAnimatorController runtimeAnimatorController
-		{
-			get { return _runtimeAnimatorController; }
-			set { _runtimeAnimatorController = value; }
-		}
+		public RuntimeAnimatorController runtimeAnimatorController { get; }
 
 		public float speed
 		{
@@ -138,9 +133,9 @@ namespace UnityEngine
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{
 			string state;
-			if (_runtimeAnimatorController == null || !_stateNames.TryGetValue(layerIndex, out state))
+			if (runtimeAnimatorController == null || !_stateNames.TryGetValue(layerIndex, out state))
 				return new AnimatorClipInfo[0];
-			foreach (AnimationClip clip in _runtimeAnimatorController.animationClips)
+			foreach (AnimationClip clip in runtimeAnimatorController.animationClips)
 			{
 				if (clip != null && clip.name == state)
 					return new[] { new AnimatorClipInfo(clip) };

@@ -13,30 +13,15 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		private Vector3 _origin;
-		private Vector3 _direction;
-
 		public Ray(Vector3 origin, Vector3 direction)
 		{
-			_origin = origin;
-			_direction = direction.normalized;
-		}
-
-		public Vector3 origin
-		{
-			get { return _origin; }
-		}
-
-		public Vector3 direction
-		{
-			get { return _direction; }
 		}
 	}
 
 	public struct RaycastHit
 	{
-		public Collider collider { get; private set; }
-		public Vector3 point { get; private set; }
+		public Collider collider { get; }
+		public Vector3 point { get; }
 	}
 
 	public class Collider : Component
@@ -49,17 +34,7 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		private readonly GameObject _gameObject;
-
-		internal Collision(GameObject gameObject)
-		{
-			_gameObject = gameObject;
-		}
-
-		public GameObject gameObject
-		{
-			get { return _gameObject; }
-		}
+		public GameObject gameObject { get; }
 	}
 
 	public class Rigidbody : Component
@@ -111,12 +86,9 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		private static Vector3 _gravity = new Vector3(0f, -9.81f, 0f);
-
 		public static Vector3 gravity
 		{
-			get { return _gravity; }
-			set { _gravity = value; }
+			get { return new Vector3(0f, -9.81f, 0f); }
 		}
 
 		// No pair of colliders ever collides here, so there is nothing to switch off.

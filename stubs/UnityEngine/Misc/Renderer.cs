@@ -37,7 +37,6 @@ namespace UnityEngine
 					_material = new Material { name = gameObject.name + " (Instance)" };
 				return _material;
 			}
-			set { _material = value; }
 		}
 
 		public Bounds bounds

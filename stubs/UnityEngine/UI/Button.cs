@@ -17,7 +17,6 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick
 		{
 			get { return _onClick; }
-			set { _onClick = value; }
 		}
 
 		public virtual void OnPointerClick(PointerEventData eventData)

@@ -17,7 +17,6 @@ namespace UnityEngine.UI
 		public DropdownEvent onValueChanged
 		{
 			get { return _onValueChanged; }
-			set { _onValueChanged = value; }
 		}
 
 		public int value

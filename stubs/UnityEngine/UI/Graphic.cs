@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Graphic and MaskableGraphic: the base of the drawn UI elements. Nothing
-// is drawn; the colour and the raycast flag are kept.
+// is drawn; the colour is kept.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,18 +7,11 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		private Color _color = Color.white;
-		private bool _raycastTarget = true;
 
 		public virtual Color color
 		{
 			get { return _color; }
 			set { _color = value; }
-		}
-
-		public virtual bool raycastTarget
-		{
-			get { return _raycastTarget; }
-			set { _raycastTarget = value; }
 		}
 
 		public RectTransform rectTransform

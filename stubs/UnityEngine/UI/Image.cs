@@ -1,10 +1,10 @@
-// Stand-in for Unity's UnityEngine.UI.Image: holds its sprite and fill amount (clamped to 0..1).
+// Stand-in for Unity's UnityEngine.UI.Image: holds its sprite; the fill amount is taken and dropped (nothing
+// is drawn).
 namespace UnityEngine.UI
 {
 	public class Image : MaskableGraphic
 	{
 		private Sprite _sprite;
-		private float _fillAmount = 1f;
 
 		public Sprite sprite
 		{
@@ -14,8 +14,7 @@ namespace UnityEngine.UI
 
 		public float fillAmount
 		{
-			get { return _fillAmount; }
-			set { _fillAmount = Mathf.Clamp01(value); }
+			set { }
 		}
 	}
 }

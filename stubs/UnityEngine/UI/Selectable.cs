@@ -24,7 +24,6 @@ namespace UnityEngine.UI
 		public Image image
 		{
 			get { return _targetGraphic as Image; }
-			set { _targetGraphic = value; }
 		}
 
 		protected override void Awake()

@@ -21,7 +21,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged
 		{
 			get { return _onValueChanged; }
-			set { _onValueChanged = value; }
 		}
 
 		public float minValue

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.UI.Toggle: an on/off switch. Setting isOn to a new value fires onValueChanged;
-// a click flips it; inside a ToggleGroup that does not allow switching off, turning one on turns the others off
-// and the last one on cannot be turned off.
+// a click flips it; inside a ToggleGroup (switching off is never allowed here), turning one on turns the others
+// off and the last one on cannot be turned off.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -13,8 +13,6 @@ namespace UnityEngine.UI
 		public class ToggleEvent : UnityEvent<bool>
 		{
 		}
-
-		public Graphic graphic;
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -68,7 +66,7 @@ namespace UnityEngine.UI
 			_isOn = value;
 			if (_group != null && _group.isActiveAndEnabled && IsActive())
 			{
-				if (_isOn || (!_group.anyTogglesOn() && !_group.allowSwitchOff))
+				if (_isOn || !_group.anyTogglesOn())
 				{
 					_isOn = true;
 					_group.notifyToggleOn(this);

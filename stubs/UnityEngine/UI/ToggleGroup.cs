@@ -8,14 +8,7 @@ namespace UnityEngine.UI
 {
 	public class ToggleGroup : UIBehaviour
 	{
-		private bool _allowSwitchOff;
 		private List<Toggle> _toggles = new List<Toggle>();
-
-		public bool allowSwitchOff
-		{
-			get { return _allowSwitchOff; }
-			set { _allowSwitchOff = value; }
-		}
 
 		// A copied group may carry references to toggles that do not name it; only its own members count.
 		private IEnumerable<Toggle> members()
