@@ -29,11 +29,14 @@ public static class Host
 	public static void run(string[] w)
 	{
 		PointerEventData pointer = new PointerEventData(null);
+		// the frames the player ran while this line was typed
+		step();
 		switch (w[0]) {
 			case "screen": break;
 			case "wait": stepFor(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 			case "click": case "toggle":
 				GameObject target = find(w[1]);
+				press(target);
 				// a tap: press, release, click, as the event system sends them
 				foreach (IPointerDownHandler h in handlers<IPointerDownHandler>(target)) h.OnPointerDown(pointer);
 				foreach (IPointerUpHandler h in handlers<IPointerUpHandler>(target)) h.OnPointerUp(pointer);
@@ -49,6 +52,8 @@ public static class Host
 				break;
 			case "drag":
 				GameObject from = find(w[1]), to = find(w[2]);
+				reachable(to);
+				press(from);
 				pointer.pointerDrag = from;
 				pointer.pointerPress = from;
 				foreach (IPointerDownHandler h in handlers<IPointerDownHandler>(from)) h.OnPointerDown(pointer);
@@ -58,6 +63,16 @@ public static class Host
 				foreach (IDropHandler h in handlers<IDropHandler>(to)) h.OnDrop(pointer);
 				EngineHost.pointerHeld = false;
 				foreach (IPointerUpHandler h in handlers<IPointerUpHandler>(from)) h.OnPointerUp(pointer);
+				break;
+			case "swipe":
+				// a finger across the screen's width: "left" brings in what lies to the right
+				GameObject swiped = find(w[1]);
+				press(swiped);
+				pointer.position = Vector2.zero;
+				foreach (IBeginDragHandler h in handlers<IBeginDragHandler>(swiped)) h.OnBeginDrag(pointer);
+				pointer.position = new Vector2(w[2] == "left" ? -Screen.width : Screen.width, 0);
+				foreach (IDragHandler h in handlers<IDragHandler>(swiped)) h.OnDrag(pointer);
+				foreach (IEndDragHandler h in handlers<IEndDragHandler>(swiped)) h.OnEndDrag(pointer);
 				break;
 			default: Console.WriteLine("! unknown command " + w[0]); break;
 		}
@@ -92,8 +107,35 @@ public static class Host
 	{
 		Thread.Sleep(15);
 		double now = clock.Elapsed.TotalSeconds;
+		// the player goes on running frames while nobody taps: a long wait is stepped as frames of 1/30 s
+		for (; now - lastFrame > 1.0 / 30; lastFrame += 1.0 / 30) EngineHost.Step(1f / 30);
 		EngineHost.Step((float)(now - lastFrame));
 		lastFrame = now;
+	}
+
+	// The mouse press of a tap, in a frame of its own before the tap's events, as the Unity player has it.
+	static void press(GameObject go)
+	{
+		reachable(go);
+		EngineHost.pointerPress = go;
+		step();
+	}
+
+	// A tap reaches only what a finger could: nothing drawn before an open popup's blocker (it covers the screen,
+	// and other canvases lie behind the main one), nothing under a CanvasGroup that blocks no raycasts or is not interactable.
+	static void reachable(GameObject go)
+	{
+		List<GameObject> drawn = activeObjects().Select(o => o.go).ToList();
+		foreach (GameObject blocker in drawn.Where(o => o.name == "Blocker(Clone)")) {
+			Transform canvas = blocker.transform;
+			while (canvas.parent != null) canvas = canvas.parent;
+			if (!go.transform.IsChildOf(canvas) || drawn.IndexOf(blocker) > drawn.IndexOf(go))
+				throw new Exception(go.name + " lies behind an open popup");
+		}
+		for (Transform t = go.transform; t != null; t = t.parent) {
+			CanvasGroup group = t.GetComponent<CanvasGroup>();
+			if (group != null && (!group.blocksRaycasts || !group.interactable)) throw new Exception(go.name + " takes no taps");
+		}
 	}
 
 	// The handlers of the object, or of its nearest parent that has some (as the event system bubbles).

@@ -70,6 +70,22 @@ public class ClubTests
 	}
 
 	[Fact]
+	public void theColourPaletteStaysForAPickAndATapOutsideClosesIt()
+	{
+		using (GameHarness h = open("clubBtn")) {
+			h.click("editBrandBtn");
+			h.click("firstColorBtn");
+			h.click("firstColorBtn");
+			h.click("colorItemSample(Clone)#4");
+			Assert.Single(Host.activeObjects(), o => o.path.EndsWith("/ColorPalettePopover(Clone)"));
+
+			h.click("patternToggle");
+			Assert.False(h.shows("ColorPalettePopover(Clone)"));
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
 	public void unchangedEditsCloseWithoutARequest()
 	{
 		using (GameHarness h = open("clubBtn")) {

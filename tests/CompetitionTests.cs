@@ -99,6 +99,19 @@ public class CompetitionTests
 	}
 
 	[Fact]
+	public void aSwipeOnTheCupReachesItsRoundsAndFindMe()
+	{
+		using (GameHarness h = new GameHarness()) {
+			h.click("OverviewScreen(Clone)/cupBtn");
+			Assert.False(h.shows("findMeBtn"));
+			h.act("swipe CupScreen(Clone)/pageView left");
+			Assert.Equal("Rounds", h.text("leftTitlePanel/titleTxt"));
+			h.click("findMeBtn");
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
 	public void championsFinalWinnerOpensItsTeam()
 	{
 		using (GameHarness h = new GameHarness()) {

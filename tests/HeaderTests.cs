@@ -244,7 +244,8 @@ public class HeaderTests
 			Assert.Equal("1", h.text("inboxMessageCountTxt"));
 			Assert.True(h.shows("notifcationBar/selectBtn"));
 
-			EngineHost.Step(5.1f);
+			// a frame's time is capped at 1/3 s
+			for (int i = 0; i < 16; i++) EngineHost.Step(1f / 3);
 			Assert.False(h.shows("notifcationBar"));
 			Assert.Empty(h.errors);
 		}

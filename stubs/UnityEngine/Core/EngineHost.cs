@@ -37,6 +37,9 @@ namespace UnityEngine
 		/// <summary>The host holds the pointer's (left) button down: Input.GetMouseButton(0) is true.</summary>
 		public static bool pointerHeld { get; set; }
 
+		/// <summary>The object the host's tap presses in the next frame: Input.GetMouseButtonDown(0) is true in that frame.</summary>
+		public static GameObject pointerPress { get; set; }
+
 		//FRAME
 		public static void Step(float deltaTime = 1f / 30f)
 		{
@@ -60,7 +63,7 @@ namespace UnityEngine
 				Broadcast("LateUpdate");
 				EndOfFrame();
 			}
-			finally { _inFrame = false; }
+			finally { _inFrame = false; pointerPress = null; }
 		}
 
 		static bool Running(MonoBehaviour mb) => mb._registered && !mb._destroyed && mb._awoken && mb._enabled && mb._go.activeInHierarchy;
@@ -148,6 +151,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Reset();
 			Time.Reset();
 			pointerHeld = false;
+			pointerPress = null;
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's small engine helpers: UnityEngine.Screen and Resolution (a 1280x720 screen), SystemInfo (this
-// machine's values) with DeviceType / NPOTSupport / Rendering.GraphicsDeviceType, Input and Touch (a button the host holds, no touch),
+// machine's values) with DeviceType / NPOTSupport / Rendering.GraphicsDeviceType, Input and Touch (a button the host holds or taps, no touch),
 // the attributes HideInInspector / RequireComponent / SpaceAttribute / RangeAttribute, and ColorUtility.
 using System;
 using System.Globalization;
@@ -72,14 +72,15 @@ namespace UnityEngine
 		public int fingerId { get; }
 	}
 
-	// no touch screen; the mouse only has the left button that the host holds down (EngineHost.pointerHeld), at (0, 0)
+	// no touch screen; the mouse only has the left button that the host holds down (EngineHost.pointerHeld) or taps
+	// (EngineHost.pointerPress: pressed in that frame), at (0, 0)
 	public static class Input
 	{
 		public static bool multiTouchEnabled => true;
 		public static int touchCount => 0;
 		public static Vector3 mousePosition => Vector3.zero;
 		public static bool GetMouseButton(int button) => button == 0 && EngineHost.pointerHeld;
-		public static bool GetMouseButtonDown(int button) => false;
+		public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost.pointerPress != null;
 		public static bool GetMouseButtonUp(int button) => false;
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 	}

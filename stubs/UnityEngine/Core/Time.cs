@@ -1,8 +1,11 @@
-// Stand-in for Unity's UnityEngine.Time: clocks that follow the frames stepped by EngineHost.Step.
+// Stand-in for Unity's UnityEngine.Time: clocks that follow the frames stepped by EngineHost.Step, a frame's time
+// capped at 1/3 s as Unity's maximumDeltaTime caps it.
 namespace UnityEngine
 {
 	public static class Time
 	{
+		const float MaximumDeltaTime = 1f / 3f;
+
 		internal static float _time;
 		internal static float _deltaTime;
 		internal static float _fixedTime;
@@ -19,7 +22,7 @@ namespace UnityEngine
 		internal static void Advance(float dt)
 		{
 			_frameCount++;
-			_deltaTime = dt;
+			_deltaTime = Mathf.Min(dt, MaximumDeltaTime);
 			_time += _deltaTime;
 		}
 

@@ -184,6 +184,8 @@ namespace UnityEngine
 		{
 			get
 			{
+				// a root canvas is a screen-space canvas: it takes the screen's size
+				if (_parent == null && GetComponent<Canvas>() != null) return new Vector2(Screen.width, Screen.height);
 				Vector2 span = _anchorMax - _anchorMin;
 				if (span.x == 0f && span.y == 0f) return _sizeDelta;
 				Vector2 parentSize = _parent is RectTransform p ? p.size : new Vector2(Screen.width, Screen.height);

@@ -1,14 +1,13 @@
-// Stand-in for Unity's UnityEngine.RectTransformUtility, only RectangleContainsScreenPoint: with no camera
-// (a screen-space overlay canvas) the screen point lies in the canvas' world space, so it is brought into the
-// rect transform's local space and tested against its rect.
+// Stand-in for Unity's UnityEngine.RectTransformUtility, only RectangleContainsScreenPoint. The stand-in lays nothing
+// out, so the point is the one the host's tap pressed (EngineHost.pointerPress): it lies in the rect when the tapped
+// object is the rect's object or inside it.
 namespace UnityEngine
 {
 	public static class RectTransformUtility
 	{
 		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
 		{
-			Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
-			return rect.rect.Contains(new Vector2(local.x, local.y));
+			return EngineHost.pointerPress != null && EngineHost.pointerPress.transform.IsChildOf(rect);
 		}
 	}
 }
