@@ -232,20 +232,18 @@ public class ViewManager{
 				_vc = new controller.FixtureScreenVC ();
 				break;
 		}
-		// The new view is built before the old one is destroyed, so the two exist together
-		// briefly.
-		_vc.init ();
-		
 		if (oldVc != null) {
 			oldVc.destroy ();
 
 			if (oldVc.getView () != null) {
-				// Unparented before Destroy, since Destroy takes effect at end of frame and the
-				// old view would otherwise stay under the canvas until then.
+				// Deactivated and unparented before Destroy, since Destroy takes effect at end of
+				// frame and the new view, built next, must not find the old one.
+				oldVc.getView ().SetActive (false);
 				oldVc.getView ().transform.SetParent (null);
 				GameObject.Destroy (oldVc.getView ());
 			}
 		}
+		_vc.init ();
 		currentViewType = type;
 		showPreloader (false);
 

@@ -160,6 +160,18 @@ public class SquadTests
 	}
 
 	[Fact]
+	public void switchingTeamOnTheSquadShowsThatTeamsLineup()
+	{
+		using (GameHarness h = openSquad()) {
+			h.menu("u21TeamBtn");
+			Assert.Equal("V. Yilmaz", pitch(h, 1));
+			h.menu("standardTeamBtn");
+			Assert.Equal("B. Kaya", pitch(h, 1));
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
 	public void aRowsHealthOpensTheHealPopoverThatBoostsThePlayer()
 	{
 		using (GameHarness h = openSquad()) {
