@@ -130,6 +130,20 @@ public class OverviewTests
 		}
 	}
 
+	[Fact]
+	public void theU21TeamsOverviewShowsItsPlaceInTheU21League()
+	{
+		using (GameHarness h = new GameHarness(dataFile: GameHarness.editedData(s => GameHarness.record(s, "standings", 506)["order"] = 3))) {
+			h.click(Overview + "leagueBtn");
+			h.menu("u21TeamBtn");
+			h.menu("overviewBtn");
+			Assert.Equal("3th place", h.text("leagInfoTxt"));
+			h.click(Overview + "leagueBtn");
+			Assert.Equal(ViewType.Standing, h.game.viewManager.currentViewType);
+			Assert.Empty(h.errors);
+		}
+	}
+
 	//FRIENDLY MATCH
 
 	[Fact]

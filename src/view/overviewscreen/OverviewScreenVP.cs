@@ -110,8 +110,9 @@ namespace view.overviewscreen
                 cupInfoTxt.text = "NOT_QUALIFIED".Translate();
             }
 
-            // The suffix is always "th", so a first place shows as "1th place".
-            leagInfoTxt.text = myTeam.leagStandardStanding.order + "th place";
+            // The suffix is always "th", so a first place shows as "1th place". The place is in the
+            // current team's own league, whose type is the team's type ("standard" or "u21").
+            leagInfoTxt.text = GameManager.instance.standingProxy.getStandingByTeamId(myTeam.id, myTeam.type).order + "th place";
 
             if (_nextFixtures.Count == 0)
             {
