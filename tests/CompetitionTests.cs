@@ -106,6 +106,7 @@ public class CompetitionTests
 			Assert.Equal(new[] { "3", "1" }, new[] { rows("roundItem(Clone)/homeFirstScoreTxt")[0], rows("roundItem(Clone)/visitorFirstScoreTxt")[0] });
 			Assert.Equal("Riverside United", h.text("winnerPanel/winnerNameTxt"));
 
+			h.game.viewManager.refreshView(false);
 			h.click("winnerPanel/logo");
 			Assert.Equal(12, sent(h, "get_team_details", "team_id"));
 			Assert.Equal("Riverside United", h.text("otherTeamSum/teamNameTxt"));
@@ -145,6 +146,7 @@ public class CompetitionTests
 			h.game.viewManager.refreshView(false);
 			h.act("wait 1");
 			Assert.Equal(3, rows("cupFixtureItem(Clone)/homeNameTxt").Length);
+			Assert.Equal(new[] { "Semi-final", "Final" }, rows("colmItem(Clone)/Text"));
 		}
 	}
 

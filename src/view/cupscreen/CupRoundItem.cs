@@ -100,7 +100,8 @@ namespace view.cupscreen
           roundPage.winnerPanel.Find("winnerNameTxt").GetComponent<Text>().text = winnerTeam.clubObj.name;
           roundPage.winnerPanel.Find("logo").GetComponent<common.ClubLogo>().show(winnerTeam.clubObj.kit);
 
-          // Each show call adds another listener, so repeated calls open the popup more than once.
+          // The listener of an earlier show is removed, so a tap opens the popup once.
+          roundPage.winnerPanel.Find("logo").GetComponent<Button>().onClick.RemoveAllListeners();
           roundPage.winnerPanel.Find("logo").GetComponent<Button>().onClick.AddListener(() => 
           {
             controller.popup.TeamDetailPopupVC popup = new controller.popup.TeamDetailPopupVC();

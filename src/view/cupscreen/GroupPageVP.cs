@@ -75,8 +75,8 @@ namespace view.cupscreen {
 					HeaderRightPanelTypes.rightStatPanel);
 
 				// Groups are labelled by index, 0 as A, 1 as B and so on, so _groups is expected
-				// to use keys 0..Count-1. _groupDataList is never cleared, so calling updatePage
-				// again appends a second set of titles.
+				// to use keys 0..Count-1.
+				_groupDataList.Clear();
 				for (int i = 0; i < _groups.Count; i++) {
 					var item = new SelectionPopoverData();
 					item.title = "GROUP".Translate()+ " " + (char)('A' + i);

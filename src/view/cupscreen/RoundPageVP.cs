@@ -135,6 +135,11 @@ namespace view.cupscreen {
 
 		List<List<CupRoundItem>> _allCupRoundItemsList = new List<List<CupRoundItem>>();
 		private void createRoundItems() {
+			// The columns and items of an earlier call go, so a refresh draws the rounds once.
+			foreach (Transform child in roundView.content) {
+				if (child != roundItemSample.transform && child.gameObject != colmItemSample) Destroy(child.gameObject);
+			}
+			_allCupRoundItemsList.Clear();
 			if (_rounds.Count == 0) {
 				return;
 			}
