@@ -65,6 +65,7 @@ namespace view.popup.matchhistory
             updateSlider(totalShotSlider, totalShotsHomeTxt, totalShotsVisitorTxt, _match.stats_shoots[0], _match.stats_shoots[1]);
             updateSlider(cornerSlider, cornerHomeTxt, cornerVisitorTxt, _match.stats_corners[0], _match.stats_corners[1]);
             updateSlider(foulsSlider, foulsHomeTxt, foulsVisitorTxt, _match.stats_fouls[0], _match.stats_fouls[1]);
+            updateSlider(savesSlider, savesHomeTxt, savesVisitorTxt, _match.stats_saves[0], _match.stats_saves[1]);
 
         }
 
