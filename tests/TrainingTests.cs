@@ -112,6 +112,8 @@ public class TrainingTests
 			Assert.Equal(4, (int)req["level"]);
 			Assert.Equal("In progress", h.text("inProgressBar/inProgressTxt"));
 			Assert.Equal(78, h.game.playerProxy.getDataById(1110).condition);
+			h.act("wait 5.1");
+			Assert.Equal("Train again", h.text("TrainingPopup(Clone)/startBtn/Text"));
 			Assert.Empty(h.errors);
 		}
 	}

@@ -229,7 +229,7 @@ namespace view.popup.training
                 inProgressTxt.text = "COMPLETED".Translate();
                 inProgressImg.transform.DOScaleX(0f, .01f).SetDelay(3f).OnComplete(delegate ()
                 {
-                    startBtn.GetComponentInChildren<Text>().text = "RETRAIN".Translate();
+                    startBtn.GetComponentInChildren<Text>(true).text = "RETRAIN".Translate();
                     inProgressBar.gameObject.SetActive(false);
                     startBtn.gameObject.SetActive(true);
                     levelSlider.gameObject.SetActive(true);
