@@ -154,6 +154,8 @@ public class TransferTests
 			Assert.False((bool)h.received("follow_player")[1]["data"]["follow"]);
 			Assert.Equal("FOLLOW", h.text(Detail + "followBtn/Text"));
 			Assert.DoesNotContain("Arda Olsen", names("followingList"));
+			h.click(Detail + "followBtn");
+			Assert.Contains("Arda Olsen", names("followingList"));
 		}
 	}
 

@@ -131,6 +131,7 @@ namespace view.common
 					if (i < _allItems.Count) {	
 						// reuse if it is possible
 						oldItem = _allItems [i];
+						oldItem.SetActive (true);
 					}
 					item = (listDelegate as IItemListRecycleHandler).getListItem (id, i, oldItem);
 				} else {
