@@ -79,6 +79,7 @@ public class TransferTests
 			Assert.Single(h.received("get_transfer_lists"));
 			Assert.Equal(new[] { "Omar Larsen", "Niko Eriksen" }, names("auctionList"));
 			Assert.Equal(new[] { true, false }, rows("auctionList").Select(r => r.transform.Find("highlightImg").gameObject.activeSelf));
+			Assert.DoesNotContain(rows("scoutList").Concat(rows("followingList")), r => r.transform.Find("highlightImg").gameObject.activeSelf);
 			Assert.Equal(new[] { "Alan Duran", "Arda Olsen" }, names("scoutList"));
 			Assert.Equal(new[] { "Omar Larsen", "Alan Duran", "Hugo Weber", "Deniz Fischer" }, names("followingList"));
 
