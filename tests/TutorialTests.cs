@@ -60,6 +60,7 @@ public class TutorialTests
 	public void headerButtonOffersTheTourAndARealTapOnThePointedControlMovesOn()
 	{
 		using (GameHarness h = boot()) {
+			Assert.False(h.shows("tutorPopup"));
 			Assert.Equal(new[] { "1. Your club", "2. The league table", "3. The fixtures", "4. Your squad", "5. Training", "6. The transfer market", "7. Finance" }, listed(h));
 			Assert.Equal("Continue", h.text("tutorContinue/Text"));
 			tap(h, "tutorContinue");

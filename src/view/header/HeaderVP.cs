@@ -254,7 +254,7 @@ namespace view.header
 
             tutorSpeech.text = "TUTOR_POP_SPEECH".Translate();
 
-            tutorContinue.GetComponentInChildren<Text>().text = "TUTOR_POP_CONTINUE".Translate();
+            tutorContinue.GetComponentInChildren<Text>(true).text = "TUTOR_POP_CONTINUE".Translate();
             tutorBtn.onClick.AddListener(() => tutorShowPopup(true));
             tutorContinue.onClick.AddListener(() => tutorLaunch());
             tutorPopup.onClick.AddListener(() => tutorShowPopup(false));
