@@ -198,8 +198,8 @@ public class CompetitionTests
 			h.menu("fixtureBtn");
 			h.click("fixtureItem(Clone)/detailBtn");
 			Assert.Equal(101, sent(h, "get_match_history", "match_id"));
-			Assert.Equal(new[] { "Harbor City FC", "Riverside United", "Harbor Arena", "2", "1", "1" },
-				new[] { "MatchHistoryPopup(Clone)/homeNameTxt", "MatchHistoryPopup(Clone)/visitorNameTxt", "detailsPage/stadNameTxt",
+			Assert.Equal(new[] { "Match Details", "Harbor City FC", "Riverside United", "Harbor Arena", "2", "1", "1" },
+				new[] { "popupBack/(Visual)/titleTxt", "MatchHistoryPopup(Clone)/homeNameTxt", "MatchHistoryPopup(Clone)/visitorNameTxt", "detailsPage/stadNameTxt",
 					"statisticPage/goalHomeTxt", "statisticPage/goalVisitorTxt", "statisticPage/savesHomeTxt" }.Select(h.text));
 			// Highlights: each goal on its scorer's side.
 			Assert.Equal(2, rows("eventItem(Clone)/homePlayerTxt").Count(t => t.StartsWith("Goal : ")));

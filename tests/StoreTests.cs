@@ -141,6 +141,7 @@ public class StoreTests
 			Assert.False(ClubProxy.requirementControl(Requirement.create(151, 0, 201, 0, 201, 1, 9)));
 			h.act("screen");
 			Assert.Equal(NotEnoughResourceType.Resource, notEnough(h).type);
+			Assert.Equal("Info", h.text("NotEnoughResourcesPopup(Clone)/frame/titleTxt"));
 			Assert.Equal("Not enough tokens\nNot enough condition\nNot enough health\n", h.text("NotEnoughResourcesPopup(Clone)/descTxt"));
 			h.click("NotEnoughResourcesPopup(Clone)/frame/closeBtn");
 
