@@ -36,8 +36,8 @@ public class FacilitiesTests
 	const string Img = "{\"components\":{\"UnityEngine.UI.Image\":{}}}";
 	const string Zone = "{\"components\":{\"view.field.ScoreCollider\":{}}}";
 
-	// The field's own frame loop (the swipe and the ball's flight, which need physics) stays off: the presenter is disabled.
-	const string FieldScene = "{\"components\":{\"view.field.FlickShotSceneVP\":{\"enabled\":false,\"ball\":\"@ball\",\"goalkeeper\":\"@goalkeeper\"," +
+	// The presenter runs as the scene holds it; the swipe and the ball's flight need physics, so a test calls what the ball's time-up calls.
+	const string FieldScene = "{\"components\":{\"view.field.FlickShotSceneVP\":{\"ball\":\"@ball\",\"goalkeeper\":\"@goalkeeper\"," +
 		"\"goalPostTrans\":\"@goalPost\",\"sceneCam\":\"@sceneCam\",\"hud\":\"@hud\"}},\"children\":{" +
 		"\"CenterCloseArea\":" + Area + ",\"LeftCloseArea\":" + Area + ",\"RightCloseArea\":" + Area + ",\"CenterMidArea\":" + Area + "," +
 		"\"LeftFarArea\":" + Area + ",\"RightFarArea\":" + Area + ",\"CenterFarArea\":" + Area + ",\"PassArea\":" + Area + ",\"CornerArea\":" + Area + "," +
@@ -221,6 +221,29 @@ public class FacilitiesTests
 			Assert.Equal("%60", h.text("FlickShotReportPopup(Clone)/successRateTxt"));
 			Assert.Equal("150", h.text("FlickShotReportPopup(Clone)/scoreTxt"));
 			Assert.Equal("Jonas Garcia", h.text("FlickShotReportPopup(Clone)/playerItem/nameTxt"));
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
+	public void theCornerFreeKickAndPassDrillsRecordTheirShots()
+	{
+		using (GameHarness h = openPenaltyDrill()) {
+			h.click(pickerRow("Jonas Garcia", "checkClickAreaBtn"));
+			// the drill is changed in the field's picker; Jonas has 5 corners, no free kick and no pass
+			string[] modes = { "cornerBtn", "freekickBtn", "passBtn" };
+			int[] types = { 0, 1, 3 };
+			string[] attempts = { "6", "1", "1" };
+			for (int i = 0; i < modes.Length; i++) {
+				h.click("hud/menuBtn");
+				h.click("modes/" + modes[i]);
+				h.click(pickerRow("Jonas Garcia", "checkClickAreaBtn"));
+				field(h).calcScore();
+				h.act("wait 0.1");
+				Assert.Equal(types[i], (int)h.received("special_training")[i]["data"]["special_type"]);
+				Assert.Equal(attempts[i], h.text("hud/totalAttemptTxt"));
+			}
+			Assert.Equal("%75", h.text("hud/condTxt"));
 			Assert.Empty(h.errors);
 		}
 	}

@@ -3,18 +3,20 @@
 // MatchTargetWeightMask). Nothing is animated: the Animator keeps its state. Play makes the named state current
 // (its short name hash is what GetCurrentAnimatorStateInfo reports); the current clip is the controller's clip of
 // that name; bool parameters, speed and IK goals are stored; Rebind goes back to no state and clears the parameters.
+// The controller is the one the prefab holding the Animator names by its clips ("_clips": state name and length in
+// seconds); with none it is null, as an Animator without a controller.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class AnimationClip : Object
 	{
-		public float length { get; }
+		public float length { get; internal set; }
 	}
 
 	public class RuntimeAnimatorController : Object
 	{
-		private AnimationClip[] _animationClips = new AnimationClip[0];
+		internal AnimationClip[] _animationClips = new AnimationClip[0];
 
 		public AnimationClip[] animationClips
 		{
@@ -83,8 +85,25 @@ namespace UnityEngine
 		private readonly Dictionary<AvatarIKGoal, Vector3> _ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
 		private readonly Dictionary<AvatarIKGoal, float> _ikWeights = new Dictionary<AvatarIKGoal, float>();
 		private float _speed = 1f;
+		private Clip[] _clips = new Clip[0];
+		private RuntimeAnimatorController _controller;
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; }
+		[System.Serializable]
+		private class Clip
+		{
+			public string name;
+			public float length;
+		}
+
+		public RuntimeAnimatorController runtimeAnimatorController
+		{
+			get
+			{
+				if (_controller == null && _clips.Length > 0)
+					_controller = new RuntimeAnimatorController { _animationClips = System.Array.ConvertAll(_clips, c => new AnimationClip { name = c.name, length = c.length }) };
+				return _controller;
+			}
+		}
 
 		public float speed
 		{
