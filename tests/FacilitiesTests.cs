@@ -30,7 +30,8 @@ public class FacilitiesTests
 		"\"upgradeBtn\":{\"components\":{\"UnityEngine.UI.Button\":{}},\"children\":{\"priceTxt\":" + T + "}}," +
 		"\"quickCompleteBtn\":{\"components\":{\"UnityEngine.UI.Button\":{}},\"children\":{\"priceTxt\":" + T + "}}," +
 		"\"timerSlider\":{\"components\":{\"UnityEngine.UI.Slider\":{}},\"children\":{\"Text\":" + T + "}}}}," +
-		"\"subMenu\":{\"components\":{\"view.ground.SubMenu\":{\"mainCam\":\"@mainCam\"}}}}}";
+		"\"subMenu\":{\"components\":{\"view.ground.SubMenu\":{\"mainCam\":\"@mainCam\"}},\"children\":{" +
+		"\"sampleItem\":{\"components\":{\"UnityEngine.BoxCollider\":{}},\"children\":{\"titleTxt\":" + T + "}}}}}}";
 
 	const string Area = "{\"components\":{\"UnityEngine.MeshRenderer\":{}}}";
 	const string Img = "{\"components\":{\"UnityEngine.UI.Image\":{}}}";
@@ -144,9 +145,28 @@ public class FacilitiesTests
 			Assert.Single(Host.activeObjects(), o => o.path == "ConstructionBuilding(Clone)");
 			ground(h).subMenu.show("cafe");
 			Assert.Equal("10", h.text("quickCompleteBtn/priceTxt"));
+			// the rest of its time passes: the marker goes and the panel offers level 2
+			EngineHost.Step(100f);
+			Assert.Null(ground(h).buildingInConstruction);
+			Assert.False(h.shows("ConstructionBuilding(Clone)"));
+			Assert.False(h.shows("upgradePanel/quickCompleteBtn"));
+			Assert.Equal("160,000", h.text("upgradeBtn/priceTxt"));
 			Assert.Empty(h.errors);
 		}
 	}
+
+	[Fact]
+	public void theHospitalsRingListsItsFacilities()
+	{
+		using (GameHarness h = openGround()) {
+			ground(h).subMenu.show("hospital");
+			var ring = Host.activeObjects().Where(o => o.path.EndsWith("subMenu/sampleItem(Clone)/titleTxt"));
+			Assert.Equal(new[] { "Hospital", "Health Centre", "Morale Room", "Physio Room" }, ring.Select(o => o.go.GetComponent<UnityEngine.UI.Text>().text));
+			Assert.False(h.shows("upgradePanel"));
+			Assert.Empty(h.errors);
+		}
+	}
+
 	/// <summary>Opens the training screen, places the field in the Field scene and starts the penalty drill.</summary>
 	static GameHarness openPenaltyDrill(string dataFile = null)
 	{

@@ -259,7 +259,7 @@ namespace view.ground
 
         /// <summary>
         /// Runs on each tick: it updates the panel text only while the panel is shown, and on
-        /// finish it reopens the panel for the completed building and removes the marker.
+        /// finish it removes the marker and reopens the panel for the completed building.
         /// </summary>
         void onNewBuildingProgressTimer (TimerControl timer)
         {
@@ -281,8 +281,8 @@ namespace view.ground
             else
             {
                 BaseBuilding building=GameManager.instance.groundProxy.getDataById(timer.id);
-                showUpgradePanel(building.type);
                 removeConstruction();
+                showUpgradePanel(building.type);
             }
         }
 
