@@ -101,6 +101,8 @@ public class FacilitiesTests
 			h.click("upgradePanel/quickCompleteBtn");
 			int order = (int)Assert.Single(h.received("quick_complete"))["data"]["order_id"];
 			Assert.Equal(h.game.clubProxy.myClub.ground[102].id, order);
+			h.game.serverConnector.quickCompleteReq(order);
+			h.act("wait 0.2");
 			Assert.Equal(130, h.game.clubProxy.myClub.token);
 			Assert.Null(ground(h).buildingInConstruction);
 			Assert.False(h.shows("ConstructionBuilding(Clone)"));

@@ -234,6 +234,7 @@ namespace GameServer
 			foreach (KeyValuePair<string, JsonNode> entry in (JsonObject)club["ground"])
 			{
 				if (I(entry.Value, "id") != orderId) continue;
+				if (I(entry.Value, "end_time") <= now()) throw new RequestFailed("order " + orderId + " is finished");
 				JsonObject building = need("ground", int.Parse(entry.Key));
 				payRequirement(club, building["quick_require"]);
 				entry.Value["start_time"] = now() - I(building, "upgrade_needs_time");
