@@ -223,7 +223,7 @@ public class TransferTests
 			h.game.clubProxy.myClub.money = cost;
 			h.click("contractAcceptBtn");
 			Assert.Equal(1119, (int)sent(h, "extend_contract")["player_id"]);
-			Assert.Equal("1 years left on the contract", h.text("contractPanel/contractDescTxt"));
+			Assert.Equal("2 years left on the contract", h.text("contractPanel/contractDescTxt"));
 		}
 	}
 
@@ -322,6 +322,8 @@ public class TransferTests
 			Assert.Equal("250,047", h.text("auctionPage/bestOfferTxt"));
 			Assert.Equal("Harbor City FC", rows(Detail + "pageView/content/auctionPage/auctionList")[0].transform.Find("clubName").GetComponent<Text>().text);
 			Assert.Equal("148", h.text("rightStatPanel/tokenBtn/Text"));
+			h.click("auctionPage/bidBtn");
+			Assert.Equal((3, 3), (h.game.playerProxy.getDataById(1211).auction_offers.Count, rows(Detail + "pageView/content/auctionPage/auctionList").Count));
 		}
 	}
 

@@ -587,7 +587,8 @@ namespace GameServer
 			return player;
 		}
 
-		/// <summary>One more season: 1 token and wage x player_contract_renew_ratio of money.</summary>
+		/// <summary>Two more seasons (the client's "renew for 2 years"): 1 token and wage x
+		/// player_contract_renew_ratio of money.</summary>
 		private JsonObject extendContract(JsonObject d)
 		{
 			JsonObject player = myPlayer(d);
@@ -596,8 +597,8 @@ namespace GameServer
 			if (I(club, "token") < 1 || I(club, "money") < cost) throw new RequestFailed("not enough resources");
 			pay(club, "token", 1);
 			pay(club, "money", cost);
-			player["contract_remaining"] = I(player, "contract_remaining") + 1;
-			player["contract_end_time"] = Math.Max(I(player, "contract_end_time"), now()) + 365 * 86400;
+			player["contract_remaining"] = I(player, "contract_remaining") + 2;
+			player["contract_end_time"] = Math.Max(I(player, "contract_end_time"), now()) + 2 * 365 * 86400;
 			JsonObject reply = clubsReply();
 			put(reply, "players", player);
 			return reply;
@@ -678,15 +679,16 @@ namespace GameServer
 			int bid = best + (int)(I(player, "value") * D(settings, "player_auction_bid_ratio"));
 			if (I(club, "money") < bid) throw new RequestFailed("not enough money");
 			pay(club, "token", I(settings, "price_for_auction_bid"));
-			putOffer(offers, club, bid);
+			putOffer(offers, club, bid, false);
 			JsonObject reply = clubsReply();
 			put(reply, "players", player);
 			return reply;
 		}
 
-		private void putOffer(JsonArray offers, JsonObject club, int money)
+		/// <summary>An offer replaces my club's earlier one; a bid (replace false) is kept beside my earlier bids.</summary>
+		private void putOffer(JsonArray offers, JsonObject club, int money, bool replace = true)
 		{
-			for (int i = offers.Count - 1; i >= 0; i--)
+			for (int i = offers.Count - 1; i >= 0 && replace; i--)
 				if (I(offers[i], "club_id") == I(club, "id")) offers.RemoveAt(i);
 			// the newest (for a bid, the best) offer first, where the client reads an auction's best bid
 			offers.Insert(0, new JsonObject { ["id"] = newId(), ["club_id"] = I(club, "id"), ["club_name"] = S(club, "name"), ["money"] = money });
@@ -705,7 +707,7 @@ namespace GameServer
 			if ((money <= 0 && !scouted) || money < 0 || money > I(settings, "player_max_offer", int.MaxValue)) throw new RequestFailed("bad offer");
 			if (I(club, "money") < money) throw new RequestFailed("not enough money");
 			pay(club, "token", scouted ? I(player, "price") : I(settings, "price_for_make_offer"));
-			JsonObject reply = clubsReply();
+			JsonObject reply = new JsonObject();
 			JsonObject seller = clubOfTeam(I(player, "team_id"));
 			if (seller != null && I(seller, "user") == -1 && (scouted || money >= I(player, "price")))
 			{
@@ -725,6 +727,7 @@ namespace GameServer
 				if (!(player["offers"] is JsonArray)) player["offers"] = new JsonArray();
 				putOffer((JsonArray)player["offers"], club, money);
 			}
+			put(reply, "clubs", club);
 			put(reply, "players", player);
 			return reply;
 		}
