@@ -30,7 +30,7 @@ public class HeaderTests
 	{
 		h.menu("matchBtn");
 		h.click("startMatchBtn");
-		for (int i = 0; toTheEnd && i < 100 && h.game.matchProxy.match.status != 2; i++)
+		for (int i = 0; toTheEnd && i < 100 && h.game.matchProxy.match.status == 1; i++)
 			h.act("wait 0.1");
 	}
 

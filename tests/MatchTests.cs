@@ -66,7 +66,8 @@ public class MatchTests
 	[Fact]
 	public void startMatchPlaysTheEventsToTheFinalScore()
 	{
-		using (GameHarness h = new GameHarness()) {
+		// 104 is my only coming match, so the finished one stays in the match state
+		using (GameHarness h = new GameHarness(dataFile: GameHarness.editedData(s => s["fixtures"].AsArray().RemoveAll(f => (int)f["status"] == 0 && (int)f["id"] != 104)))) {
 			openMatch(h);
 			Assert.Equal("Harbor City FC", h.text(Match + "homeNameTxt"));
 			Assert.Equal("Northgate Athletic", h.text(Match + "visitorNameTxt"));
@@ -163,31 +164,33 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void aNewMatchRebuildsTheScreenForItsTeamAndAFinishedOneAlerts()
+	public void aFinishedMatchGivesWayToMyNextAndANewMatchRebuildsTheScreenForItsTeam()
 	{
 		using (GameHarness h = new GameHarness()) {
 			openMatch(h);
 			h.click(Match + "startMatchBtn");
 			h.act("wait 2.5");
 
-			// the next coming fixture is the U21 one (202): a new match id rebuilds the screen
+			// the match state moves to my next coming fixture, the U21 one (202), not started: a new match id rebuilds the screen
+			Assert.Equal((202, 0), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
 			h.click(Match + "startMatchBtn");
 			Assert.Equal(202, h.game.matchProxy.match.match_id);
 			Assert.Equal("u21", h.game.teamProxy.myCurrentTeam.type);
 			h.act("wait 2.5");
-			Assert.Equal(2, h.game.matchProxy.match.status);
+			Assert.Equal((303, 0), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
 			// the highlights are this match's only
 			string[] shown = { "GOAL", "INJURY", "RED_CARD", "YELLOW_CARD", "PENALTY", "REPLACE_PROCESS", "WHISTLE" };
 			Assert.Equal(h.game.matchProxy.match.event_groups.SelectMany(g => g.events).Count(e => shown.Contains(e.type)), highlights(h).Length);
 
-			// finished: the match centre alerts again
+			// the match centre opens on the next match, with no alert
 			h.click("menuBtn");
 			h.act("wait 0.3");
 			h.click("squadBtn");
 			h.click("menuBtn");
 			h.act("wait 0.3");
 			h.click("matchBtn");
-			Assert.Equal("ALERT_NO_MATCH".Translate(), h.text("AlertPopup(Clone)/descTxt"));
+			Assert.False(h.shows("AlertPopup(Clone)"));
+			Assert.Equal("Starting soon", h.text("highlightPage/timeStatTxt"));
 			Assert.Empty(h.errors);
 		}
 	}

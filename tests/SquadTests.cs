@@ -156,6 +156,7 @@ public class SquadTests
 			h.click("AlertPopup(Clone)/okBtn");
 			h.click("saveBtn");
 			Assert.True((bool)saved(h)["is_live"]);
+			Assert.Equal(3, h.game.matchProxy.match.home_unavailable.Count);
 		}
 	}
 

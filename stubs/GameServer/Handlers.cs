@@ -307,7 +307,10 @@ namespace GameServer
 				foreach (JsonNode slot in (JsonArray)fixture[side + "_formation"]) before.Add(I(slot, "player_id"));
 				JsonArray subs = (JsonArray)matchState[side + "_substitutions"];
 				foreach (JsonNode slot in slots)
-					if (I(slot, "player_id") != -1 && !before.Contains(I(slot, "player_id"))) subs.Add(I(slot, "player_id"));
+					if (I(slot, "player_id") != -1 && !before.Remove(I(slot, "player_id"))) subs.Add(I(slot, "player_id"));
+				// the players left in before were taken off: they may not come back
+				foreach (int id in before)
+					if (id != -1) ((JsonArray)matchState[side + "_unavailable"]).Add(id);
 				fixture[side + "_formation"] = slots.DeepClone();
 				if (strategy.Count > 0) fixture[side + "_strategy"] = strategy.DeepClone();
 				foreach (string t in new[] { "penalty", "freekick", "corner" })

@@ -3,7 +3,8 @@
 // time, the end); the score comes from the teams' overall values. start_match plays it live: one
 // event group is pushed as "new_match_events_group" every eventIntervalMs, the match state follows
 // the events, and at the end the final "match_state" is pushed with the fixture, teams and standings,
-// then a new inbox message with the score as "show_notif".
+// then the match state of my next coming fixture (not started) as "match_state", then a new inbox
+// message with the score as "show_notif".
 // A played fixture of the data file without a match_history gets the same script at once.
 using System;
 using System.Collections.Generic;
@@ -78,8 +79,9 @@ namespace GameServer
 				if (!groups.ContainsKey(minute)) groups[minute] = new JsonArray();
 				groups[minute].Add(e);
 			};
-			Side home = new Side(this, fixture, "home");
-			Side visitor = new Side(this, fixture, "visitor");
+			JsonObject match = fixture == _liveFixture ? matchState : null;
+			Side home = new Side(this, fixture, "home", match);
+			Side visitor = new Side(this, fixture, "visitor", match);
 			if (home.lineup.Count == 0 || visitor.lineup.Count == 0)
 				return new List<JsonObject>();
 
@@ -137,14 +139,16 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>One side's line-up (from the fixture) and the players the script uses.</summary>
+		/// <summary>One side's line-up (from the fixture) and the players the script uses; the bench
+		/// leaves out the players taken off in the live match, and is empty once the side has made three
+		/// substitutions.</summary>
 		private class Side
 		{
 			public List<int> lineup = new List<int>();
 			public List<int> bench = new List<int>();
 			public int keeper, defender, midfielder, wide, striker;
 
-			public Side(Server server, JsonObject fixture, string side)
+			public Side(Server server, JsonObject fixture, string side, JsonObject match)
 			{
 				List<JsonObject> slots = new List<JsonObject>();
 				if (fixture[side + "_formation"] is JsonArray formation)
@@ -155,7 +159,8 @@ namespace GameServer
 							lineup.Add(I(slot, "player_id"));
 						}
 				foreach (JsonObject player in server.playersOf(I(fixture, side)))
-					if (!lineup.Contains(I(player, "id"))) bench.Add(I(player, "id"));
+					if (!lineup.Contains(I(player, "id")) && !ints(match?[side + "_unavailable"]).Contains(I(player, "id"))) bench.Add(I(player, "id"));
+				if (ints(match?[side + "_substitutions"]).Count >= 3) bench.Clear();
 				if (slots.Count == 0) return;
 				slots.Sort((a, b) => I(a, "y") != I(b, "y") ? I(a, "y").CompareTo(I(b, "y")) : I(a, "x").CompareTo(I(b, "x")));
 				keeper = I(slots[0], "player_id");
@@ -188,6 +193,7 @@ namespace GameServer
 				case "RED_CARD": count(match, "stats_red", side); break;
 				case "REPLACE_PROCESS":
 					((JsonArray)match[sideName + "_substitutions"]).Add(I(e, "to"));
+					((JsonArray)match[sideName + "_unavailable"]).Add(I(e, "from"));
 					if (fixture[sideName + "_formation"] is JsonArray formation)
 						foreach (JsonObject slot in formation)
 							if (I(slot, "player_id") == I(e, "from")) slot["player_id"] = I(e, "to");
@@ -261,7 +267,7 @@ namespace GameServer
 		/// <summary>Plays the next event group; returns true when the match is over.</summary>
 		private bool tick()
 		{
-			JsonObject groupMessage = null, finalMessage = null, notifMessage = null;
+			JsonObject groupMessage = null, finalMessage = null, notifMessage = null, nextMessage = null;
 			lock (_lock)
 			{
 				if (_pendingGroups == null) return true;
@@ -280,10 +286,18 @@ namespace GameServer
 					notifMessage = resultMessage(_liveFixture);
 					_pendingGroups = null;
 					_liveFixture = null;
+					// the match state moves to my next coming fixture, not started
+					JsonObject next = fixtureToPlay();
+					if (next != null)
+					{
+						_state["match_state"] = newMatch(next);
+						nextMessage = new JsonObject { ["match_state"] = outgoing(matchState) };
+					}
 				}
 			}
 			if (groupMessage != null) push("new_match_events_group", groupMessage);
 			if (finalMessage != null) push("match_state", finalMessage);
+			if (nextMessage != null) push("match_state", nextMessage);
 			if (notifMessage != null) push("show_notif", notifMessage);
 			return finalMessage != null;
 		}
