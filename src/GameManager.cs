@@ -123,6 +123,11 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 		gameStateReady = true;
+		// The language follows the user's choice that the server keeps (change_lang sends the culture code).
+		LocalizationData lang = System.Array.Find (LocalizationManager.instance.localizationList, l => l.cultureCode == userProxy.myUser.lang_code);
+		if (lang != null && lang != LocalizationManager.instance.currentLocal) {
+			LocalizationManager.instance.currentLocal = lang;
+		}
 		viewManager.changeView (ViewType.Overview);
 	}
 }

@@ -24,7 +24,8 @@ public class LocalizationManager
 	public event Action onLocalChanged;
 
 	public LocalizationData[] localizationList = new LocalizationData[] {
-		new LocalizationData ("localization/en", "English", "England", "English", "en-US")
+		new LocalizationData ("localization/en", "English", "England", "English", "en-US"),
+		new LocalizationData ("localization/de", "Deutsch", "Germany", "German", "de-DE")
 	};
 
 	private LocalizationData _currentLocal;

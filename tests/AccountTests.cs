@@ -191,21 +191,24 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void pickingALanguageSwitchesItRerendersTextsAndTellsTheServer()
+	public void pickingGermanChangesTheTextsAtOnceTellsTheServerAndTheNextStartKeepsIt()
 	{
 		using (GameHarness h = openFromMenu("settingsBtn")) {
-			Text langDesc = Host.find("langDescTxt").GetComponent<Text>();
-			langDesc.text = "stale";
 			h.click("changeLangBtn");
-			List<string> languages = h.screen().Where(l => l.Contains("SelectionPopover(Clone)") && l.EndsWith("/v/txt = English")).ToList();
-			Assert.Equal(LocalizationManager.instance.localizationList.Length, h.screen().Count(l => l.StartsWith("Button") && l.Contains("SelectionPopover(Clone)/list")));
-			Assert.Single(languages);
+			List<string> languages = h.screen().Where(l => l.Contains("SelectionPopover(Clone)/list") && l.Contains("/v/txt = ")).Select(l => l.Substring(l.IndexOf(" = ") + 3)).ToList();
+			Assert.Equal(new List<string> { "English", "Deutsch" }, languages);
 
-			h.click("SelectionPopover(Clone)/list/content/listItemSample(Clone)");
-			Assert.Equal("en-US", (string)h.received("change_lang").Single()["data"]["lang_code"]);
-			Assert.Same(LocalizationManager.instance.localizationList[0], LocalizationManager.instance.currentLocal);
-			Assert.Equal("English", h.text("langTitleTxt"));
-			Assert.Equal("Language", langDesc.text);
+			h.click("SelectionPopover(Clone)/list/content/listItemSample(Clone)#2");
+			Assert.Equal("de-DE", (string)h.received("change_lang").Single()["data"]["lang_code"]);
+			Assert.Equal("Deutsch", h.text("langTitleTxt"));
+			Assert.Equal("Sprache", h.text("langDescTxt"));
+			Assert.Equal("Musik: an", h.text("musicDescTxt"));
+			Assert.Equal("Einstellungen", h.text("headerMenu/settingsBtn/Text"));
+
+			// a new start against the same server: the login brings the choice back before the Overview is filled
+			h.boot();
+			Assert.Equal("Qualifiziert", h.text("OverviewScreen(Clone)/cupBtn/cupInfoTxt"));
+			Assert.Equal("Liga", h.text("OverviewScreen(Clone)/leagueBtn/Text"));
 			Assert.Empty(h.errors);
 		}
 	}

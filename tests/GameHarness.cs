@@ -26,9 +26,6 @@ public class GameHarness : IDisposable
 	public GameHarness(bool withServer = true, string dataFile = null, string dataPath = null)
 	{
 		_dataFile = dataFile;
-		EngineHost.Reset();
-		// A fresh player: listeners left by an earlier boot in this process are dropped.
-		((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		EngineHost.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Application.logMessageReceived += onLog;
 		if (withServer) {
@@ -40,6 +37,16 @@ public class GameHarness : IDisposable
 			free.Stop();
 		}
 		Environment.SetEnvironmentVariable(Config.ServerUrlEnvVar, "ws://127.0.0.1:" + _port + "/");
+		boot(withServer);
+	}
+
+	/// <summary>Starts the game as a new process does (on the same player data and server) and waits for the first screen.</summary>
+	public void boot(bool withServer = true)
+	{
+		EngineHost.Reset();
+		// A fresh player: listeners and the language left by an earlier boot in this process are dropped.
+		((System.Collections.IDictionary)typeof(Messenger).GetField("_listeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		typeof(LocalizationManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Host.startGame();
 		// a loaded machine may take longer than one settle from the login to the first screen
 		System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();

@@ -252,9 +252,6 @@ namespace view.header
 
             changePanels(HeaderLeftPanelTypes.leftTitlePanel, HeaderRightPanelTypes.rightStatPanel);
 
-            tutorSpeech.text = "TUTOR_POP_SPEECH".Translate();
-
-            tutorContinue.GetComponentInChildren<Text>().text = "TUTOR_POP_CONTINUE".Translate();
             tutorBtn.onClick.AddListener(() => tutorShowPopup(true));
             tutorContinue.onClick.AddListener(() => tutorLaunch());
             tutorPopup.onClick.AddListener(() => tutorShowPopup(false));
