@@ -65,12 +65,12 @@ public static class Host
 				foreach (IPointerUpHandler h in handlers<IPointerUpHandler>(from)) h.OnPointerUp(pointer);
 				break;
 			case "swipe":
-				// a finger across the screen's width: "left" brings in what lies to the right
+				// a finger across half the screen's width: "left" brings in what lies to the right
 				GameObject swiped = find(w[1]);
 				press(swiped);
 				pointer.position = Vector2.zero;
 				foreach (IBeginDragHandler h in handlers<IBeginDragHandler>(swiped)) h.OnBeginDrag(pointer);
-				pointer.position = new Vector2(w[2] == "left" ? -Screen.width : Screen.width, 0);
+				pointer.position = new Vector2((w[2] == "left" ? -Screen.width : Screen.width) / 2, 0);
 				foreach (IDragHandler h in handlers<IDragHandler>(swiped)) h.OnDrag(pointer);
 				foreach (IEndDragHandler h in handlers<IEndDragHandler>(swiped)) h.OnEndDrag(pointer);
 				break;

@@ -162,6 +162,7 @@ public class ClubTests
 			h.click("AlertPopup(Clone)/yesBtn");
 			Assert.IsType<NotEnoughResourcesPopupVC>(h.game.popupManager.getLastPopup());
 			Assert.Empty(h.received("upgrade_staff"));
+			h.click("NotEnoughResourcesPopup(Clone)/frame/closeBtn");
 
 			h.game.clubProxy.myClub.token = 150;
 			for (int i = 0; i < 2; i++) {

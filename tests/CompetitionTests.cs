@@ -84,28 +84,20 @@ public class CompetitionTests
 			Assert.Equal("Group A", h.text("dropdownTitleTxt"));
 			Assert.Equal(new[] { "Harbor City FC", "Northgate Athletic", "Riverside United" }, rows("standingList/content/standingItem(Clone)/nameTxt"));
 			Assert.Equal(3, rows("cupFixtureItem(Clone)/homeNameTxt").Length);
-			// Two semi-final ties (both legs in one item), then the final whose teams are not known yet.
 			Assert.Equal(new[] { "Semi-final", "Final" }, rows("colmItem(Clone)/Text"));
-			Assert.Equal(new[] { "Harbor City FC", "Northgate Athletic", "" }, rows("roundItem(Clone)/firstTeamTxt"));
-			Assert.Equal(new[] { "Stonebridge Rovers", "Eastport Town", "" }, rows("roundItem(Clone)/secondTeamTxt"));
 
 			h.click("dropdownTitleBtn");
 			h.click("SelectionPopover(Clone)/list/content/listItemSample(Clone)#2");
 			h.act("wait 1");
 			Assert.Equal("Group B", h.text("dropdownTitleTxt"));
 			Assert.Equal(new[] { "Stonebridge Rovers", "Eastport Town" }, rows("standingList/content/standingItem(Clone)/nameTxt"));
-			Assert.Empty(h.errors);
-		}
-	}
 
-	[Fact]
-	public void aSwipeOnTheCupReachesItsRoundsAndFindMe()
-	{
-		using (GameHarness h = new GameHarness()) {
-			h.click("OverviewScreen(Clone)/cupBtn");
+			// a swipe brings the rounds in: two semi-final ties (both legs in one item), then the final whose teams are not known yet
 			Assert.False(h.shows("findMeBtn"));
 			h.act("swipe CupScreen(Clone)/pageView left");
 			Assert.Equal("Rounds", h.text("leftTitlePanel/titleTxt"));
+			Assert.Equal(new[] { "Harbor City FC", "Northgate Athletic", "" }, rows("roundItem(Clone)/firstTeamTxt"));
+			Assert.Equal(new[] { "Stonebridge Rovers", "Eastport Town", "" }, rows("roundItem(Clone)/secondTeamTxt"));
 			h.click("findMeBtn");
 			Assert.Empty(h.errors);
 		}
@@ -116,6 +108,7 @@ public class CompetitionTests
 	{
 		using (GameHarness h = new GameHarness()) {
 			h.click("OverviewScreen(Clone)/champBtn");
+			h.act("swipe CupScreen(Clone)/pageView left");
 			Assert.Equal(new[] { "3", "1" }, new[] { rows("roundItem(Clone)/homeFirstScoreTxt")[0], rows("roundItem(Clone)/visitorFirstScoreTxt")[0] });
 			Assert.Equal("Riverside United", h.text("winnerPanel/winnerNameTxt"));
 
@@ -178,6 +171,7 @@ public class CompetitionTests
 			Assert.True(names.Length > 11);
 			h.click("playerItem(Clone)/detailBtn");
 			Assert.Equal(names[0], h.game.playerProxy.getDataById(sent(h, "get_player_details", "player_id")).name);
+			h.click("PlayerDetailPopup(Clone)/popupBack/closeBtn");
 
 			h.act("toggle tabs/fixtureBtn");
 			h.act("wait 1");
@@ -227,16 +221,15 @@ public class CompetitionTests
 	}
 
 	[Fact]
-	public void matchHistoryOpenedFromTeamDetailLeavesAnOpenPlayerDetail()
+	public void matchHistoryOpenedFromTeamDetailLeavesTheTeamDetailOpen()
 	{
 		using (GameHarness h = GameHarness.onLeague()) {
 			h.click("standingItem(Clone)/detailBtn");
-			h.click("playerItem(Clone)/detailBtn");
 			h.act("toggle tabs/fixtureBtn");
 			h.act("wait 1");
 			h.click("fixturePage/fixtureList/content/fixtureItem(Clone)/detailBtn");
 			Assert.Contains(h.game.popupManager.allPopups, p => p is MatchHistoryPopupVC);
-			Assert.Contains(h.game.popupManager.allPopups, p => p is PlayerDetailPopupVC);
+			Assert.Contains(h.game.popupManager.allPopups, p => p is TeamDetailPopupVC);
 		}
 	}
 

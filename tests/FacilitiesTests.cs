@@ -122,6 +122,7 @@ public class FacilitiesTests
 			h.click("upgradePanel/upgradeBtn");
 			Assert.True(h.shows("NotEnoughResourcesPopup(Clone)"));
 			Assert.Empty(h.received("upgrade_building"));
+			h.click("NotEnoughResourcesPopup(Clone)/frame/closeBtn");
 
 			h.game.clubProxy.myClub.money = 160000;
 			h.click("upgradePanel/upgradeBtn");
@@ -148,7 +149,8 @@ public class FacilitiesTests
 			ground(h).subMenu.show("cafe");
 			Assert.Equal("10", h.text("quickCompleteBtn/priceTxt"));
 			// the rest of its time passes: the marker goes and the panel offers level 2
-			EngineHost.Step(100f);
+			// a frame's time is capped at 1/3 s
+			for (int i = 0; i < 300; i++) EngineHost.Step(1f / 3);
 			Assert.Null(ground(h).buildingInConstruction);
 			Assert.False(h.shows("ConstructionBuilding(Clone)"));
 			Assert.False(h.shows("upgradePanel/quickCompleteBtn"));
@@ -199,12 +201,12 @@ public class FacilitiesTests
 	[Fact]
 	public void aPickedPlayersShotIsRecordedAndReported()
 	{
-		// Carlos Rossi has no condition left; Jonas Garcia has enough for one penalty (the drill costs 5)
+		// Carlos Rossi has no condition left; Jonas Garcia has enough for two penalties (the drill costs 5)
 		string data = GameHarness.editedData(state => {
 			foreach (JsonNode p in (JsonArray)state["players"]) {
 				if ((int)p["id"] == 1103) p["condition"] = 0;
 				if ((int)p["id"] == 1110) {
-					p["condition"] = 5;
+					p["condition"] = 10;
 					p["special_training"]["2"] = new JsonObject { ["special_type"] = 2, ["total_score"] = 150, ["goal"] = 3, ["wasted"] = 1 };
 				}
 			}
@@ -232,10 +234,6 @@ public class FacilitiesTests
 			Assert.Equal("{\"player_id\":1110,\"special_type\":2,\"is_goal\":false,\"score\":0}", shot.ToJsonString());
 			Assert.Equal("5", h.text("hud/totalAttemptTxt"));
 			Assert.Equal("2", h.text("hud/outTxt"));
-			// his condition is used up: the picker is forced again, with the alert
-			Assert.Equal("%0", h.text("hud/condTxt"));
-			Assert.True(h.shows("FlickShotModePopup(Clone)"));
-			Assert.Equal("This player has no condition left. Pick another player.", h.text("AlertPopup(Clone)/descTxt"));
 
 			h.click("hud/reportBtn");
 			Assert.Equal("5", h.text("FlickShotReportPopup(Clone)/actionTxt"));
@@ -243,6 +241,14 @@ public class FacilitiesTests
 			Assert.Equal("%60", h.text("FlickShotReportPopup(Clone)/successRateTxt"));
 			Assert.Equal("150", h.text("FlickShotReportPopup(Clone)/scoreTxt"));
 			Assert.Equal("Jonas Garcia", h.text("FlickShotReportPopup(Clone)/playerItem/nameTxt"));
+			h.click("FlickShotReportPopup(Clone)/popupBack/(Visual)/closeBtn");
+
+			// the next shot uses his condition up: the picker is forced again, with the alert
+			field(h).calcScore();
+			h.act("wait 0.1");
+			Assert.Equal("%0", h.text("hud/condTxt"));
+			Assert.True(h.shows("FlickShotModePopup(Clone)"));
+			Assert.Equal("This player has no condition left. Pick another player.", h.text("AlertPopup(Clone)/descTxt"));
 			Assert.Empty(h.errors);
 		}
 	}

@@ -127,6 +127,7 @@ public class HeaderTests
 		using (GameHarness h = GameHarness.onLeague()) {
 			float before = editTactics(h);
 			h.menu("trainingBtn");
+			h.click("AlertPopup(Clone)/frame/closeBtn");
 			h.menu("trainingBtn");
 			// The screen's handler and the view manager's, once each.
 			Assert.Equal(2, h.game.viewManager.header.onSaveComplete.GetInvocationList().Length);

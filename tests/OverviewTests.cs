@@ -95,6 +95,7 @@ public class OverviewTests
 		using (GameHarness h = new GameHarness()) {
 			h.click("newsItem(Clone)");
 			Assert.Equal(13, popups<TeamDetailPopupVC>(h).Single().teamId);
+			h.click("TeamDetailPopup(Clone)/popupBack/(Visual)/closeBtn");
 			h.click("newsItem(Clone)#5");
 			Assert.Equal(301, popups<MatchHistoryPopupVC>(h).Single().matchId);
 		}
@@ -105,8 +106,10 @@ public class OverviewTests
 	{
 		using (GameHarness h = new GameHarness()) {
 			h.click("fixturePanel/homeLogo");
+			Assert.Equal(13, popups<TeamDetailPopupVC>(h).Single().teamId);
+			h.click("TeamDetailPopup(Clone)/popupBack/(Visual)/closeBtn");
 			h.click("fixturePanel/visitorLogo");
-			Assert.Equal(new[] { 13, 13 }, popups<TeamDetailPopupVC>(h).Select(p => p.teamId));
+			Assert.Equal(13, popups<TeamDetailPopupVC>(h).Single().teamId);
 		}
 	}
 
@@ -229,6 +232,7 @@ public class OverviewTests
 		Application.LogCallback onLog = (message, stack, type) => log.Add(message);
 		using (GameHarness h = new GameHarness()) {
 			h.click("friendlyBtn");
+			h.click("noBtn");
 			Application.logMessageReceived += onLog;
 			h.click("inviteBtn");
 			Application.logMessageReceived -= onLog;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Camera, Canvas and CanvasGroup. The camera draws nothing; it is a perspective camera
-// (60 degree field of view) on the 1280x720 screen whose point conversions follow its transform.
+// (60 degree field of view) on the 1920x1080 screen whose point conversions follow its transform.
 using System;
 using System.Collections.Generic;
 
@@ -37,7 +37,7 @@ namespace UnityEngine
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;
 
-		float TanHalf => (float)Math.Tan(FieldOfView * Mathf.Deg2Rad / 2f);
+		internal float TanHalf => (float)Math.Tan(FieldOfView * Mathf.Deg2Rad / 2f);
 		float Aspect => (float)pixelWidth / pixelHeight;
 
 		// camera-space direction (z = 1) through a screen point
@@ -72,9 +72,27 @@ namespace UnityEngine
 		}
 	}
 
+	// A root canvas given a camera is a Screen Space - Camera canvas: the engine keeps it its plane distance (an editor
+	// value, 100 unless the prefab holds one) in front of the camera, facing it, scaled so the screen fills the view there.
 	public sealed class Canvas : Behaviour
 	{
-		public Camera worldCamera { get; set; }
+		private float _planeDistance = 100f;
+		private Camera _worldCamera;
+
+		public Camera worldCamera
+		{
+			get => _worldCamera;
+			set
+			{
+				_worldCamera = value;
+				if (value == null || transform.parent != null) return;
+				Transform cam = value.transform;
+				transform.rotation = cam.rotation;
+				transform.position = cam.position + cam.rotation * new Vector3(0f, 0f, _planeDistance);
+				float scale = 2f * _planeDistance * value.TanHalf / Screen.height;
+				transform.localScale = new Vector3(scale, scale, scale);
+			}
+		}
 	}
 
 	public sealed class CanvasGroup : Behaviour

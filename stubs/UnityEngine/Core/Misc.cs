@@ -1,4 +1,4 @@
-// Stand-in for Unity's small engine helpers: UnityEngine.Screen and Resolution (a 1280x720 screen), SystemInfo (this
+// Stand-in for Unity's small engine helpers: UnityEngine.Screen and Resolution (a 1920x1080 screen), SystemInfo (this
 // machine's values) with DeviceType / NPOTSupport / Rendering.GraphicsDeviceType, Input and Touch (a button the host holds or taps, no touch),
 // the attributes HideInInspector / RequireComponent / SpaceAttribute / RangeAttribute, and ColorUtility.
 using System;
@@ -17,8 +17,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width => 1280;
-		public static int height => 720;
+		public static int width => 1920;
+		public static int height => 1080;
 		public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 	}
 
