@@ -66,8 +66,7 @@ public class MatchTests
 	[Fact]
 	public void startMatchPlaysTheEventsToTheFinalScore()
 	{
-		// 104 is my only coming match, so the finished one stays in the match state
-		using (GameHarness h = new GameHarness(dataFile: GameHarness.editedData(s => s["fixtures"].AsArray().RemoveAll(f => (int)f["status"] == 0 && (int)f["id"] != 104)))) {
+		using (GameHarness h = new GameHarness()) {
 			openMatch(h);
 			Assert.Equal("Harbor City FC", h.text(Match + "homeNameTxt"));
 			Assert.Equal("Northgate Athletic", h.text(Match + "visitorNameTxt"));
@@ -171,26 +170,32 @@ public class MatchTests
 			h.click(Match + "startMatchBtn");
 			h.act("wait 2.5");
 
-			// the match state moves to my next coming fixture, the U21 one (202), not started: a new match id rebuilds the screen
-			Assert.Equal((202, 0), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
-			h.click(Match + "startMatchBtn");
-			Assert.Equal(202, h.game.matchProxy.match.match_id);
-			Assert.Equal("u21", h.game.teamProxy.myCurrentTeam.type);
-			h.act("wait 2.5");
-			Assert.Equal((303, 0), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
-			// the highlights are this match's only
-			string[] shown = { "GOAL", "INJURY", "RED_CARD", "YELLOW_CARD", "PENALTY", "REPLACE_PROCESS", "WHISTLE" };
-			Assert.Equal(h.game.matchProxy.match.event_groups.SelectMany(g => g.events).Count(e => shown.Contains(e.type)), highlights(h).Length);
+			// the finished match stays the match state, on the standard team
+			Assert.Equal((104, 2), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
+			Assert.Equal("Match finished", h.text("highlightPage/timeStatTxt"));
+			Assert.Equal("standard", h.game.teamProxy.myCurrentTeam.type);
 
-			// the match centre opens on the next match, with no alert
+			// finished: the match centre alerts again
 			h.click("menuBtn");
 			h.act("wait 0.3");
 			h.click("squadBtn");
 			h.click("menuBtn");
 			h.act("wait 0.3");
 			h.click("matchBtn");
-			Assert.False(h.shows("AlertPopup(Clone)"));
+			Assert.Equal("ALERT_NO_MATCH".Translate(), h.text("AlertPopup(Clone)/descTxt"));
+
+			// a new login hands my next coming fixture, the U21 one (202), not started; the screen is built for its team
+			h.boot();
+			openMatch(h);
+			Assert.Equal((202, 0), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
 			Assert.Equal("Starting soon", h.text("highlightPage/timeStatTxt"));
+			Assert.Equal("u21", h.game.teamProxy.myCurrentTeam.type);
+			h.click(Match + "startMatchBtn");
+			h.act("wait 2.5");
+			Assert.Equal((202, 2), (h.game.matchProxy.match.match_id, h.game.matchProxy.match.status));
+			// the highlights are this match's only
+			string[] shown = { "GOAL", "INJURY", "RED_CARD", "YELLOW_CARD", "PENALTY", "REPLACE_PROCESS", "WHISTLE" };
+			Assert.Equal(h.game.matchProxy.match.event_groups.SelectMany(g => g.events).Count(e => shown.Contains(e.type)), highlights(h).Length);
 			Assert.Empty(h.errors);
 		}
 	}

@@ -17,7 +17,7 @@ namespace GameServer
 		{
 			_handlers = new Dictionary<string, Func<JsonObject, JsonObject>>
 			{
-				["login"] = d => wholeState(),
+				["login"] = d => { nextMatchState(); return wholeState(); },
 				["get_gamestate"] = d => wholeState(),
 				["choose_account"] = chooseAccount,
 				["change_lang"] = changeLang,

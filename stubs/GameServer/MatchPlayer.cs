@@ -3,8 +3,8 @@
 // time, the end); the score comes from the teams' overall values. start_match plays it live: one
 // event group is pushed as "new_match_events_group" every eventIntervalMs, the match state follows
 // the events, and at the end the final "match_state" is pushed with the fixture, teams and standings,
-// then the match state of my next coming fixture (not started) as "match_state", then a new inbox
-// message with the score as "show_notif".
+// then a new inbox message with the score as "show_notif". The finished match stays the match state
+// until the next login reply, which hands my next coming fixture's match, not started.
 // A played fixture of the data file without a match_history gets the same script at once.
 using System;
 using System.Collections.Generic;
@@ -226,6 +226,13 @@ namespace GameServer
 			return fixture;
 		}
 
+		/// <summary>A finished match state gives way to my next coming fixture's, not started.</summary>
+		private void nextMatchState()
+		{
+			JsonObject next = I(matchState, "status") == 2 ? fixtureToPlay() : null;
+			if (next != null) _state["match_state"] = newMatch(next);
+		}
+
 		private JsonObject startMatch(JsonObject fixture)
 		{
 			JsonObject homeTeam = need("teams", I(fixture, "home"));
@@ -267,7 +274,7 @@ namespace GameServer
 		/// <summary>Plays the next event group; returns true when the match is over.</summary>
 		private bool tick()
 		{
-			JsonObject groupMessage = null, finalMessage = null, notifMessage = null, nextMessage = null;
+			JsonObject groupMessage = null, finalMessage = null, notifMessage = null;
 			lock (_lock)
 			{
 				if (_pendingGroups == null) return true;
@@ -286,18 +293,10 @@ namespace GameServer
 					notifMessage = resultMessage(_liveFixture);
 					_pendingGroups = null;
 					_liveFixture = null;
-					// the match state moves to my next coming fixture, not started
-					JsonObject next = fixtureToPlay();
-					if (next != null)
-					{
-						_state["match_state"] = newMatch(next);
-						nextMessage = new JsonObject { ["match_state"] = outgoing(matchState) };
-					}
 				}
 			}
 			if (groupMessage != null) push("new_match_events_group", groupMessage);
 			if (finalMessage != null) push("match_state", finalMessage);
-			if (nextMessage != null) push("match_state", nextMessage);
 			if (notifMessage != null) push("show_notif", notifMessage);
 			return finalMessage != null;
 		}
