@@ -125,7 +125,14 @@ public class Tutor: MonoBehaviour
 				// entireColumn stretches the highlight down to the screen bottom, keeping its
 				// width.
 				if (entireColumn) mmb.min.y = 0f;
-				tutor.setupPopup(text, mmb, null, TutorHint.none);
+				// otherInteractable lets the highlighted button take taps; without nextByPopup only
+				// that button moves on.
+				var hint = otherInteractable ? TutorHint.hasInteraction : TutorHint.none;
+				if (!nextByPopup) {
+					hint |= TutorHint.noInjectNext;
+					injectOnce(b, () => tutor.nextWithFadeOut());
+				}
+				tutor.setupPopup(text, mmb, null, hint);
 			}, go);
 		}
 	}
@@ -438,6 +445,9 @@ public class Tutor: MonoBehaviour
 		meow.note(string.Format("TUTOR set blocker {0} {1}", blockerState, next));
 		blockerState = next;
 		dur = 0;
+		// A fade still pending (the highlighted button tapped during the fade-in) must not end
+		// this one.
+		CancelInvoke("endBlockerState");
 
 		switch (next) {
 		case BlockerState.fadeIn:

@@ -129,6 +129,29 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void aTapOnThePointedButtonDuringTheFadeInLetsTheNextPopupFadeInInFull()
+	{
+		using (GameHarness h = boot()) {
+			CanvasGroup tutLayout = h.game.viewManager.mainCanvasTutor.Find("tutLayout").GetComponent<CanvasGroup>();
+			h.click("tutorBtn");
+			Host.run(new[] { "click", "tutorContinue" });
+			// frames of 1/30 s until the popup on the club button starts its 0.6 s fade-in
+			for (int i = 0; i < 100 && message(h) == null; i++)
+				EngineHost.Step(1f / 30);
+			Host.run(new[] { "click", "headerMenu/clubBtn" });
+			// 0.4 s of fade-out, then the next popup fades in for 0.6 s, taking no tap meanwhile
+			for (int i = 0; i < 22; i++)
+				EngineHost.Step(1f / 30);
+			Assert.Equal("Make the club your own: tap here to edit it.", message(h));
+			Assert.False(tutLayout.interactable);
+			for (int i = 0; i < 15; i++)
+				EngineHost.Step(1f / 30);
+			Assert.True(tutLayout.interactable);
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
 	public void skipHidesTheTourAndAStartComesBackToTheSameStep()
 	{
 		using (GameHarness h = boot()) {

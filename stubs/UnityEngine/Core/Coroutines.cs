@@ -160,6 +160,11 @@ namespace UnityEngine
 			_invokes.RemoveAll(i => i.target == (object)mb);
 		}
 
+		internal static void CancelInvoke(MonoBehaviour mb, string methodName)
+		{
+			_invokes.RemoveAll(i => i.target == (object)mb && i.method == methodName);
+		}
+
 		//FRAME
 		internal static void Tick()
 		{

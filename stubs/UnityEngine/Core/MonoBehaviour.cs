@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.MonoBehaviour: the base of the game's scripts. Messages (Awake, Start, Update, ...) are
-// found by name and called by the engine loop (Lifecycle / EngineHost); coroutines and Invoke run on the stepped frames.
+// found by name and called by the engine loop (Lifecycle / EngineHost); coroutines and Invoke run on the stepped frames
+// (CancelInvoke drops the pending calls of one method).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,5 +20,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Scheduler.StopAll(this);
 
 		public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time);
+		public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
 	}
 }
