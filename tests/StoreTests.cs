@@ -70,6 +70,17 @@ public class StoreTests
 			Assert.Equal("620,000", h.text("rightStatPanel/moneyBtn/Text"));
 			Assert.Equal("Store", h.text("AlertPopup(Clone)/frame/titleTxt"));
 			Assert.Equal("Balance: 620,000 Money", h.text("listPageMoney/balanceTxt"));
+
+			// two taps before the first reply: both are bought and each reply is shown
+			h.click("AlertPopup(Clone)/okBtn");
+			Button buy = Host.find(MoneyRows + "/buyBtn#2").GetComponent<Button>();
+			buy.onClick.Invoke();
+			buy.onClick.Invoke();
+			h.act("wait 0.2");
+			Assert.Equal(3, h.received("buy_store_item").Count);
+			Assert.Equal("105", h.text("rightStatPanel/tokenBtn/Text"));
+			Assert.Equal("Purchase complete.", h.text("AlertPopup(Clone)/descTxt"));
+			Assert.Empty(h.errors);
 		}
 	}
 

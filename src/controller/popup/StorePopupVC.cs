@@ -21,6 +21,7 @@ namespace controller.popup
 
 
 		private StoreItem _storeItemTmp;
+		private int _storeItemPriceTmp;
 		public StorePopupVC()
 		{
 
@@ -104,6 +105,7 @@ namespace controller.popup
 					// Kept so the buy_store_item response can report the bought item to analytics;
 					// cleared once the response is handled.
 					_storeItemTmp = item.storeItemData;
+					_storeItemPriceTmp = price;
 					GameManager.instance.serverConnector.buyStoreItem (item.storeItemData.id);
 				}
 			}
@@ -114,10 +116,14 @@ namespace controller.popup
 		{
 			//success
 			if (res ["success"].AsBool) {
-				//@GameAnalytics -> STORE item is paid for with TOKEN, and resulting resource produced is COINS or ENERGY PACK
-				string resourceName = StoreItem.getStoreItemTypeName((StoreItemType)_storeItemTmp.type);
-				GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Token", _storeItemTmp.amount, resourceName + "Pack", resourceName + _storeItemTmp.amount);
-				GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, resourceName, _storeItemTmp.amount, "Purchase", resourceName + "Pack");
+				// Two taps before the first reply share the kept item, which that reply clears; the
+				// second reply is then not reported.
+				if (_storeItemTmp != null) {
+					//@GameAnalytics -> STORE item is paid for with TOKEN, and resulting resource produced is COINS or ENERGY PACK
+					string resourceName = StoreItem.getStoreItemTypeName((StoreItemType)_storeItemTmp.type);
+					GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "Token", _storeItemPriceTmp, resourceName + "Pack", resourceName + _storeItemTmp.amount);
+					GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, resourceName, _storeItemTmp.amount, "Purchase", resourceName + "Pack");
+				}
 
 
 				AlertPopupVC popup = new AlertPopupVC(global::view.popup.AlertTypes.OK_DESCRIPTION,"STORE","ALERT_PURCHASE_COMPLETE");
@@ -137,17 +143,16 @@ namespace controller.popup
 			if (res ["is_validated"].AsBool) {
 				var storeItem = GameManager.instance.storeProxy.getStoreItemsByCrossId ((string)res ["cross_store_id"]);
 				Product product = GameManager.instance.storeProxy.purchaseController.products.WithID (storeItem.cross_store_id);
-				GameAnalytics.NewBusinessEvent (product.metadata.localizedPriceString, 1, "Token", product.definition.id, "Store");
+				// The currency code and the price in cents, as the business event takes them.
+				GameAnalytics.NewBusinessEvent (product.metadata.isoCurrencyCode, decimal.ToInt32 (product.metadata.localizedPrice * 100), "Token", product.definition.id, "Store");
 
 				string adjust_token = storeItem.adjust_token;
 				if (!string.IsNullOrEmpty (adjust_token)) {
 					//adjust token event for web application install
 					DebugUtil.LogJS ("Adjust token is " + adjust_token, DebugTags.CHECK_POINT);
-					// Takes the first number from the localized price string; e.g. "$4.99" gives
-					// "4.99". With no number the parse fails and localPrice stays 0.
-					string localPriceOnly = System.Text.RegularExpressions.Regex.Match(product.metadata.localizedPriceString, @"[+-]?\d+(\.\d+)?").Value;
-					double localPrice;
-					double.TryParse (localPriceOnly, out localPrice);
+					// The store's price as a number (4.99 for "$4.99" or "4,99 EUR"), not read back from
+					// the localized text, whose separators follow the device's language.
+					double localPrice = (double)product.metadata.localizedPrice;
 					DebugUtil.LogJS ("StorePopupVC onTransactionValidateResult localPrice: " + localPrice, DebugTags.CHECK_POINT);
 					com.adjust.sdk.AdjustEvent adjustEvent = new com.adjust.sdk.AdjustEvent (adjust_token);
 					adjustEvent.setRevenue (localPrice, product.metadata.isoCurrencyCode);
