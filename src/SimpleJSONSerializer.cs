@@ -128,13 +128,18 @@ public class SimpleJSONSerializer
 			}
 			else 
 			{
-				// Values are created and filled recursively. Keys are parsed when the key type is
-				// int and added as strings otherwise.
+				// Values are created and filled recursively; int and float values are read as such.
+				// Keys are parsed when the key type is int and added as strings otherwise.
 				foreach (string key in ((JSONClass)json[f.Name].AsObject).Keys) 
 				{
 					var dictValue = Activator.CreateInstance(dictValueType);
 
-					deserialize(((JSONClass)json[f.Name].AsObject)[key].AsObject, dictValue);
+					if (dictValueType == typeof(int))
+						dictValue = ((JSONClass)json[f.Name].AsObject)[key].AsInt;
+					else if (dictValueType == typeof(float))
+						dictValue = ((JSONClass)json[f.Name].AsObject)[key].AsFloat;
+					else
+						deserialize(((JSONClass)json[f.Name].AsObject)[key].AsObject, dictValue);
 					if(dictKeyType == typeof(int))
 					{
 						dict.Add(int.Parse(key), dictValue);

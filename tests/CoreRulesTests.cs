@@ -58,6 +58,19 @@ public class CoreRulesTests
 		SimpleJSONSerializer.deserialize((JSONClass)JSONNode.Parse(written.ToString()), back);
 		Assert.True(back.counter);
 		Assert.False(back.offside);
+
+		Tally tally = new Tally();
+		SimpleJSONSerializer.deserialize((JSONClass)JSONNode.Parse("{\"goals\":{\"home\":2,\"away\":1},\"ratings\":{\"7\":6.5}}"), tally);
+		Assert.Equal(2, tally.goals["home"]);
+		Assert.Equal(1, tally.goals["away"]);
+		Assert.Equal(6.5f, tally.ratings[7]);
+	}
+
+	/// <summary>A record holding dictionaries of plain numbers.</summary>
+	public class Tally
+	{
+		public Dictionary<string, int> goals;
+		public Dictionary<int, float> ratings;
 	}
 
 	[Fact]
