@@ -170,8 +170,7 @@ namespace controller.popup
 
 		private void onEmailResetResponse(JSONClass result)
 		{
-			// This alert appears whatever the server returns; success is not checked here or in
-			// onRegisterEmailResponse.
+			// This alert appears whatever the server returns; success is not checked here.
 			AlertPopupVC popup = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "LOGIN_MAIL_VERIFICATION");
 			GameManager.instance.popupManager.show(popup);
 
@@ -180,6 +179,13 @@ namespace controller.popup
 
 		private void onRegisterEmailResponse(JSONClass result)
 		{
+			// A refused registration (an address already in use, say) keeps the register panel open.
+			if (!result["success"].AsBool) {
+				AlertPopupVC failed = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "LOGIN_CHECK_YOUR_MAIL_PASS");
+				GameManager.instance.popupManager.show(failed);
+				return;
+			}
+
 			AlertPopupVC popup = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "LOGIN_MAIL_VERIFICATION");
 			GameManager.instance.popupManager.show(popup);
 			
