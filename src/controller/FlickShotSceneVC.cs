@@ -160,6 +160,8 @@ namespace controller{
             if (prefab == null)
             {
                 DebugUtil.LogJS("createBuilding asset building is null: " + buildingData.asset_name, new string[] { DebugTags.WARNING });
+                req.Dispose();
+                b.Unload(false);
                 yield break;
             }
             var building = GameObject.Instantiate(prefab);

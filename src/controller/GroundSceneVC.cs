@@ -187,9 +187,8 @@ namespace controller{
 
             DebugUtil.LogJS("createBuilding upgradeStartTime : " + order.start_time + " upgradeNeedsTime: " + buildingData.upgrade_needs_time + " serverTime: " + GameManager.instance.settingsProxy.serverTime, new string[] { DebugTags.CHECK_POINT });
 
-            // isBuildingCompleted reads the order from ground directly and throws when the id is
-            // missing, unlike the check above.
-            if(!isBuildingCompleted(buildingData.type))
+            // The order found or made above decides whether a construction site shows.
+            if(!isBuildingCompleted(buildingData, order))
             {
                 view.createConstruction(buildingData, order);
             }
@@ -222,6 +221,8 @@ namespace controller{
             if (prefab == null)
             {
                 DebugUtil.LogJS("createBuilding asset building is null: " + buildingData.asset_name, new string[] { DebugTags.WARNING });
+                req.Dispose();
+                b.Unload(false);
                 yield break;
             }
             newBuilding = GameObject.Instantiate(prefab);
@@ -241,11 +242,8 @@ namespace controller{
         /// Complete once serverTime minus start_time reaches upgrade_needs_time. For example start
         /// 1000, needs 300: complete from serverTime 1300 on.
         /// </summary>
-        bool isBuildingCompleted(string type)
+        bool isBuildingCompleted(BaseBuilding buildingData, Order order)
         {
-            var buildingData = GameManager.instance.clubProxy.myClub.groundObjs[type];
-            var order = GameManager.instance.clubProxy.myClub.ground[buildingData.id];
-            
             if(GameManager.instance.settingsProxy.serverTime - order.start_time >= buildingData.upgrade_needs_time)
             {
                 return true;
