@@ -56,8 +56,8 @@ public class FollowCam : MonoBehaviour
         }
 
         // cam movement
-        transform.rotation = Quaternion.Lerp(transform.rotation, _rot, rotateSpeed * Time.fixedDeltaTime);
+        transform.rotation = Quaternion.Lerp(transform.rotation, _rot, rotateSpeed * Time.deltaTime);
         // When not following, _tmpBallPos keeps its last value, so the camera eases to that spot.
-        transform.position = Vector3.Lerp(transform.position, _tmpBallPos, followSpeed * Time.fixedDeltaTime);
+        transform.position = Vector3.Lerp(transform.position, _tmpBallPos, followSpeed * Time.deltaTime);
     }
 }

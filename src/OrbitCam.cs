@@ -19,6 +19,9 @@ using UnityEngine.EventSystems;
 		Vector3 _camBeganAngle = new Vector3(); //카메라 방향값을 저장해둘 벡터
 		Vector3 _camCurrentLookAtPos = new Vector3();
 		Vector3 _mouseBeganPos = new Vector3(); //마우스 온/터치 시작 위치
+		// SmoothDamp's angular speeds (degrees per second), kept from frame to frame.
+		float _velY;
+		float _velX;
 
 		bool _isStartedOverGUI = false;
 
@@ -66,19 +69,20 @@ using UnityEngine.EventSystems;
 
 			//SmoothDamp 벡터,각도 의 부드러운 움직임
 
-			float velY = 0f;
-			float velX = 0f;
+			// The angles rotated last frame; the camera turns by the step SmoothDamp takes from them.
+			float lastY = camCurrAngle.y;
+			float lastX = camCurrAngle.x;
 
 			Vector3 _emptyVel = new Vector3();
 			_camCurrentLookAtPos = Vector3.SmoothDamp(_camCurrentLookAtPos, lookAtPos, ref _emptyVel, 0.1f);
 
 			_cam.transform.LookAt(_camCurrentLookAtPos); // 카메라를 obj에 향하게 설정
 			
-			camCurrAngle.y = Mathf.SmoothDamp(camCurrAngle.y, camDesiredAngle.y, ref velY, 0.1f);
-			_cam.transform.RotateAround(lookAtPos, new Vector3(0, 1, 0), velY);
+			camCurrAngle.y = Mathf.SmoothDamp(camCurrAngle.y, camDesiredAngle.y, ref _velY, 0.1f);
+			_cam.transform.RotateAround(lookAtPos, new Vector3(0, 1, 0), camCurrAngle.y - lastY);
 			
-			camCurrAngle.x = Mathf.SmoothDamp(camCurrAngle.x, camDesiredAngle.x, ref velX, 0.1f);
-			_cam.transform.RotateAround(lookAtPos, new Vector3(1, 0, 0), velX);
+			camCurrAngle.x = Mathf.SmoothDamp(camCurrAngle.x, camDesiredAngle.x, ref _velX, 0.1f);
+			_cam.transform.RotateAround(lookAtPos, new Vector3(1, 0, 0), camCurrAngle.x - lastX);
 
 			
 			// Each frame the camera closes a tenth of the gap to distanceOffSet along its facing.
@@ -99,6 +103,7 @@ using UnityEngine.EventSystems;
 			_camBeganAngle = new Vector3(); //카메라 각도 방향값
 			camDesiredAngle = new Vector3();
 			camCurrAngle = new Vector3(); //현재 카메라 각도
+			_velY = _velX = 0f;
 		}
 
 		public void calcDesiredAngle()

@@ -26,7 +26,7 @@ public static class PropertyUtil
             if (temp != null && temp.NodeType==ExpressionType.Convert)
             {
                 var memberExpression = temp.Operand as MemberExpression;
-                return memberExpression.Member.Name;
+                return memberExpression?.Member.Name;
             }
         }
         else
