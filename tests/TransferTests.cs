@@ -306,11 +306,14 @@ public class TransferTests
 	{
 		using (GameHarness h = open("transferBtn")) {
 			tapRow("scoutList", "Arda Olsen");
+			Assert.False(h.shows("overviewPage/healthBtn"));
 			h.click("updateOfferBtn");
 			Assert.Equal(0, (int)sent(h, "make_offer")["money"]);
 			Assert.Equal("120", h.text("rightStatPanel/tokenBtn/Text"));
 			Assert.Equal("Harbor City FC", h.text(Detail + "teamNameTxt"));
 			Assert.Contains("contractBtn", tabs());
+			// now my player: his health, morale and condition can be fixed from the overview
+			Assert.True(new[] { "healthBtn", "moraleBtn", "condBtn" }.All(b => h.shows("overviewPage/" + b)));
 		}
 	}
 

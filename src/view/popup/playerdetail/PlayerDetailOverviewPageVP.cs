@@ -57,9 +57,11 @@ namespace view.popup.playerdetail {
             // Reset first because this view is reused; report shows only for players of other
             // clubs.
             reportBtn.gameObject.SetActive(false);
+            healthBtn.gameObject.SetActive(true);
+            moraleBtn.gameObject.SetActive(true);
+            condBtn.gameObject.SetActive(true);
             
-            // For another club's player the health, morale and condition buttons are hidden; they
-            // are never re-enabled here, so a later own-club player keeps them hidden.
+            // For another club's player the health, morale and condition buttons are hidden.
             if (_player.teamObj.club_id != GameManager.instance.clubProxy.myClub.id) {
                 healthBtn.gameObject.SetActive(false);
                 moraleBtn.gameObject.SetActive(false);
