@@ -241,6 +241,9 @@ public class FacilitiesTests
 			Assert.Equal("%60", h.text("FlickShotReportPopup(Clone)/successRateTxt"));
 			Assert.Equal("150", h.text("FlickShotReportPopup(Clone)/scoreTxt"));
 			Assert.Equal("Jonas Garcia", h.text("FlickShotReportPopup(Clone)/playerItem/nameTxt"));
+			// the experience the penalty drill gives, column by column: set pieces 2, the rest (goalkeeping last) 0
+			Assert.Equal(new[] { "% 0", "% 0", "% 0", "% 0", "% 0", "% 2", "% 0", "% 0", "% 0" },
+				Enumerable.Range(1, 9).Select(i => h.text("FlickShotReportPopup(Clone)/playerItem/attrList/sampleItem(Clone)/percentTxt#" + i)));
 			h.click("FlickShotReportPopup(Clone)/popupBack/(Visual)/closeBtn");
 
 			// the next shot uses his condition up: the picker is forced again, with the alert
