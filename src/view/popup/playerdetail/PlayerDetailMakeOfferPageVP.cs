@@ -40,6 +40,7 @@ namespace view.popup.playerdetail {
             wageTxt.text = player.wage.ToString().ToFormatedDigit();
             valueTxt.text = player.value.ToString().ToFormatedDigit();
             currOfferTxt.text = "PLAYER_DETAIL_NO_OFFER_MADE".Translate();
+            currOffer = 0;
             // Only the first offer from the user's club is used.
             for (int i = 0; i < _player.offers.Count; i++) {
                 if (_player.offers[i].club_id == GameManager.instance.clubProxy.myClub.id) {
@@ -47,9 +48,7 @@ namespace view.popup.playerdetail {
                     break;
                 }
             }            
-            // currOffer is not reset per call, so a value from a previously shown player stays
-            // when this player has no offer from the user's club; with zero the slider is left
-            // where it was.
+            // With no offer from the user's club the slider is left where it was.
             if (currOffer > 0) {
                 currOfferTxt.text = currOffer.ToString().ToFormatedDigit();
                 // Inverse of the slider mapping, so the slider opens at the existing offer.
