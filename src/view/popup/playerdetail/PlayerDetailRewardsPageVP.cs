@@ -75,16 +75,20 @@ namespace view.popup.playerdetail
 				
 				Achivement lastReward = _achivProxy.getDataById (player.achievements [player.achievements.Count - 1].achievement_id);
 				lastPlayerRewardTxt.text = lastReward.title;
+				lastPlayerRewardImg.gameObject.SetActive (true);
 				StartCoroutine (loadImg (lastReward.image_url, lastPlayerRewardImg));
 			} else {
+				lastPlayerRewardTxt.text = string.Empty;
 				lastPlayerRewardImg.gameObject.SetActive (false);
 			}
 
 			if (player.teamObj.achievements.Count > 0) {
 				Achivement lastReward = _achivProxy.getDataById (player.teamObj.achievements [player.teamObj.achievements.Count - 1].achievement_id);
 				lastTeamRewardTxt.text = lastReward.title;
+				lastTeamRewardImg.gameObject.SetActive (true);
 				StartCoroutine (loadImg (lastReward.image_url, lastTeamRewardImg));
 			} else {
+				lastTeamRewardTxt.text = string.Empty;
 				lastTeamRewardImg.gameObject.SetActive (false);
 			}
 
@@ -150,6 +154,7 @@ namespace view.popup.playerdetail
 			yield return StartCoroutine (req);
 			if (req.State != HTTPRequestStates.Finished || req.Response == null || req.Response.IsSuccess == false) {
 				DebugUtil.LogJS ("loadImg could not load: " + req.Uri.AbsoluteUri, DebugTags.WARNING);
+				req.Dispose ();
 				yield break;
 			}
 			if (img != null && req.Response.DataAsTexture2D != null) {
