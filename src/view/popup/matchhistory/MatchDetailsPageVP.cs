@@ -201,6 +201,7 @@ namespace view.popup.matchhistory
 
             if (request.State != HTTPRequestStates.Finished) {
                 DebugUtil.LogJS("MatchDetailsPageVP loadStadImg could not load: " + url, new string[]{DebugTags.WARNING});
+                request.Dispose();
                 yield break;
             }
 

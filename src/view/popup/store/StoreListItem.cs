@@ -126,6 +126,7 @@ namespace view.popup.store
 				yield return StartCoroutine (req);
 				if (req.State != HTTPRequestStates.Finished) {
 					DebugUtil.LogJS ("StoreListItem loadThumImg could not load: " + url, DebugTags.WARNING);
+					req.Dispose ();
 					yield break;
 				}
 				storeBundleTypeImg.sprite = Sprite.Create (req.Response.DataAsTexture2D, new Rect (0, 0, 300, 300), Vector2.zero);
