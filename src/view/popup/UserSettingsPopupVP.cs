@@ -72,8 +72,9 @@ namespace view.popup
             contactBtn.GetComponent<Button>().onClick.AddListener(() =>
 			{
 				// The club name, username and user id go in the mail body, escaped for use in a
-				// URL, so support can identify the account.
-				string emailSubject = WWW.EscapeURL("==== " + "DONT_REMOVE_HERE".Translate() + " ====\n---------------------\n"+GameManager.instance.clubProxy.myClub.name+ "\n" + GameManager.instance.userProxy.myUser.username + "\n" + GameManager.instance.userProxy.myUser.id  +"\n--------------------- \n\n\n" );
+				// URL (a space as %20, since a mail client shows '+' as it is), so support can
+				// identify the account.
+				string emailSubject = WWW.EscapeURL("==== " + "DONT_REMOVE_HERE".Translate() + " ====\n---------------------\n"+GameManager.instance.clubProxy.myClub.name+ "\n" + GameManager.instance.userProxy.myUser.username + "\n" + GameManager.instance.userProxy.myUser.id  +"\n--------------------- \n\n\n" ).Replace("+", "%20");
 				Application.OpenURL("mailto:support@studio.example"+ "?body=" + emailSubject);
 			});
 
