@@ -66,9 +66,6 @@ namespace view.popover
 		public void show(Vector3 pos, List<SelectionPopoverData> dataForList = null, string selectedTitle = "")
 		{
 			DebugUtil.LogJS("SelectionPopover show", DebugTags.CHECK_POINT);
-			// Clamping runs before the height is set, so it uses the height the popover had
-			// before.
-			base.show(pos);
 
 			if (dataForList != null)
 			{
@@ -84,6 +81,8 @@ namespace view.popover
 			{
 				thisRect.sizeDelta = new Vector2(thisRect.sizeDelta.x, this.maxHeight);
 			}
+			// Placed and clamped on screen once its height fits the list.
+			base.show(pos);
 
 			// The template stays hidden; clones are turned on when created.
 			listItemSample.gameObject.SetActive(false);
