@@ -305,9 +305,8 @@ namespace view.popup.playerdetail {
         }
 
         private void onContractWarningClick () {            
-            // This uses the full list index, which differs from the visible page index whenever an
-            // earlier tab is hidden.
-            pageView.changeCurrentPage(_menuBtns.IndexOf(contractBtn), false);
+            // The contract tab's index among visible pages, as the tab itself uses.
+            pageView.changeCurrentPage(_activeMenuBtns.IndexOf(contractBtn), false);
         }
 
         /// <summary>
