@@ -39,9 +39,11 @@ public class UIHelper
 
 		if (req.State != HTTPRequestStates.Finished || req.Response == null || !req.Response.IsSuccess) {
 			DebugUtil.LogJS("UIHelper loadStadThumb could not load: " + url, DebugTags.WARNING);
+			req.Dispose();
 			yield break;
 		}
 		if (img == null) {
+			req.Dispose();
 			yield break;
 		}
 

@@ -149,6 +149,7 @@ namespace controller{
             if (req.State != HTTPRequestStates.Finished || req.Response.IsSuccess == false)
             {
                 DebugUtil.LogJS("createBuilding error url: " + req.Uri, new string[] { DebugTags.WARNING });
+                req.Dispose();
                 yield break;
             }
 
