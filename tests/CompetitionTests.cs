@@ -139,6 +139,10 @@ public class CompetitionTests
 			h.click("OverviewScreen(Clone)/cupBtn");
 			Assert.False(h.shows("groupPage"));
 			Assert.Equal(new[] { "Harbor City FC", "Northgate Athletic", "" }, rows("roundItem(Clone)/firstTeamTxt"));
+			// the rounds fill one page: it stays at its start, swiped or not
+			Assert.Equal(0f, Host.find("CupScreen(Clone)/pageView/content").transform.localPosition.x);
+			h.act("swipe CupScreen(Clone)/pageView left");
+			Assert.Equal(0f, Host.find("CupScreen(Clone)/pageView/content").transform.localPosition.x);
 			h.click("findMeBtn");
 			Assert.Empty(h.errors);
 		}

@@ -143,6 +143,21 @@ public class HeaderTests
 	}
 
 	[Fact]
+	public void pageMarksLightThePageOfAScreenWithFewerPagesThanTheLast()
+	{
+		using (GameHarness h = GameHarness.onLeague()) {
+			// the squad's third page, then the cup's first of two
+			h.menu("squadBtn");
+			h.click("scrollArrows/nextBtn");
+			h.click("scrollArrows/nextBtn");
+			h.menu("cupBtn");
+			var marks = Host.activeObjects().Where(o => o.path.EndsWith("pageIndicator/pageTabSampleButton(Clone)"));
+			Assert.Equal(new[] { true, false }, marks.Select(o => o.go.GetComponent<Button>().interactable));
+			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
 	public void teamButtonsSwitchTheTeamAndRebuildTheScreen()
 	{
 		using (GameHarness h = GameHarness.onLeague()) {

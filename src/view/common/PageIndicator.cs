@@ -50,6 +50,8 @@ namespace view.common
 		/// </summary>
 		void updatePageCount(int pageCount) {
 			_pageCount = pageCount;
+			// The new marks are all off, so no earlier page is held.
+			_page = 0;
 			
 			// 既存のページ記号削除
 			for (int i = 0; i < _pageTabs.Count; i++) {
@@ -100,8 +102,7 @@ namespace view.common
 		/// ページ変更
 		/// </summary>
 		void changePage(int newPage) {
-			// Out-of-range pages are ignored, as is a stored page left invalid after the count
-			// shrinks.
+			// Out-of-range pages are ignored.
 			if (_pageTabs.Count == 0 || _page >= _pageTabs.Count || newPage >= _pageTabs.Count) {return;}
 			
 			_pageTabs[_page].interactable = false;

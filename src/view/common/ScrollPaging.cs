@@ -105,8 +105,8 @@ namespace view.common
       if(onPageChanged != null)
         onPageChanged(_currPageNumber, (int)_pageCount);
 
-      // With a single page this divides by zero, so the target becomes infinity or NaN.
-      _targetNormalizedPos = (1 / (_pageCount - 1)) * _currPageNumber;
+      // A single page has nowhere to scroll, so it stays at the start.
+      _targetNormalizedPos = _pageCount > 1 ? (1 / (_pageCount - 1)) * _currPageNumber : 0;
 
       if(isQuick)
       {
