@@ -258,6 +258,8 @@ public class FacilitiesTests
 	{
 		using (GameHarness h = openPenaltyDrill()) {
 			h.click(pickerRow("Jonas Garcia", "checkClickAreaBtn"));
+			// the pass area lies beyond every pass length from the ball: the pass goes to its nearest point
+			GameObject.Find("PassArea").transform.position = new Vector3(0, 0, 90);
 			// the drill is changed in the field's picker; Jonas has 5 corners, no free kick and no pass
 			string[] modes = { "cornerBtn", "freekickBtn", "passBtn" };
 			int[] types = { 0, 1, 3 };
@@ -272,6 +274,7 @@ public class FacilitiesTests
 				Assert.Equal(attempts[i], h.text("hud/totalAttemptTxt"));
 			}
 			Assert.Equal("%75", h.text("hud/condTxt"));
+			Assert.Equal("90 m", h.text("hud/distanceTxt"));
 			Assert.Empty(h.errors);
 		}
 	}

@@ -61,8 +61,10 @@ namespace view.field.gamemodes
 			float _disX = UnityEngine.Random.Range(diff, diff * (flickShotVP.difficultyLevel + 1));
 
 			// Start at a random angle and step 10 degrees at a time until the point lands inside
-			// the pass area bounds.
+			// the pass area bounds. When a whole turn finds none at this distance, the area's point
+			// nearest to the last one is taken.
 			int deg = UnityEngine.Random.Range(0, 360);
+			int steps = 0;
 
 			while(true)
 			{
@@ -75,10 +77,12 @@ namespace view.field.gamemodes
 				calculatedPos.x = ballPos.x + Mathf.Cos(0.017453292f * deg) * _disX;
 				calculatedPos.z = ballPos.z + Mathf.Sin(0.017453292f * deg) * _disX;
 
-				if(calculatedPos.x < area.bounds.min.x || calculatedPos.x > area.bounds.max.x || calculatedPos.z < area.bounds.min.z || calculatedPos.z > area.bounds.max.z)
+				if((calculatedPos.x < area.bounds.min.x || calculatedPos.x > area.bounds.max.x || calculatedPos.z < area.bounds.min.z || calculatedPos.z > area.bounds.max.z) && ++steps < 36)
 					continue;
 				break;
 			}
+			calculatedPos.x = Mathf.Clamp(calculatedPos.x, area.bounds.min.x, area.bounds.max.x);
+			calculatedPos.z = Mathf.Clamp(calculatedPos.z, area.bounds.min.z, area.bounds.max.z);
 
 			return calculatedPos;
 		}
