@@ -16,10 +16,11 @@ namespace view.field {
 			applyBtn.onClick.AddListener(() => {
 				flickVP.difficultyLevel = (int)levelSlider.value;
 
-				// float.Parse throws on empty or non-numeric input, and it uses the current
-				// culture's decimal separator.
-				BaseGameMode.ballMoveParams.speedMultiply = float.Parse(speedInputField.text);
-				BaseGameMode.ballMoveParams.curveMultiply = float.Parse(curveInputField.text);
+				// A multiplier left empty or not a number keeps its value; the current culture's
+				// decimal separator is read.
+				float value;
+				if (float.TryParse(speedInputField.text, out value)) BaseGameMode.ballMoveParams.speedMultiply = value;
+				if (float.TryParse(curveInputField.text, out value)) BaseGameMode.ballMoveParams.curveMultiply = value;
 
 				// The field is rebuilt so the new level and multipliers take effect at once.
 				flickVP.setupField(flickVP.currentGameType, flickVP.playerData);

@@ -32,14 +32,16 @@ namespace view.field
         private float _barAngle;
         private float _oldAngle;
         private Vector3 _firstMousePos;
+        private bool _isPressedOnDial;
 
         void Update()
         {
             if (!Input.GetMouseButton(0)) return;
             _pos = cam.WorldToScreenPoint(gameObject.transform.position);
             // Drags farther than hitRange pixels from the dial centre are ignored, including the
-            // press itself.
-            if (Vector3.Distance(_pos, Input.mousePosition) > hitRange)
+            // press itself, and so is a press begun farther away until it is released.
+            if (Input.GetMouseButtonDown(0)) _isPressedOnDial = Vector3.Distance(_pos, Input.mousePosition) <= hitRange;
+            if (!_isPressedOnDial || Vector3.Distance(_pos, Input.mousePosition) > hitRange)
             {
                 return;
             }

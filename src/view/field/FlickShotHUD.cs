@@ -61,7 +61,7 @@ namespace view.field
             EventTrigger.Entry slEntry = new EventTrigger.Entry();
             slEntry.eventID = EventTriggerType.PointerDown;
             slEntry.callback.AddListener((eventData) => {
-                flickVP.ball.showRotationIndicator(true, attitudeSlider.angle*-1f);
+                flickVP.ball.showRotationIndicator(true, attitudeSlider.angle / -4);
             });
             attitudeSlider.GetComponent<EventTrigger>().triggers.Add(slEntry);
 

@@ -136,8 +136,8 @@ namespace view.field
                     hud.configPanel.refresh(difficultyLevel);
                 }
                 // Higher difficulty opens farther areas; at level 3 of 4 with 7 areas the upper
-                // bound is 4, so indexes 0 to 3 (int Range excludes the bound).
-                int randomIndex = UnityEngine.Random.Range(0, (int)((float)difficultyLevel / maxDifficultyLevel * (shootAreas.Count - 1)));
+                // bound is 5, so indexes 0 to 4 (int Range excludes the bound), and level 4 opens all 7.
+                int randomIndex = UnityEngine.Random.Range(0, (int)((float)difficultyLevel / maxDifficultyLevel * shootAreas.Count));
                 MeshRenderer currentShootArea = (MeshRenderer)shootAreas[randomIndex].GetComponent<MeshRenderer>();
 
                 // Random point inside the area's bounds, lifted to ball resting height.

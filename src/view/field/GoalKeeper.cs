@@ -69,7 +69,7 @@ namespace view.field
             ballSaved = false;
             _anim.SetBool(_paramNoGravity, true);
 
-            gameObject.transform.rotation = new Quaternion(0,180,0,1);
+            gameObject.transform.rotation = Quaternion.Euler(0,180,0);
         }
 
         public IEnumerator jump()
@@ -203,7 +203,7 @@ namespace view.field
                 }
   
                 // Clamps to ground level so a fall never ends below y = 0.
-                if(transform.position.y < 0)
+                if(finalPosition.y < 0)
                 {   
                     finalPosition.y = 0;
                 }
