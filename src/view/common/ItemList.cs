@@ -117,7 +117,7 @@ namespace view.common
 				_showingItemCount = listDelegate.getListItemCount (id);	
 			}
 			// Baseline for the scroll offset that FixedUpdate compares against each step.
-			_oldPosY = content.transform.position.y;
+			_oldPosY = content.transform.localPosition.y;
 		
 			if (_showingItemCount == 0) {
 				yield return null;

@@ -19,7 +19,7 @@ namespace view.common
 		public void show (List<int> matchHistoryTmp)
 		{
 			var prefabInstances = GetComponent<PrefabInstance> ();
-			var objs = prefabInstances.transform.GetComponentsInChildren<Image> ();
+			var objs = prefabInstances.transform.GetComponentsInChildren<Image> (true);
 			var matchHistory = matchHistoryTmp.DeepClone ();
 			matchHistory.Reverse ();
 			

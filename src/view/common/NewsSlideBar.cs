@@ -71,6 +71,10 @@ namespace view.common
 			if (Mathf.Abs (_posX) > 1) {
 				dragged = true;
 			}
+			// A drag still counts in the frame it is released, but its movement is not kept after it.
+			if (!Input.GetMouseButton (0)) {
+				_posX = 0;
+			}
 
 			//　毎フレームでは、レイアウト計算が間に合わないので、多少バッファを持たせる
 			_firstItemWidth = _allItems.First ().GetComponent<RectTransform> ().rect.width;

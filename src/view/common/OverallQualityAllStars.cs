@@ -55,6 +55,10 @@ namespace view.common
 					img.fillAmount = 0.5f;
 				}
 			}
+			// Stars above the score are empty, whatever an earlier show or the prefab left in them.
+			for (int i=sum; i<images.Length; i++) {
+				images [i].fillAmount = 0;
+			}
 		}
 
 	}

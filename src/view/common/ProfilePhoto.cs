@@ -49,6 +49,7 @@ namespace view.common
       if(req.State != HTTPRequestStates.Finished || !req.Response.IsSuccess)
       {
         DebugUtil.LogJS("loadProfileImage could not load: " + url, DebugTags.WARNING);
+        req.Dispose();
 
         yield break;
       }
