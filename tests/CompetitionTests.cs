@@ -57,6 +57,8 @@ public class CompetitionTests
 				rows("standingItem(Clone)/nameTxt"));
 			Assert.Equal(new[] { "2", "1", "1", "0", "3", "2", "1", "4" },
 				new[] { "mpTxt", "wTxt", "dTxt", "lTxt", "gfTxt", "gaTxt", "difTxt", "ptTxt" }.Select(t => h.text("standingItem(Clone)/" + t)));
+			// Harbor City FC's four results show four of the hidden result markers; teams without results show none.
+			Assert.Equal(4, Host.activeObjects().Count(o => o.path.Contains("standingItem(Clone)/") && System.Text.RegularExpressions.Regex.IsMatch(o.path, "/m[0-4]$")));
 
 			h.click("standingItem(Clone)/detailBtn#2");
 			Assert.Equal(15, sent(h, "get_team_details", "team_id"));
