@@ -52,8 +52,9 @@ namespace view.squadscreen
 		void FixedUpdate ()
 		{
 			// Runs once per hold because _isPointerDown is reset; the slot is registered before
-			// being cleared so the formation page can tell where the player came from.
-			if(_isPointerDown && Time.time - _selectionTime >= dragActivateTime)
+			// being cleared so the formation page can tell where the player came from. An empty
+			// slot has no player to pick up.
+			if(_isPointerDown && _playerId != -1 && Time.time - _selectionTime >= dragActivateTime)
 			{
 				FindObjectOfType<SquadFormationPageVP>().createGhost(playerId);	
 				FindObjectOfType<TakersPanelVP>().selectedSlot = this;//keep the selected slot
