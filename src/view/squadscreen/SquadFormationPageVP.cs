@@ -100,6 +100,8 @@ namespace view.squadscreen
 				_playersDic[allPlayers[i].id] = allPlayers[i];
 			}
 			_substitutedPlayers = substitutedPlayers;
+			// The line-up is reloaded, so no swap of an earlier one stays queued.
+			_waitingSubstitutions.Clear();
 			_teamFormation = teamFormation;
 			_takersFreekick = takersFreekick;
 			_takersCorner = takersCorner;
@@ -464,12 +466,13 @@ namespace view.squadscreen
 				return false;
 			}
 			// Runs before the swap, so whichever of the two is still on the pitch shows the other
-			// is the incoming bench player, whose id is queued.
-			if (getPitchSlotByPlayerId(firstPlayerId) != null)
+			// is the incoming bench player, whose id is queued unless he is in the team's line-up,
+			// as a starter swapped back for the substitute who replaced him is.
+			if (getPitchSlotByPlayerId(firstPlayerId) != null && !team.formation.Exists(f => f.player_id == secondPlayerId))
 			{
 				_waitingSubstitutions.Add(secondPlayerId);
 			}
-			if (getPitchSlotByPlayerId(secondPlayerId) != null)
+			if (getPitchSlotByPlayerId(secondPlayerId) != null && !team.formation.Exists(f => f.player_id == firstPlayerId))
 			{
 				_waitingSubstitutions.Add(firstPlayerId);
 			}
