@@ -66,6 +66,8 @@ namespace view.squadscreen
         public void updatePage(List<Player> players)
         {
             _players = players;
+            // The new list is unsorted, so the next press of any column sorts it.
+            _lastSortBtn = null;
             playerList.showItems(0f);
         }
 

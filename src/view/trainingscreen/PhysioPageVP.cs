@@ -63,10 +63,12 @@ namespace view.trainingscreen {
         }
 
         /// <summary>
-        /// The page keeps the caller's list itself, so a later sort may reorder or replace it.
+        /// The page keeps the caller's list itself; a later sort replaces it with a sorted copy.
         /// </summary>
         public void updatePage(List<Player> players) {
             _players = players;
+            // The new list is unsorted, so the next press of any column sorts it.
+            _lastSortBtn = null;
             playerList.showItems(0.02f);
         }
 

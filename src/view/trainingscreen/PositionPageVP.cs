@@ -171,6 +171,8 @@ namespace view.trainingscreen {
                 return;
             }
             _filteredPlayers = new List<Player>();
+            // The rebuilt list is in the order of _players, so the next press of any column sorts it.
+            _lastSortBtn = null;
             int j;
             for (var i = 0; i < _players.Count; i++) {
                 for (j = 0; j < filter.Count; j++) {

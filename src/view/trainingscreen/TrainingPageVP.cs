@@ -292,6 +292,8 @@ namespace view.trainingscreen
             }
 
             _filteredPlayers = new List<model.data.team.Player>();
+            // The rebuilt list is in squad order, so the next press of any column sorts it.
+            _lastSortBtn = null;
 
             for (int i = 0; i < _players.Count; i++)
             {
@@ -318,7 +320,7 @@ namespace view.trainingscreen
         /// <summary>
         /// Pressing the same column again reverses the current order; a new column sorts ascending.
         /// Each call sorts only the current filtered list, and filterPlayers rebuilds it in squad
-        /// order.
+        /// order. The rows are rebuilt with their default check, so the drills follow them.
         /// </summary>
         private void sortPlayers(Button sortBtn)
         {
@@ -350,7 +352,9 @@ namespace view.trainingscreen
             }
 
             _lastSortBtn = sortBtn;
-            this.playerList.showItems(0.02f);
+            this.playerList.showItems();
+
+            this.filterTrainings();
         }
 
         /// <summary>

@@ -156,6 +156,8 @@ namespace view.transferscreen
             _auctionPlayers = auctionPlayers;
             _scoutPlayers = scoutPlayers;
             _followingPlayers = followingPlayers;
+            // The new lists are unsorted, so the next press of any column sorts them.
+            _lastSortBtn = null;
 
             List<Player> myBiddingPlayers = new List<Player>();
             for (int i = 0; i < _auctionPlayers.Count; i++)
@@ -398,9 +400,7 @@ namespace view.transferscreen
             if (listData == null || listData.Count == 0) return;
             if (sortBtn == _lastSortBtn)
             {
-                // This only reverses correctly if the list has not been replaced since the last
-                // sort. A later updatePage keeps _lastSortBtn, so the next tap on that button
-                // reverses the new data instead of sorting it.
+                // updatePage forgets the last button, so only a list sorted by it is reversed.
                 listData.Reverse();
             }
             else
