@@ -153,6 +153,15 @@ public class CompetitionTests
 			h.act("wait 1");
 			Assert.Equal(3, rows("cupFixtureItem(Clone)/homeNameTxt").Length);
 			Assert.Equal(new[] { "Semi-final", "Final" }, rows("colmItem(Clone)/Text"));
+			// each group is offered once
+			h.click("dropdownTitleBtn");
+			Assert.Equal(2, Host.activeObjects().Count(o => o.path.EndsWith("SelectionPopover(Clone)/list/content/listItemSample(Clone)")));
+			h.click("SelectionPopover(Clone)/list/content/listItemSample(Clone)#2");
+			// the rounds once, each semi-final tie joined to the final by its line
+			h.act("swipe CupScreen(Clone)/pageView left");
+			Assert.Equal(new[] { "Harbor City FC", "Northgate Athletic", "" }, rows("roundItem(Clone)/firstTeamTxt"));
+			Assert.Equal(2, Host.activeObjects().Count(o => o.path.EndsWith("roundItem(Clone)/line2")));
+			Assert.Empty(h.errors);
 		}
 	}
 

@@ -55,6 +55,10 @@ public class SquadTests
 			h.act("slide takerDropDown 2");
 			h.act("drag " + Pitch + "#5 takersSlot(Clone)#3");
 			Assert.Equal("C. Rossi", h.text("takersSlot(Clone)/playerState/nameTxt#3"));
+			// holding an empty taker slot picks nobody up, so a pitch swap after it still takes
+			h.act("drag takersSlot(Clone)#5 " + Pitch + "#1");
+			h.act("drag " + Pitch + "#1 " + Pitch + "#5");
+			Assert.Equal("C. Rossi", pitch(h, 1));
 			h.click("saveBtn");
 			Assert.Equal("1106,1109,1103", ids(saved(h)["takers_corner"]));
 			Assert.Equal("1110,1111", ids(saved(h)["takers_penalty"]));
@@ -85,6 +89,11 @@ public class SquadTests
 			h.click("sortMoraleBtn");
 			Assert.Equal("Tomas Jensen", h.text(Row + "/nameTxt"));
 			Assert.Equal("Goran Petrov", h.text(Row + "/nameTxt#19"));
+			// a boost's reply lists the squad again in its own order: the same column sorts it
+			h.click(Row + "/condBtn");
+			h.click("TrainingFixPopover(Clone)/fixAllBtn");
+			h.click("sortMoraleBtn");
+			Assert.Equal("Goran Petrov", h.text(Row + "/nameTxt"));
 		}
 	}
 
@@ -154,6 +163,16 @@ public class SquadTests
 			Assert.Equal(fourth, h.text(Bench + "/nameTxt#4"));
 			Assert.Equal("A. Duran", pitch(h, 6));
 			h.click("AlertPopup(Clone)/okBtn");
+			// the first substitute swapped back for the starter he replaced frees a place for the fourth
+			h.act("drag " + Pitch + "#1 " + Bench + "#1");
+			Assert.Equal("B. Kaya", pitch(h, 1));
+			h.act("drag " + Bench + "#4 " + Pitch + "#10");
+			Assert.False(h.shows("AlertPopup(Clone)"));
+			// cancel reloads the line-up with nothing queued: three substitutions again
+			h.click("cancelBtn");
+			for (int i = 1; i <= 3; i++)
+				h.act("drag " + Bench + "#" + i + " " + Pitch + "#" + (2 * i - 1));
+			Assert.False(h.shows("AlertPopup(Clone)"));
 			h.click("saveBtn");
 			Assert.True((bool)saved(h)["is_live"]);
 			Assert.Equal(3, h.game.matchProxy.match.home_unavailable.Count);

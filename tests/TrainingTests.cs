@@ -47,6 +47,13 @@ public class TrainingTests
 			.Select(o => o.go.GetComponent<Text>().text).ToArray();
 	}
 
+	/// <summary>The qualities of a page's rows, top row first.</summary>
+	static int[] qualities(string rowName)
+	{
+		return Host.activeObjects().Where(o => o.path.EndsWith(rowName + "(Clone)/overallStarImg/(Visual)/qualityTxt"))
+			.Select(o => int.Parse(o.go.GetComponent<Text>().text)).ToArray();
+	}
+
 	static string[] popupRows()
 	{
 		return Host.activeObjects().Where(o => o.path.EndsWith("TrainingPopup(Clone)/playerList/content/playerRow(Clone)/nameTxt"))
@@ -131,6 +138,52 @@ public class TrainingTests
 			// every rebuilt row shows its nine attributes
 			Assert.Equal(27, Host.activeObjects().Count(o => o.path.EndsWith("sampleItem(Clone)/percentTxt") && o.go.GetComponent<Text>().text.StartsWith("% ")));
 			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
+	public void abilityRowsSortAfterAFilterChangeAndTheDrillsFollowASort()
+	{
+		using (GameHarness h = openTraining()) {
+			h.click("trainingPage/sortOverallBtn");
+			// the filter lists the rows again in squad order: the same column sorts them
+			h.act("toggle trainingPage/gkBtn");
+			h.click("trainingPage/sortOverallBtn");
+			h.act("wait 0.5");
+			int[] shown = qualities("trainingRow");
+			Assert.Equal(shown.OrderBy(q => q), shown);
+			Assert.Equal(17, shown.Length);
+			// with nobody checked no drill is offered; a sort rebuilds the rows checked, and the drills with them
+			h.click("trainingPage/selectAllBtn");
+			h.act("wait 0.3");
+			Assert.Empty(drills());
+			h.click("trainingPage/sortNameBtn");
+			h.act("wait 0.3");
+			Assert.Equal(new[] { "Sprint Intervals", "Passing Squares" }, drills());
+		}
+	}
+
+	[Fact]
+	public void positionAndPhysioRowsSortAgainOnceTheirListIsRebuilt()
+	{
+		using (GameHarness h = openTraining()) {
+			h.click("positionPage/sortOverallBtn");
+			h.act("toggle positionPage/gkBtn");
+			h.click("positionPage/sortOverallBtn");
+			h.act("wait 0.5");
+			int[] shown = qualities("positionRow");
+			Assert.Equal(shown.OrderBy(q => q), shown);
+			Assert.Equal(17, shown.Length);
+
+			// a boost's reply lists the squad again in its own order
+			h.click("physioPage/sortOverallBtn");
+			h.click(row("physioPage/playerList", "Alan Duran", "condBtn"));
+			h.click("TrainingFixPopover(Clone)/fixAllBtn");
+			h.click("physioPage/sortOverallBtn");
+			h.act("wait 0.5");
+			shown = qualities("physioRow");
+			Assert.Equal(shown.OrderBy(q => q), shown);
+			Assert.Equal(19, shown.Length);
 		}
 	}
 

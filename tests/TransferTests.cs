@@ -109,6 +109,14 @@ public class TransferTests
 			List<int> ages = rows("followingList").Select(r => int.Parse(r.transform.Find("ageTxt").GetComponent<Text>().text)).ToList();
 			Assert.Equal(ages.OrderBy(a => a), ages);
 			Assert.Equal(4, ages.Count);
+			// following one more brings new lists in the server's order: the same column sorts them
+			tapRow("scoutList", "Arda Olsen");
+			h.click(Detail + "followBtn");
+			h.click(Detail + "popupBack/closeBtn");
+			h.click("ageSort2Btn");
+			ages = rows("followingList").Select(r => int.Parse(r.transform.Find("ageTxt").GetComponent<Text>().text)).ToList();
+			Assert.Equal(ages.OrderBy(a => a), ages);
+			Assert.Equal(5, ages.Count);
 		}
 	}
 
