@@ -96,6 +96,7 @@ namespace view.financescreen
 				// On failure, the current sprite stays in place and only a warning is logged.
 				if(req.State != HTTPRequestStates.Finished || req.Response == null || !req.Response.IsSuccess) {
 					DebugUtil.LogJS("loadThumb could not load: " + url, DebugTags.WARNING);
+					req.Dispose();
 					yield break;
 				}
 

@@ -52,8 +52,9 @@ namespace view.matchscreen
         {
             _match = match;
 
-            // Clears the list so a second full update does not duplicate items; the feed is
-            // rebuilt from every stored group.
+            // Stops the groups still being added and clears the list so a second full update does
+            // not duplicate items; the feed is rebuilt from every stored group.
+            StopAllCoroutines();
             eventList.removeItems(); // remove any previously created items
 
             for (int i = 0; i < match.event_groups.Count; i++)

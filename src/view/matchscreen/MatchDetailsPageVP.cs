@@ -189,6 +189,7 @@ namespace view.matchscreen
             if (req.State != HTTPRequestStates.Finished)
             {
                 DebugUtil.LogJS("MatchDetailsPageVP loadStadImg could not load: " + url, DebugTags.WARNING);
+                req.Dispose();
                 yield break;
             }
 

@@ -140,8 +140,8 @@ namespace view.overviewscreen
                 if (_nextFixtures[0].match_time - GameManager.instance.settingsProxy.serverTime > 0)
                 {
                     remainingTimer.startTimer(0, _nextFixtures[0].match_time, GameManager.instance.settingsProxy.serverTime);
-                    // The handler is added on each call with a future match, so calling this
-                    // method repeatedly adds onRemainingTimer again each time.
+                    // Removed first so that repeated calls keep a single handler on the timer.
+                    remainingTimer.onTimer -= onRemainingTimer;
                     remainingTimer.onTimer += onRemainingTimer;
                 }
                 else

@@ -78,8 +78,8 @@ namespace view.trainingscreen {
         }
 
         private void showLoaderBar() {
-            // The handler is added on every call and never removed, so repeated refreshes with an
-            // order can subscribe more than once.
+            // Removed first so that repeated refreshes with an order keep a single handler.
+            _timer.onTimer -= onTimer;
             _timer.onTimer += onTimer;
             // The duration is end_time minus start_time. For example, a start of 1000 and an end
             // of 4600 give 3600 seconds, measured against server time.

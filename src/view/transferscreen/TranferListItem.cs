@@ -60,9 +60,8 @@ namespace view.transferscreen
                 // unit of seconds.
                 int now = GameManager.instance.settingsProxy.serverTime;
                 timeTxt.GetComponent<TimerControl>().startTimer(now, this.playerData.auction_end_time - now, now);
-                // Adds one more handler on each call, so calling show again on the same row stacks
-                // handlers.
-                timeTxt.GetComponent<TimerControl>().onTimer += (timer) =>
+                // Replaces the handler of an earlier show, so a rebound row keeps one.
+                timeTxt.GetComponent<TimerControl>().onTimer = (timer) =>
                    {
                        this._timeSpan = TimeSpan.FromSeconds(timer.remainingTime);
                        // Shows only the largest whole unit: 90000 seconds (1 day 1 hour) shows "1
