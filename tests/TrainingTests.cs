@@ -48,9 +48,9 @@ public class TrainingTests
 	}
 
 	/// <summary>The qualities of a page's rows, top row first.</summary>
-	static int[] qualities(string rowName)
+	static int[] qualities(string page)
 	{
-		return Host.activeObjects().Where(o => o.path.EndsWith(rowName + "(Clone)/overallStarImg/(Visual)/qualityTxt"))
+		return Host.activeObjects().Where(o => o.path.Contains(page + "/playerList/content/") && o.path.EndsWith(")/overallStarImg/(Visual)/qualityTxt"))
 			.Select(o => int.Parse(o.go.GetComponent<Text>().text)).ToArray();
 	}
 
@@ -142,17 +142,24 @@ public class TrainingTests
 	}
 
 	[Fact]
-	public void abilityRowsSortAfterAFilterChangeAndTheDrillsFollowASort()
+	public void rowsSortAgainOnceTheirListIsRebuiltAndTheDrillsFollowASort()
 	{
 		using (GameHarness h = openTraining()) {
-			h.click("trainingPage/sortOverallBtn");
-			// the filter lists the rows again in squad order: the same column sorts them
-			h.act("toggle trainingPage/gkBtn");
-			h.click("trainingPage/sortOverallBtn");
-			h.act("wait 0.5");
-			int[] shown = qualities("trainingRow");
-			Assert.Equal(shown.OrderBy(q => q), shown);
-			Assert.Equal(17, shown.Length);
+			// a filter, or a boost's reply, lists the rows again in squad order: the same column sorts them
+			foreach (string page in new[] { "trainingPage", "positionPage", "physioPage" }) {
+				h.click(page + "/sortOverallBtn");
+				if (page == "physioPage") {
+					h.click(row("physioPage/playerList", "Alan Duran", "condBtn"));
+					h.click("TrainingFixPopover(Clone)/fixAllBtn");
+				} else {
+					h.act("toggle " + page + "/gkBtn");
+				}
+				h.click(page + "/sortOverallBtn");
+				h.act("wait 0.5");
+				int[] shown = qualities(page);
+				Assert.Equal(shown.OrderBy(q => q), shown);
+				Assert.Equal(page == "physioPage" ? 19 : 17, shown.Length);
+			}
 			// with nobody checked no drill is offered; a sort rebuilds the rows checked, and the drills with them
 			h.click("trainingPage/selectAllBtn");
 			h.act("wait 0.3");
@@ -160,30 +167,6 @@ public class TrainingTests
 			h.click("trainingPage/sortNameBtn");
 			h.act("wait 0.3");
 			Assert.Equal(new[] { "Sprint Intervals", "Passing Squares" }, drills());
-		}
-	}
-
-	[Fact]
-	public void positionAndPhysioRowsSortAgainOnceTheirListIsRebuilt()
-	{
-		using (GameHarness h = openTraining()) {
-			h.click("positionPage/sortOverallBtn");
-			h.act("toggle positionPage/gkBtn");
-			h.click("positionPage/sortOverallBtn");
-			h.act("wait 0.5");
-			int[] shown = qualities("positionRow");
-			Assert.Equal(shown.OrderBy(q => q), shown);
-			Assert.Equal(17, shown.Length);
-
-			// a boost's reply lists the squad again in its own order
-			h.click("physioPage/sortOverallBtn");
-			h.click(row("physioPage/playerList", "Alan Duran", "condBtn"));
-			h.click("TrainingFixPopover(Clone)/fixAllBtn");
-			h.click("physioPage/sortOverallBtn");
-			h.act("wait 0.5");
-			shown = qualities("physioRow");
-			Assert.Equal(shown.OrderBy(q => q), shown);
-			Assert.Equal(19, shown.Length);
 		}
 	}
 
