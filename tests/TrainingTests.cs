@@ -47,6 +47,13 @@ public class TrainingTests
 			.Select(o => o.go.GetComponent<Text>().text).ToArray();
 	}
 
+	/// <summary>The qualities of a page's rows, top row first.</summary>
+	static int[] qualities(string page)
+	{
+		return Host.activeObjects().Where(o => o.path.Contains(page + "/playerList/content/") && o.path.EndsWith(")/overallStarImg/(Visual)/qualityTxt"))
+			.Select(o => int.Parse(o.go.GetComponent<Text>().text)).ToArray();
+	}
+
 	static string[] popupRows()
 	{
 		return Host.activeObjects().Where(o => o.path.EndsWith("TrainingPopup(Clone)/playerList/content/playerRow(Clone)/nameTxt"))
@@ -131,6 +138,35 @@ public class TrainingTests
 			// every rebuilt row shows its nine attributes
 			Assert.Equal(27, Host.activeObjects().Count(o => o.path.EndsWith("sampleItem(Clone)/percentTxt") && o.go.GetComponent<Text>().text.StartsWith("% ")));
 			Assert.Empty(h.errors);
+		}
+	}
+
+	[Fact]
+	public void rowsSortAgainOnceTheirListIsRebuiltAndTheDrillsFollowASort()
+	{
+		using (GameHarness h = openTraining()) {
+			// a filter, or a boost's reply, lists the rows again in squad order: the same column sorts them
+			foreach (string page in new[] { "trainingPage", "positionPage", "physioPage" }) {
+				h.click(page + "/sortOverallBtn");
+				if (page == "physioPage") {
+					h.click(row("physioPage/playerList", "Alan Duran", "condBtn"));
+					h.click("TrainingFixPopover(Clone)/fixAllBtn");
+				} else {
+					h.act("toggle " + page + "/gkBtn");
+				}
+				h.click(page + "/sortOverallBtn");
+				h.act("wait 0.5");
+				int[] shown = qualities(page);
+				Assert.Equal(shown.OrderBy(q => q), shown);
+				Assert.Equal(page == "physioPage" ? 19 : 17, shown.Length);
+			}
+			// with nobody checked no drill is offered; a sort rebuilds the rows checked, and the drills with them
+			h.click("trainingPage/selectAllBtn");
+			h.act("wait 0.3");
+			Assert.Empty(drills());
+			h.click("trainingPage/sortNameBtn");
+			h.act("wait 0.3");
+			Assert.Equal(new[] { "Sprint Intervals", "Passing Squares" }, drills());
 		}
 	}
 
