@@ -131,5 +131,7 @@ public class GameHarness : IDisposable
 		Application.logMessageReceived -= onLog;
 		if (server != null) server.stop();
 		EngineHost.Reset();
+		// The language of this player is not left to a test that boots no game.
+		typeof(LocalizationManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 }

@@ -74,9 +74,9 @@ namespace view.popup.store
 				}
 			}
 			else {
-				// The timer's onTimer handler is added on every show call while a discount is
-				// running.
+				// Removed first so that a row shown again keeps a single handler on its timer.
 				GetComponent<TimerControl>().startTimer (0, (int)storeItemData.discount_end_time, (int)GameManager.instance.settingsProxy.serverTime, -1);
+				GetComponent<TimerControl>().onTimer -= onCampaingTimer;
 				GetComponent<TimerControl>().onTimer += onCampaingTimer;
 				campaingBox.Find ("oldPriceTxt").GetComponent<Text> ().text = "%" + storeItemData.discount_ratio + " OFF";
 

@@ -81,6 +81,8 @@ namespace view.popup.teamdetail
         public void updatePage(List<Player> players)
         {
             this._players = players;
+            // The new list is unsorted, so the next press of any column sorts it.
+            this._lastSortBtn = null;
             this.playerList.showItems(0f, -1f);
             this.teamNameTxt.text = this._players[0].teamObj.clubObj.name;
             this.teamLogo.show(this._players[0].teamObj.clubObj.kit);
