@@ -16,8 +16,9 @@ public class TrainingTests
 		h.click("OverviewScreen(Clone)/leagueBtn");
 		h.click("menuBtn");
 		h.click("headerMenu/trainingBtn");
-		// the physio and position lists add a row every 0.02 s
-		for (int i = 0; i < 50 && Host.activeObjects().Count(o => o.path.EndsWith("positionRow(Clone)/nameTxt")) < 19; i++) h.act("wait 0.1");
+		// the physio and position lists add a row every 0.02 s; the physio rows get their players once the last is added
+		for (int i = 0; i < 50 && Host.activeObjects().Count(o => (o.path.EndsWith("/content/positionRow(Clone)/nameTxt") || o.path.EndsWith("/content/physioRow(Clone)/nameTxt"))
+			&& o.go.GetComponent<Text>().text != "") < 38; i++) h.act("wait 0.1");
 		return h;
 	}
 
