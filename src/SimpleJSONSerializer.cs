@@ -64,16 +64,16 @@ public class SimpleJSONSerializer
 		else if (f.FieldType == typeof(List<int>))
 		{
 			List<int> list = new List<int>();
-			for (int i = 0; i < ((JSONArray)json[f.Name].AsArray).Count; i++) {
-				list.Add(((JSONArray)json[f.Name].AsArray)[i].AsInt);
+			for (int i = 0; i < json[f.Name].AsArray.Count; i++) {
+				list.Add(json[f.Name].AsArray[i].AsInt);
 			}
 			f.SetValue(obj, list);
 		}
 		else if (f.FieldType == typeof(List<string>))
 		{
 			List<string> list = new List<string>();
-			for (int i = 0; i < ((JSONArray)json[f.Name].AsArray).Count; i++) {
-				list.Add((string)((JSONArray)json[f.Name].AsArray)[i]);
+			for (int i = 0; i < json[f.Name].AsArray.Count; i++) {
+				list.Add((string)json[f.Name].AsArray[i]);
 			}
 			f.SetValue(obj, list);
 		}
@@ -83,9 +83,9 @@ public class SimpleJSONSerializer
 			// object, so it needs a parameterless constructor.
 			var arrayDataType = f.FieldType.GetGenericArguments()[0];
 			var list = (System.Collections.IList) Activator.CreateInstance(f.FieldType);
-			for (int i = 0; i < ((JSONArray)json[f.Name].AsArray).Count; i++) {
+			for (int i = 0; i < json[f.Name].AsArray.Count; i++) {
 				var item = Activator.CreateInstance(arrayDataType);
-				deserialize(((JSONArray)json[f.Name].AsArray)[i].AsObject, item);
+				deserialize(json[f.Name].AsArray[i].AsObject, item);
 				list.Add(item);
 			}
 			f.SetValue(obj, list);
@@ -97,31 +97,31 @@ public class SimpleJSONSerializer
 			var dictValueType = f.FieldType.GetGenericArguments()[1];
 			if(dictKeyType == typeof(string) && dictValueType == typeof(string))
 			{
-				foreach (string key in ((JSONClass)json[f.Name].AsObject).Keys) 
+				foreach (string key in json[f.Name].AsObject.Keys) 
 				{
-					dict.Add(key, ((JSONClass)json[f.Name].AsObject)[key].Value);
+					dict.Add(key, json[f.Name].AsObject[key].Value);
 				}
 				f.SetValue(obj, dict);
 			} 
 			else if(dictKeyType == typeof(int) && dictValueType == typeof(int))
 			{
-				foreach (string key in ((JSONClass)json[f.Name].AsObject).Keys) 
+				foreach (string key in json[f.Name].AsObject.Keys) 
 				{
 					// JSON keys are strings, so both sides are parsed, e.g. {"3":"7"} adds 3 -> 7.
 					// A non-numeric key or value throws FormatException.
-					dict.Add(int.Parse(key), int.Parse(((JSONClass)json[f.Name].AsObject)[key].Value));
+					dict.Add(int.Parse(key), int.Parse(json[f.Name].AsObject[key].Value));
 				}
 				f.SetValue(obj, dict);
 			}
 			else if(dictKeyType == typeof(string) && System.Activator.CreateInstance(dictValueType) is System.Collections.IDictionary)//inner dict
 			{
 				// Inner dictionary values are always read with AsInt.
-				foreach (string key in ((JSONClass)json[f.Name].AsObject).Keys) 
+				foreach (string key in json[f.Name].AsObject.Keys) 
 				{
-					JSONClass innerjson = ((JSONClass)json[f.Name].AsObject)[key].AsObject;
+					JSONClass innerjson = json[f.Name].AsObject[key].AsObject;
 					var innerDict = (System.Collections.IDictionary) Activator.CreateInstance(dictValueType);
 					foreach (string key2 in innerjson.Keys)
-						innerDict.Add(key2, ((JSONClass)innerjson)[key2].AsInt);
+						innerDict.Add(key2, innerjson[key2].AsInt);
 					dict.Add(key, innerDict);
 				}
 				f.SetValue(obj, dict);
@@ -130,16 +130,16 @@ public class SimpleJSONSerializer
 			{
 				// Values are created and filled recursively; int and float values are read as such.
 				// Keys are parsed when the key type is int and added as strings otherwise.
-				foreach (string key in ((JSONClass)json[f.Name].AsObject).Keys) 
+				foreach (string key in json[f.Name].AsObject.Keys) 
 				{
 					var dictValue = Activator.CreateInstance(dictValueType);
 
 					if (dictValueType == typeof(int))
-						dictValue = ((JSONClass)json[f.Name].AsObject)[key].AsInt;
+						dictValue = json[f.Name].AsObject[key].AsInt;
 					else if (dictValueType == typeof(float))
-						dictValue = ((JSONClass)json[f.Name].AsObject)[key].AsFloat;
+						dictValue = json[f.Name].AsObject[key].AsFloat;
 					else
-						deserialize(((JSONClass)json[f.Name].AsObject)[key].AsObject, dictValue);
+						deserialize(json[f.Name].AsObject[key].AsObject, dictValue);
 					if(dictKeyType == typeof(int))
 					{
 						dict.Add(int.Parse(key), dictValue);
@@ -157,9 +157,9 @@ public class SimpleJSONSerializer
 		{
 			// A fresh instance replaces the old value, so fields missing from the JSON get
 			// constructor defaults.
-			var obj2 = Activator.CreateInstance(f.FieldType);
-			deserialize(json[f.Name].AsObject, obj2);
-			f.SetValue(obj, obj2);
+			var nested = Activator.CreateInstance(f.FieldType);
+			deserialize(json[f.Name].AsObject, nested);
+			f.SetValue(obj, nested);
 		}
 	}
 
