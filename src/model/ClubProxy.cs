@@ -32,22 +32,22 @@ namespace model
         {
             // Collects one translated line per missing resource, so a single popup lists every
             // shortfall at once.
-            string notyButNotReadyInfo = string.Empty;
+            string missingInfo = string.Empty;
 
             Club myClub = GameManager.instance.clubProxy.myClub;
-            if (requ.token > myClub.token) { notyButNotReadyInfo += ExtensionMethods.Translate("NOT_ENOUGH_TOKEN") + "\n"; }
-            if (requ.money > myClub.money) { notyButNotReadyInfo += ExtensionMethods.Translate("NOT_ENOUGH_MONEY") + "\n"; }
-            if (requ.condition > myClub.condition) { notyButNotReadyInfo += ExtensionMethods.Translate("NOT_ENOUGH_CONDITION") + "\n"; }
-            if (requ.health > myClub.health) { notyButNotReadyInfo += ExtensionMethods.Translate("NOT_ENOUGH_HEALTH") + "\n"; }
-            if (requ.morale > myClub.morale) { notyButNotReadyInfo += ExtensionMethods.Translate("NOT_ENOUGH_MORALE") + "\n"; }
+            if (requ.token > myClub.token) { missingInfo += ExtensionMethods.Translate("NOT_ENOUGH_TOKEN") + "\n"; }
+            if (requ.money > myClub.money) { missingInfo += ExtensionMethods.Translate("NOT_ENOUGH_MONEY") + "\n"; }
+            if (requ.condition > myClub.condition) { missingInfo += ExtensionMethods.Translate("NOT_ENOUGH_CONDITION") + "\n"; }
+            if (requ.health > myClub.health) { missingInfo += ExtensionMethods.Translate("NOT_ENOUGH_HEALTH") + "\n"; }
+            if (requ.morale > myClub.morale) { missingInfo += ExtensionMethods.Translate("NOT_ENOUGH_MORALE") + "\n"; }
 
-            if (notyButNotReadyInfo.Length > 0)
+            if (missingInfo.Length > 0)
             {
                 NotEnoughResourcesPopupVC popupNotEnough = new NotEnoughResourcesPopupVC();
                 popupNotEnough.type = NotEnoughResourceType.Resource;
                 GameManager.instance.popupManager.show(popupNotEnough, true);
                 // The text is set after show, so the popup's view is only read once show has run.
-                popupNotEnough.view.descTxt.text = notyButNotReadyInfo;
+                popupNotEnough.view.descTxt.text = missingInfo;
                 return false;
             }
 
@@ -55,22 +55,22 @@ namespace model
             // required level never fails here.
             if (requ.level < GameManager.instance.teamProxy.myCurrentTeam.level)
             {
-                notyButNotReadyInfo = ExtensionMethods.Translate("NOT_ENOUGH_LEVEL") + "\n";
+                missingInfo = ExtensionMethods.Translate("NOT_ENOUGH_LEVEL") + "\n";
                 NotEnoughResourcesPopupVC popupNotEnough = new NotEnoughResourcesPopupVC();
                 popupNotEnough.type = NotEnoughResourceType.ClubLevel;
                 GameManager.instance.popupManager.show(popupNotEnough, true);
-                popupNotEnough.view.descTxt.text = notyButNotReadyInfo;
+                popupNotEnough.view.descTxt.text = missingInfo;
                 return false;
             }
 
             // Throws if the club has no "stadium" entry in groundObjs.
             if (requ.stadium > myClub.groundObjs["stadium"].level)
             {
-                notyButNotReadyInfo = ExtensionMethods.Translate("NOT_ENOUGH_STAD_LEVEL") + "\n";
+                missingInfo = ExtensionMethods.Translate("NOT_ENOUGH_STAD_LEVEL") + "\n";
                 NotEnoughResourcesPopupVC popupNotEnough = new NotEnoughResourcesPopupVC();
                 popupNotEnough.type = NotEnoughResourceType.Facility;
                 GameManager.instance.popupManager.show(popupNotEnough, true);
-                popupNotEnough.view.descTxt.text = notyButNotReadyInfo;
+                popupNotEnough.view.descTxt.text = missingInfo;
                 return false;
             }
 
@@ -85,11 +85,11 @@ namespace model
         {
             Club club = dataDic[id];
             Dictionary<string, BaseBuilding> result = new Dictionary<string, BaseBuilding>();
-            BaseBuilding tempData;
+            BaseBuilding building;
             foreach (KeyValuePair<int, Order> pair in club.ground)
             {
-                tempData = GameManager.instance.groundProxy.getDataById(pair.Key);
-                result[tempData.type] = tempData;
+                building = GameManager.instance.groundProxy.getDataById(pair.Key);
+                result[building.type] = building;
             }
             return result;
         }
@@ -102,11 +102,11 @@ namespace model
             Club club = dataDic[id];
 
             Dictionary<string, data.Staff> result = new Dictionary<string, data.Staff>();
-            data.Staff tempStaff;
+            data.Staff staff;
             foreach (KeyValuePair<int, Order> pair in club.staff)
             {
-                tempStaff = GameManager.instance.staffProxy.getDataById(pair.Key);
-                result[tempStaff.type] = tempStaff;
+                staff = GameManager.instance.staffProxy.getDataById(pair.Key);
+                result[staff.type] = staff;
             }
             return result;
         }
@@ -116,14 +116,14 @@ namespace model
         /// </summary>
         public List<data.Club> getFriendClubs()
         {
-            List<int> friend_list = GameManager.instance.userProxy.myUser.friend_club_list;
-            List<data.Club> tempFriendClubs = new List<data.Club>();
-            for (int i = 0; i < friend_list.Count; i++)
+            List<int> friendClubIds = GameManager.instance.userProxy.myUser.friend_club_list;
+            List<data.Club> friendClubs = new List<data.Club>();
+            for (int i = 0; i < friendClubIds.Count; i++)
             {
-                Club friend = getDataById(friend_list[i]);
-                tempFriendClubs.Add(friend);
+                Club friend = getDataById(friendClubIds[i]);
+                friendClubs.Add(friend);
             }
-            return tempFriendClubs;
+            return friendClubs;
         }
 
         public Club getClubByUserId(int userId)

@@ -62,10 +62,10 @@ namespace model
 		/// Returns the first special training with the given special type, or null when none match.
 		/// </summary>
 		public SpecialTraining getSpecialTrainingByType(SpecialTrainingType specialType) {
-			List<SpecialTraining> specialTraings = getSpecialTrainings().Values.ToList();
-			for(int i=0; i<specialTraings.Count; i++) {
-				if(specialTraings[i].special_type == (int)specialType)
-					return specialTraings[i];
+			List<SpecialTraining> specialTrainings = getSpecialTrainings().Values.ToList();
+			for(int i=0; i<specialTrainings.Count; i++) {
+				if(specialTrainings[i].special_type == (int)specialType)
+					return specialTrainings[i];
 			}
 			return null;
 		}
