@@ -3,13 +3,13 @@ using model.data;
 
 namespace model.data.finance {
 	/// <summary>
-	/// type holds a SponsorshipType value stored as an int.
+	/// type holds a SponsorType value stored as an int.
 	/// </summary>
 	[Serializable]
 	public class Sponsorship
 	{
 		public int id;
-		public int type; //SponsorshipType 
+		public int type; //SponsorType 
 		public string desc;
 		public string title;
 		public string thumb_url;

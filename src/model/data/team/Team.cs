@@ -227,9 +227,9 @@ namespace model.data.team{
 		/// </summary>
 		public int cardStat {
 			get{
-				List<model.data.league.Fixture> _fixtures = GameManager.instance.leagueProxy.findNextMatches(this.team_id,1);
-				if ( _fixtures.Count > 0 && _fixtures[0].cards.ContainsKey(this.id) ){
-					return _fixtures[0].cards[this.id];
+				List<model.data.league.Fixture> fixtures = GameManager.instance.leagueProxy.findNextMatches(this.team_id,1);
+				if ( fixtures.Count > 0 && fixtures[0].cards.ContainsKey(this.id) ){
+					return fixtures[0].cards[this.id];
 				}
 				return 0;
 			}
