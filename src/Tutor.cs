@@ -138,7 +138,6 @@ public class Tutor: MonoBehaviour
 	}
 
 	void Awake() {
-		var m = GameManager.instance;
 		// Skip only hides the overlay. It does not mark the tutorial presented or change the saved
 		// step, so the same point comes back on the next launch.
 		popSpeechBtnSkip.onClick.AddListener(() => {
@@ -267,8 +266,6 @@ public class Tutor: MonoBehaviour
 	}
 
 	private void stepsBegin() {
-		var m = GameManager.instance;
-
 		if (null == steps) {
 			isNotPresented = false;
 			return;
@@ -492,8 +489,6 @@ public class Tutor: MonoBehaviour
 	}
 		
 	private void setupHighlight(string text, MinMax2 vmm, TutorHint hints) {
-		var m = GameManager.instance;
-
 		var mmFull = new MinMax2(Vector2.zero, Vector2.one);
 
 		var vsize = vmm.size;
@@ -562,11 +557,11 @@ public class Tutor: MonoBehaviour
 
 			// Outer edges are pushed 10 units past the screen so the borders stay covered at any
 			// aspect ratio.
-			var i = 10f;
-			mmTL.min.x-=i;    mmTL.max.y+=i;
-			mmTR.max.x+=i;    mmTR.max.y+=i;
-			mmBL.min.x-=i;    mmBL.min.y-=i;
-			mmBR.max.x+=i;    mmBR.min.y-=i;
+			var overhang = 10f;
+			mmTL.min.x-=overhang;    mmTL.max.y+=overhang;
+			mmTR.max.x+=overhang;    mmTR.max.y+=overhang;
+			mmBL.min.x-=overhang;    mmBL.min.y-=overhang;
+			mmBR.max.x+=overhang;    mmBR.min.y-=overhang;
 
 			mmTL.min = mmTL.min.S2V();
 			mmTL.max = mmTL.max.S2V();
@@ -890,8 +885,8 @@ public class Tutor: MonoBehaviour
 			pm.removeAllPopups();
 		}
 		obj.SetActive(true);
-		var com = obj.GetComponent<Tutor>();
-		com.sample();
+		var tutor = obj.GetComponent<Tutor>();
+		tutor.sample();
 	}
 
 	private enum BlockerState {
@@ -913,8 +908,7 @@ public class Tutor: MonoBehaviour
 
 	public static int prefsIdxStep {
 		get {
-			var id = PlayerPrefs.GetInt(prefsStepKey, 0);
-			return id;
+			return PlayerPrefs.GetInt(prefsStepKey, 0);
 		}
 		set {
 			PlayerPrefs.SetInt(prefsStepKey, value);
