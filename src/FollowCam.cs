@@ -16,7 +16,7 @@ public class FollowCam : MonoBehaviour
 
     public bool isFollowing;
 
-    Vector3 _tmpBallPos;
+    Vector3 _camDestination;
     Vector3 _relativePos;
     Quaternion _rot;
 
@@ -48,7 +48,7 @@ public class FollowCam : MonoBehaviour
         {
             // The destination sits ballDistance from the ball, rotated into the camera's look
             // direction.
-            _tmpBallPos = ball.transform.position - _rot * ballDistance;
+            _camDestination = ball.transform.position - _rot * ballDistance;
         }
         else
         {
@@ -57,7 +57,7 @@ public class FollowCam : MonoBehaviour
 
         // cam movement
         transform.rotation = Quaternion.Lerp(transform.rotation, _rot, rotateSpeed * Time.deltaTime);
-        // When not following, _tmpBallPos keeps its last value, so the camera eases to that spot.
-        transform.position = Vector3.Lerp(transform.position, _tmpBallPos, followSpeed * Time.deltaTime);
+        // When not following, _camDestination keeps its last value, so the camera eases to that spot.
+        transform.position = Vector3.Lerp(transform.position, _camDestination, followSpeed * Time.deltaTime);
     }
 }

@@ -73,8 +73,8 @@ using UnityEngine.EventSystems;
 			float lastY = camCurrAngle.y;
 			float lastX = camCurrAngle.x;
 
-			Vector3 _emptyVel = new Vector3();
-			_camCurrentLookAtPos = Vector3.SmoothDamp(_camCurrentLookAtPos, lookAtPos, ref _emptyVel, 0.1f);
+			Vector3 emptyVel = new Vector3();
+			_camCurrentLookAtPos = Vector3.SmoothDamp(_camCurrentLookAtPos, lookAtPos, ref emptyVel, 0.1f);
 
 			_cam.transform.LookAt(_camCurrentLookAtPos); // 카메라를 obj에 향하게 설정
 			
@@ -87,8 +87,8 @@ using UnityEngine.EventSystems;
 			
 			// Each frame the camera closes a tenth of the gap to distanceOffSet along its facing.
 			// For example, distance 30 and offset 10 moves it 2 units forward.
-			float ze = Vector3.Distance(_cam.transform.position, lookAtPos);
-			_cam.transform.Translate(Vector3.forward * ((ze - distanceOffSet) / 10));
+			float distance = Vector3.Distance(_cam.transform.position, lookAtPos);
+			_cam.transform.Translate(Vector3.forward * ((distance - distanceOffSet) / 10));
 
 			// Height eases the same way, along the camera's own up axis. For example, y 5 and
 			// highOffSet 15 moves it up 1.

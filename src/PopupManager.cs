@@ -41,10 +41,10 @@ public class PopupManager
 	public void removePopupsByType(controller.popup.PopupTypes type) {
 		DebugUtil.LogJS ("PopupManager removePopupsByType", DebugTags.CHECK_POINT);
 		//remove all object we find by type
-		List<controller.popup.IPopupViewController> _foundPopups = allPopups.Where (popup => popup.getType () == type).ToList ();
+		List<controller.popup.IPopupViewController> foundPopups = allPopups.Where (popup => popup.getType () == type).ToList ();
 		// Each match is destroyed and taken out of allPopups through removePopupById, which runs
 		// over a copied list so the source list is not changed while it is being walked.
-		_foundPopups.ForEach (popup => removePopupById(popup.getId()));
+		foundPopups.ForEach (popup => removePopupById(popup.getId()));
 		
 		//remove from our objects list the objects we found by type
 		allPopups.RemoveAll (popup => popup.getType () == type);
