@@ -22,17 +22,17 @@ public static class PropertyUtil
        
         if (propertyRefExpr.NodeType != ExpressionType.MemberAccess) 
         {
-            var temp = propertyRefExpr as UnaryExpression;
-            if (temp != null && temp.NodeType==ExpressionType.Convert)
+            var unaryExpression = propertyRefExpr as UnaryExpression;
+            if (unaryExpression != null && unaryExpression.NodeType==ExpressionType.Convert)
             {
-                var memberExpression = temp.Operand as MemberExpression;
+                var memberExpression = unaryExpression.Operand as MemberExpression;
                 return memberExpression?.Member.Name;
             }
         }
         else
         {
-            var temp = propertyRefExpr as MemberExpression;
-            return temp.Member.Name;
+            var memberExpression = propertyRefExpr as MemberExpression;
+            return memberExpression.Member.Name;
         }
         return null;
     }

@@ -9,7 +9,7 @@ public class ViewManager{
     /// <summary>
     /// At most 5 entries are kept; when a sixth is added, the oldest is dropped.
     /// </summary>
-    const int maxHistoryIndex = 5;
+    const int maxHistoryLength = 5;
 
 	//CLASS PROPERTIES
 	public ViewChangedDelegate onViewChanged;
@@ -152,7 +152,7 @@ public class ViewManager{
 				_history.Add (type);
 				_historyParams.Add (paramsString);
 
-				if (_history.Count > maxHistoryIndex) {
+				if (_history.Count > maxHistoryLength) {
 					_history.RemoveAt (0);
 					_historyParams.RemoveAt (0);
 				}
@@ -182,9 +182,9 @@ public class ViewManager{
 				_vc = new controller.SquadScreenVC();
 				controller.SquadScreenVC squadVC = _vc as controller.SquadScreenVC;
 				if (paramsString.Length > 0) {
-					bool islive;
-					bool.TryParse (paramsString[0], out islive);
-					squadVC.isLiveMatch = islive;
+					bool isLive;
+					bool.TryParse (paramsString[0], out isLive);
+					squadVC.isLiveMatch = isLive;
 					int matchFixtureId;
 					// Squad params come as a pair, live flag then fixture id; passing only one
 					// element throws.
