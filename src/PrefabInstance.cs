@@ -62,16 +62,16 @@ public class PrefabInstance : MonoBehaviour {
         for (int i = 0; i < components.Length; ++i) {
             if (components[i] == this)
                 continue;
-            var systemType = components[i].GetType();
-            var systemsFields = systemType.GetFields(
+            var componentType = components[i].GetType();
+            var componentFields = componentType.GetFields(
                 BindingFlags.Instance | BindingFlags.Public
             );
-            foreach (var systemField in systemsFields) {
-                PrefabInstanceField fieldToSet = Attribute.GetCustomAttribute(systemField, typeof(PrefabInstanceField)) as PrefabInstanceField;
+            foreach (var componentField in componentFields) {
+                PrefabInstanceField fieldToSet = Attribute.GetCustomAttribute(componentField, typeof(PrefabInstanceField)) as PrefabInstanceField;
                 if (fieldToSet != null) {
                     // The path must exist under the visual, otherwise Find returns null and this
                     // line throws.
-                    systemField.SetValue(components[i], visual.transform.Find(fieldToSet.path).gameObject.GetComponent(systemField.FieldType));
+                    componentField.SetValue(components[i], visual.transform.Find(fieldToSet.path).gameObject.GetComponent(componentField.FieldType));
                 }
             }
         }
