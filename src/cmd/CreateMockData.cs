@@ -88,16 +88,16 @@ namespace cmd {
 		/// </summary>
 		/// <returns>JSONClass</returns>
 		public static JSONArray createPlayers () {
-			JSONArray obj = new JSONArray ();
+			JSONArray players = new JSONArray ();
 
 			// Twenty players, each id drawn on its own, so two players can draw the same id.
 			for (int i = 0; i < 20; i++) {
 				JSONClass player = new JSONClass ();
 				player ["id"].AsInt = UnityEngine.Random.Range (0, 999999);
 				player ["name"] = "name " + player ["id"].AsInt;
-				obj.Add (player);
+				players.Add (player);
 			}
-			return obj;
+			return players;
 		}
 
 		/// <summary>
