@@ -257,12 +257,12 @@ public class Tutor: MonoBehaviour
 	private void notifyHeader() {
 		var m = GameManager.instance;
 		var vm = m.viewManager;
-		var con = vm.header.view;
+		var headerView = vm.header.view;
 
 		// Progress is saved only while the tutorial is still unfinished. Once it is marked
 		// presented the saved index returns to 0.
 		prefsIdxStep = isNotPresented ? idxStep : 0;
-		con.tutorNotify(steps.Count);
+		headerView.tutorNotify(steps.Count);
 	}
 
 	private void stepsBegin() {
@@ -362,19 +362,19 @@ public class Tutor: MonoBehaviour
 	public Step makeHeaderMenuButtonStep(ViewType viewType, Button item, string msg, string desc = "<none>") {
 		var m = GameManager.instance;
 		var viewManager = m.viewManager;
-		var con = viewManager.header.view;
+		var headerView = viewManager.header.view;
 
 		var step = new Step();
 		Action fn = null;
 		fn = ( () => {
 			// The handler removes itself, so the substep is started only once even if the menu
 			// finishes moving again.
-			con.fnMoveComplete -= fn;
+			headerView.fnMoveComplete -= fn;
 			subStepNext();
 		});
 		step.desc = desc;
 		step.onLoad = () => {
-			con.showMenuWithScroll(item, fn);
+			headerView.showMenuWithScroll(item, fn);
 		};
 		step.addSubStep( () => {
 			setupPopup(msg, item.GetComponent<RectTransform>().toViewport(), () => {
