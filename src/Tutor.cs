@@ -138,7 +138,6 @@ public class Tutor: MonoBehaviour
 	}
 
 	void Awake() {
-		var m = GameManager.instance;
 		// Skip only hides the overlay. It does not mark the tutorial presented or change the saved
 		// step, so the same point comes back on the next launch.
 		popSpeechBtnSkip.onClick.AddListener(() => {
@@ -258,17 +257,15 @@ public class Tutor: MonoBehaviour
 	private void notifyHeader() {
 		var m = GameManager.instance;
 		var vm = m.viewManager;
-		var con = vm.header.view;
+		var headerView = vm.header.view;
 
 		// Progress is saved only while the tutorial is still unfinished. Once it is marked
 		// presented the saved index returns to 0.
 		prefsIdxStep = isNotPresented ? idxStep : 0;
-		con.tutorNotify(steps.Count);
+		headerView.tutorNotify(steps.Count);
 	}
 
 	private void stepsBegin() {
-		var m = GameManager.instance;
-
 		if (null == steps) {
 			isNotPresented = false;
 			return;
@@ -365,19 +362,19 @@ public class Tutor: MonoBehaviour
 	public Step makeHeaderMenuButtonStep(ViewType viewType, Button item, string msg, string desc = "<none>") {
 		var m = GameManager.instance;
 		var viewManager = m.viewManager;
-		var con = viewManager.header.view;
+		var headerView = viewManager.header.view;
 
 		var step = new Step();
 		Action fn = null;
 		fn = ( () => {
 			// The handler removes itself, so the substep is started only once even if the menu
 			// finishes moving again.
-			con.fnMoveComplete -= fn;
+			headerView.fnMoveComplete -= fn;
 			subStepNext();
 		});
 		step.desc = desc;
 		step.onLoad = () => {
-			con.showMenuWithScroll(item, fn);
+			headerView.showMenuWithScroll(item, fn);
 		};
 		step.addSubStep( () => {
 			setupPopup(msg, item.GetComponent<RectTransform>().toViewport(), () => {
@@ -492,8 +489,6 @@ public class Tutor: MonoBehaviour
 	}
 		
 	private void setupHighlight(string text, MinMax2 vmm, TutorHint hints) {
-		var m = GameManager.instance;
-
 		var mmFull = new MinMax2(Vector2.zero, Vector2.one);
 
 		var vsize = vmm.size;
@@ -562,11 +557,11 @@ public class Tutor: MonoBehaviour
 
 			// Outer edges are pushed 10 units past the screen so the borders stay covered at any
 			// aspect ratio.
-			var i = 10f;
-			mmTL.min.x-=i;    mmTL.max.y+=i;
-			mmTR.max.x+=i;    mmTR.max.y+=i;
-			mmBL.min.x-=i;    mmBL.min.y-=i;
-			mmBR.max.x+=i;    mmBR.min.y-=i;
+			var overhang = 10f;
+			mmTL.min.x-=overhang;    mmTL.max.y+=overhang;
+			mmTR.max.x+=overhang;    mmTR.max.y+=overhang;
+			mmBL.min.x-=overhang;    mmBL.min.y-=overhang;
+			mmBR.max.x+=overhang;    mmBR.min.y-=overhang;
 
 			mmTL.min = mmTL.min.S2V();
 			mmTL.max = mmTL.max.S2V();
@@ -890,8 +885,8 @@ public class Tutor: MonoBehaviour
 			pm.removeAllPopups();
 		}
 		obj.SetActive(true);
-		var com = obj.GetComponent<Tutor>();
-		com.sample();
+		var tutor = obj.GetComponent<Tutor>();
+		tutor.sample();
 	}
 
 	private enum BlockerState {
@@ -913,8 +908,7 @@ public class Tutor: MonoBehaviour
 
 	public static int prefsIdxStep {
 		get {
-			var id = PlayerPrefs.GetInt(prefsStepKey, 0);
-			return id;
+			return PlayerPrefs.GetInt(prefsStepKey, 0);
 		}
 		set {
 			PlayerPrefs.SetInt(prefsStepKey, value);
