@@ -3,7 +3,6 @@ namespace controller.popup
 	using model;
 	using model.data;
 	using model.data.team;
-	using p = view.popup.playerdetail;
 	using UnityEngine;
 	using UnityEngine.UI;
 	using SimpleJSON;

@@ -101,12 +101,12 @@ namespace controller.popup
             Messenger.RemoveListener<JSONClass>("use_boost", onUseBoostResponse);
         }
 
-        public new PopupTypes getType()
+        public PopupTypes getType()
         {
             return PopupTypes.TRAINING;
         }
 
-        public new GameObject getView()
+        public GameObject getView()
         {
             return this.view.gameObject;
         }
