@@ -33,10 +33,10 @@ namespace controller
 
 		public void init()
 		{
-			GameObject viewObj = (GameObject) Resources.Load<GameObject>("Header");
+			GameObject prefab = Resources.Load<GameObject>("Header");
 			// view must be assigned before hideHeader, because hideHeader reads the CanvasGroup
 			// from it.
-			view = Object.Instantiate<GameObject>(viewObj).GetComponent<HeaderVP>();
+			view = Object.Instantiate(prefab).GetComponent<HeaderVP>();
 			// The header starts invisible and unclickable until hideHeader(false) is called.
 			hideHeader(true);
 			// Parenting to the header canvas is deferred by one frame; see viewAlign.

@@ -101,7 +101,7 @@ namespace controller
         {
             List<Player>[] formationPlayers = GameManager.instance.playerProxy.getPlayersByFormationOrder(GameManager.instance.teamProxy.myCurrentTeam.id);
             // The result keeps group 0 first, then group 1, in their original order.
-            List<Player> myActivePlayers = Enumerable.ToList (formationPlayers[0].Concat(formationPlayers[1]));
+            List<Player> myActivePlayers = formationPlayers[0].Concat(formationPlayers[1]).ToList();
 
             view.flickPage.updatePage();
 			view.trainingPage.updatePage(myActivePlayers, GameManager.instance.trainingProxy.getPlayerAbilityTrainings().Values.ToList());

@@ -38,11 +38,11 @@ namespace controller.popup
 
             // The prefab name must match a resource. A null prefab makes Instantiate throw.
             GameObject prefab = Resources.Load<GameObject>(viewName);
-            GameObject obj = Object.Instantiate(prefab) as GameObject;
+            GameObject instance = Object.Instantiate(prefab);
 
-            view = obj.GetComponent<T>();
+            view = instance.GetComponent<T>();
 
-            obj.AddComponent<CanvasGroup>();
+            instance.AddComponent<CanvasGroup>();
 
             GameManager.instance.StartCoroutine (viewAlign());
             GameManager.instance.viewManager.showPreloader(false);
