@@ -118,7 +118,7 @@ namespace controller {
 			step0.addSubStep (() => {
 				PopupManager pm = gm.popupManager;
 				ChangeClubInfoPopupVC vc = pm.getLastPopup () as ChangeClubInfoPopupVC;
-				GameObject supportBtn = vc.view.closeBtn.gameObject;
+				GameObject closeButton = vc.view.closeBtn.gameObject;
 				meow.note ("+++++++++++++++++++++++++++++++++ club pop 1 presented " + 0);
 				tutor.setupPopup (null, 
 					meow.toViewport (vc.view.GetComponent<RectTransform> ()), 
@@ -127,9 +127,9 @@ namespace controller {
 				meow.note ("+++++++++++++++++++++++++++++++++ club pop 1 presented " + 1);
 				// Same rule as the badge popup: only save can end this step, and the hidden button
 				// comes back before advancing.
-				supportBtn.SetActive (false);
+				closeButton.SetActive (false);
 				Tutor.injectOnce (vc.view.saveBtn, () => {
-					supportBtn.SetActive (true);
+					closeButton.SetActive (true);
 					tutor.nextWithFadeOut ();
 				});
 			});

@@ -142,8 +142,8 @@ namespace controller
                         string date;
                         // The cast assumes the fixture screen is the current view by the time this
                         // sub-step runs.
-                        var view = vm.getCurrentView() as FixtureScreenVC;
-                        if(view.view.getNextMatch(out _points, out date))
+                        var vc = vm.getCurrentView() as FixtureScreenVC;
+                        if(vc.view.getNextMatch(out _points, out date))
                         {
                             tutor.setupPopup("TUTOR_SS02_FIXTURE".Translate(date), _points);
                         }
@@ -160,8 +160,8 @@ namespace controller
                     head.addSubStep(() =>
                     {
                         MinMax2 _points;
-                        var view = vm.getCurrentView() as FixtureScreenVC;
-                        if (view.view.getNextMatches(out _points))
+                        var vc = vm.getCurrentView() as FixtureScreenVC;
+                        if (vc.view.getNextMatches(out _points))
                         {
                             tutor.setupPopup("TUTOR_SS03_FIXTURE".Translate(), _points);
                         }
@@ -176,8 +176,8 @@ namespace controller
                     head.addSubStep(() =>
                     {
                         MinMax2 _points;
-                        var view = vm.getCurrentView() as FixtureScreenVC;
-                        if (view.view.getPrevMatches(out _points))
+                        var vc = vm.getCurrentView() as FixtureScreenVC;
+                        if (vc.view.getPrevMatches(out _points))
                         {
                             tutor.setupPopup("TUTOR_SS04_FIXTURE".Translate(), _points);
                         }

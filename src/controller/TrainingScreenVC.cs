@@ -128,17 +128,17 @@ namespace controller
                 "TUTOR_SS01_TRAINING".Translate(), tutorStepInfo());
             step01.addSubStep(() =>
             {
-                var view = vm.getCurrentView() as TrainingScreenVC;
+                var vc = vm.getCurrentView() as TrainingScreenVC;
                 tutor.setupPopup("TUTOR_SS02_TRAINING".Translate(), 
-                    view.view.flickBtn.gameObject.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
+                    vc.view.flickBtn.gameObject.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
             });
             step01.addSubStep(() =>
             {
-                var view = vm.getCurrentView() as TrainingScreenVC;
-                var btn = view.view.flickPage.cornerPanel.startBtn;
+                var vc = vm.getCurrentView() as TrainingScreenVC;
+                var btn = vc.view.flickPage.cornerPanel.startBtn;
                 // The pager moves to page 1 before the popup is anchored, so the corner start
                 // button is on screen when its rect is measured.
-                view.view.pageView.changeCurrentPage(1, true);
+                vc.view.pageView.changeCurrentPage(1, true);
                 tutor.setupPopup("TUTOR_SS03_TRAINING".Translate(),
                     btn.gameObject.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
             });

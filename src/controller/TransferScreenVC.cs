@@ -119,32 +119,32 @@ namespace controller
                     "TUTOR_SS01_TRANSFER".Translate(), tutorStepInfo());
                 step01.addSubStep(() =>
                 {
-                    var view = vm.getCurrentView() as TransferScreenVC;
-                    var obj = view.view.auctionList.getItemByIndex(0);
-                    var player = view.view.getAuctionPlayers()[0];
+                    var vc = vm.getCurrentView() as TransferScreenVC;
+                    var item = vc.view.auctionList.getItemByIndex(0);
+                    var player = vc.view.getAuctionPlayers()[0];
                     tutor.setupPopup("TUTOR_SS02_TRANSFER".Translate(player.name),
-                        obj.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
+                        item.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
                 });
                 step01.addSubStep(() =>
                 {
                     PlayerDetailPopupVC pop = null;
-                    var view = vm.getCurrentView() as TransferScreenVC;
-                    var obj = view.view.auctionList.getItemByIndex(0);
-                    var id = obj.GetComponent<TranferListItem>().playerData.id;
+                    var vc = vm.getCurrentView() as TransferScreenVC;
+                    var item = vc.view.auctionList.getItemByIndex(0);
+                    var id = item.GetComponent<TranferListItem>().playerData.id;
                     // pop is read inside the callback, so the callback must not run before
                     // popDetails has returned.
-                    pop = view.view.popDetails(id, () =>
+                    pop = vc.view.popDetails(id, () =>
                     {
-                        var bid = pop.view.auctionPage.bidBtn;
+                        var bidBtn = pop.view.auctionPage.bidBtn;
                         tutor.setupPopup("TUTOR_SS03_TRANSFER".Translate(), 
-                            bid.GetComponent<RectTransform>().toViewport(),
+                            bidBtn.GetComponent<RectTransform>().toViewport(),
                             push: () =>
                         {
-                            bid.onClick.Invoke();
+                            bidBtn.onClick.Invoke();
                         }, hint: TutorHint.none);
                         // The injected handler fires once, on the next bid click, and closes the
                         // detail popup so the tutorial can go on.
-                        Tutor.injectOnce(bid, delegate
+                        Tutor.injectOnce(bidBtn, delegate
                         {
                             pm.removePopupById(pop.getId());
                         });
