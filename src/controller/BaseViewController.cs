@@ -75,13 +75,13 @@ namespace controller {
 		}
 
 		private void viewAlign() {
-			MonoBehaviour vm = view as MonoBehaviour;
-			vm.transform.SetParent (GameManager.instance.viewManager.mainCanvasContent);
+			MonoBehaviour viewObj = view as MonoBehaviour;
+			viewObj.transform.SetParent (GameManager.instance.viewManager.mainCanvasContent);
 
 			// SetParent keeps the world position by default, so scale and position are reset
 			// afterwards.
-			vm.transform.localScale = Vector3.one;
-			vm.transform.localPosition = Vector3.zero;
+			viewObj.transform.localScale = Vector3.one;
+			viewObj.transform.localPosition = Vector3.zero;
 		}
 
 		public GameObject getView () {

@@ -155,14 +155,14 @@ namespace controller{
 
             AssetBundleCreateRequest abcr = AssetBundle.LoadFromMemoryAsync(req.Response.Data);
             yield return abcr;
-            var b = abcr.assetBundle;
-            GameObject prefab = (GameObject)b.LoadAsset("building");
+            var bundle = abcr.assetBundle;
+            GameObject prefab = (GameObject)bundle.LoadAsset("building");
 
             if (prefab == null)
             {
                 DebugUtil.LogJS("createBuilding asset building is null: " + buildingData.asset_name, new string[] { DebugTags.WARNING });
                 req.Dispose();
-                b.Unload(false);
+                bundle.Unload(false);
                 yield break;
             }
             var building = GameObject.Instantiate(prefab);
@@ -172,7 +172,7 @@ namespace controller{
 
             req.Dispose();
             // Unload(false) frees the bundle but keeps the instantiated object alive.
-            b.Unload(false);
+            bundle.Unload(false);
         }
     }
 }

@@ -216,14 +216,14 @@ namespace controller{
 
             AssetBundleCreateRequest abcr = AssetBundle.LoadFromMemoryAsync(req.Response.Data);
             yield return abcr;
-            var b = abcr.assetBundle;
-            GameObject prefab = (GameObject)b.LoadAsset("building");
+            var bundle = abcr.assetBundle;
+            GameObject prefab = (GameObject)bundle.LoadAsset("building");
 
             if (prefab == null)
             {
                 DebugUtil.LogJS("createBuilding asset building is null: " + buildingData.asset_name, new string[] { DebugTags.WARNING });
                 req.Dispose();
-                b.Unload(false);
+                bundle.Unload(false);
                 yield break;
             }
             newBuilding = GameObject.Instantiate(prefab);
@@ -233,7 +233,7 @@ namespace controller{
             
 
             req.Dispose();
-            b.Unload(false);
+            bundle.Unload(false);
             // The model is handed to the view only after the bundle is unloaded; with unload set
             // to false the instance is kept.
             view.setBuildingByType(buildingData.type, newBuilding);

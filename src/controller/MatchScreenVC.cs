@@ -161,10 +161,10 @@ namespace controller
 		}
 
 
-		private void onNewEventGroupAdded(MatchEventGroup evenGroup)
+		private void onNewEventGroupAdded(MatchEventGroup eventGroup)
 		{
-			view.speakerTalk(evenGroup);
-			view.highlightPage.addEventGroup(evenGroup);
+			view.speakerTalk(eventGroup);
+			view.highlightPage.addEventGroup(eventGroup);
 		}
 
 

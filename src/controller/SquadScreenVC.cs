@@ -94,16 +94,16 @@ public class SquadScreenVC : BaseViewController<SquadScreenVP>, IViewController
     private void saveFormationCallback()
     {
         bool containGK = false;
-        PitchSlot pit;
+        PitchSlot slot;
         List<model.data.team.Formation> formations = new List<model.data.team.Formation>();
         for (int i=0; i<view.formationPage.pitchSlots.Count; i++) {
-            pit = view.formationPage.pitchSlots[i].GetComponent<PitchSlot>();
-            if (pit.formation.player_id == -1) {
+            slot = view.formationPage.pitchSlots[i].GetComponent<PitchSlot>();
+            if (slot.formation.player_id == -1) {
                 continue;
             }
-            formations.Add(pit.formation);
+            formations.Add(slot.formation);
             // pos.x is shifted by 2 to index the table, so a slot at x = -2 reads row 0.
-            if ( PlayerPosition.Positions[(int)pit.pos.x + 2, (int)pit.pos.y] == "GK" )
+            if ( PlayerPosition.Positions[(int)slot.pos.x + 2, (int)slot.pos.y] == "GK" )
             {
                 containGK = true;
             }
@@ -157,7 +157,7 @@ public class SquadScreenVC : BaseViewController<SquadScreenVP>, IViewController
         // allPlayers keeps the first eleven before the others, in formation order.
         view.formationPage.allPlayers = view.formationPage.first11Players.Concat (view.formationPage.otherPlayers).ToList();
 
-        List<int> arrPlayITransferred;
+        List<int> arrIdSubstitutedPlayers;
         List<model.data.team.Formation> arrMyFormation;
         List<int> arrIdFreekickPlayers;
         List<int> arrIdPenaltyPlayers;
@@ -168,7 +168,7 @@ public class SquadScreenVC : BaseViewController<SquadScreenVP>, IViewController
         if (isLiveMatch) {
             fixture = GameManager.instance.fixtureProxy.getFixtureById( GameManager.instance.matchProxy.match.match_id );
             if (GameManager.instance.matchProxy.match.home == GameManager.instance.teamProxy.myCurrentTeam.id) {
-                arrPlayITransferred = GameManager.instance.matchProxy.match.home_substitutions;
+                arrIdSubstitutedPlayers = GameManager.instance.matchProxy.match.home_substitutions;
                 arrMyFormation = fixture.home_formation;
                 arrIdFreekickPlayers = fixture.home_takers_freekick;
                 arrIdPenaltyPlayers = fixture.home_takers_penalty;
@@ -176,7 +176,7 @@ public class SquadScreenVC : BaseViewController<SquadScreenVP>, IViewController
                 strategy = fixture.home_strategy;
             }
             else {
-                arrPlayITransferred = GameManager.instance.matchProxy.match.visitor_substitutions;
+                arrIdSubstitutedPlayers = GameManager.instance.matchProxy.match.visitor_substitutions;
                 arrMyFormation = fixture.visitor_formation;
                 arrIdFreekickPlayers = fixture.visitor_takers_freekick;
                 arrIdPenaltyPlayers = fixture.visitor_takers_penalty;
@@ -188,7 +188,7 @@ public class SquadScreenVC : BaseViewController<SquadScreenVP>, IViewController
             GameManager.instance.viewManager.header.view.changePanels(global::view.header.HeaderLeftPanelTypes.leftGoBackPanel, global::view.header.HeaderRightPanelTypes.rightEmpty);
         }
         else {
-            arrPlayITransferred = new List<int>();
+            arrIdSubstitutedPlayers = new List<int>();
             arrMyFormation = _team.formation;
             arrIdFreekickPlayers = _team.takers_freekick;
             arrIdPenaltyPlayers = _team.takers_penalty;
@@ -197,7 +197,7 @@ public class SquadScreenVC : BaseViewController<SquadScreenVP>, IViewController
             GameManager.instance.viewManager.header.view.changePanels(global::view.header.HeaderLeftPanelTypes.leftTitlePanel, global::view.header.HeaderRightPanelTypes.rightStatPanel);
         }
 
-        view.formationPage.updatePage( arrPlayITransferred.DeepClone(), arrMyFormation.DeepClone(), arrIdFreekickPlayers.DeepClone(), arrIdPenaltyPlayers.DeepClone(), arrIdCornerPlayers.DeepClone() );
+        view.formationPage.updatePage( arrIdSubstitutedPlayers.DeepClone(), arrMyFormation.DeepClone(), arrIdFreekickPlayers.DeepClone(), arrIdPenaltyPlayers.DeepClone(), arrIdCornerPlayers.DeepClone() );
         view.tacticPage.updatePage(strategy.DeepClone());
         view.playerListPage.updatePage(view.formationPage.allPlayers);
 	}

@@ -131,17 +131,17 @@ namespace controller.popup
 		}
 
 		private void onFriendlyMatchHandler(JSONClass res) {
-			AlertPopupVC a;
+			AlertPopupVC alert;
 			if (res ["success"].AsBool) {
-				a = new AlertPopupVC (AlertTypes.OK_DESCRIPTION, "FRIENDLY_MATCH", "FRIENDLY_CREATED_SUCCESSFULY", false);
+				alert = new AlertPopupVC (AlertTypes.OK_DESCRIPTION, "FRIENDLY_MATCH", "FRIENDLY_CREATED_SUCCESSFULY", false);
 
 				this.view.showListPage ();
 				this.view.listPage.updatePage (GameManager.instance.clubProxy.getFriendClubs ());
 
 			} else {
-				a = new AlertPopupVC (AlertTypes.OK_DESCRIPTION, "FRIENDLY_MATCH", "FRIENDLY_NOT_AVAILABLE_DATE", false);
+				alert = new AlertPopupVC (AlertTypes.OK_DESCRIPTION, "FRIENDLY_MATCH", "FRIENDLY_NOT_AVAILABLE_DATE", false);
 			}
-			GameManager.instance.popupManager.show (a);
+			GameManager.instance.popupManager.show (alert);
 		}
 
 		private void onLoginFacebookHandler(JSONClass res) {
