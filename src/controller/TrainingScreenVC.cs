@@ -101,7 +101,7 @@ namespace controller
         {
             List<Player>[] formationPlayers = GameManager.instance.playerProxy.getPlayersByFormationOrder(GameManager.instance.teamProxy.myCurrentTeam.id);
             // The result keeps group 0 first, then group 1, in their original order.
-            List<Player> myActivePlayers = Enumerable.ToList (formationPlayers[0].Concat(formationPlayers[1]));
+            List<Player> myActivePlayers = formationPlayers[0].Concat(formationPlayers[1]).ToList();
 
             view.flickPage.updatePage();
 			view.trainingPage.updatePage(myActivePlayers, GameManager.instance.trainingProxy.getPlayerAbilityTrainings().Values.ToList());
@@ -128,17 +128,17 @@ namespace controller
                 "TUTOR_SS01_TRAINING".Translate(), tutorStepInfo());
             step01.addSubStep(() =>
             {
-                var view = vm.getCurrentView() as TrainingScreenVC;
+                var vc = vm.getCurrentView() as TrainingScreenVC;
                 tutor.setupPopup("TUTOR_SS02_TRAINING".Translate(), 
-                    view.view.flickBtn.gameObject.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
+                    vc.view.flickBtn.gameObject.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
             });
             step01.addSubStep(() =>
             {
-                var view = vm.getCurrentView() as TrainingScreenVC;
-                var btn = view.view.flickPage.cornerPanel.startBtn;
+                var vc = vm.getCurrentView() as TrainingScreenVC;
+                var btn = vc.view.flickPage.cornerPanel.startBtn;
                 // The pager moves to page 1 before the popup is anchored, so the corner start
                 // button is on screen when its rect is measured.
-                view.view.pageView.changeCurrentPage(1, true);
+                vc.view.pageView.changeCurrentPage(1, true);
                 tutor.setupPopup("TUTOR_SS03_TRAINING".Translate(),
                     btn.gameObject.GetComponent<RectTransform>().toViewport(), hint: TutorHint.none);
             });
