@@ -47,12 +47,12 @@ namespace view.common {
 					// On overflow the bar fills, the message appears, and the bar resets and grows
 					// to the remainder, e.g. 130 animates to full, then to 0.3.
 					if (finalValue >= 100) {
-						int finalValue1 = finalValue % 100;
+						int remainder = finalValue % 100;
 
 						currBar.transform.DOScaleX (1.0f, 1.0f).OnComplete (() => {
 							attrIncreasedMsg.gameObject.SetActive (true);
 							currBar.transform.DOScaleX (0.0f, 0.0f);
-							currBar.transform.DOScaleX (finalValue1 / 100.0f, 1.0f).SetDelay (0.1f);
+							currBar.transform.DOScaleX (remainder / 100.0f, 1.0f).SetDelay (0.1f);
 						}).SetDelay (0.1f);
 					
 					} else {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 // 用于ScrollView传递水平方向的手势事件
 // 只用传递OnBeginDrag，OnEndDrag，OnDrag

@@ -251,17 +251,17 @@ namespace view.common
 		public void calcScale ()
 						
 		{
-			var jScrollView = content.GetComponent<RectTransform> ();
+			var contentRect = content.GetComponent<RectTransform> ();
 			// Row count rounded up so a partly filled last row still gets space; 7 items in 3
 			// columns need 3 rows.
-			var numItems = Mathf.CeilToInt (listDelegate.getListItemCount (id) / (float)colmCount);
-			jScrollView.offsetMax = new Vector2 (colmCount * fixedItemSize.x, 0);
-			jScrollView.offsetMin = new Vector2 (0, numItems * -fixedItemSize.y);	
+			var rowCount = Mathf.CeilToInt (listDelegate.getListItemCount (id) / (float)colmCount);
+			contentRect.offsetMax = new Vector2 (colmCount * fixedItemSize.x, 0);
+			contentRect.offsetMin = new Vector2 (0, rowCount * -fixedItemSize.y);	
 					
 			if (fitContent) {
 				var localPosition = transform.GetComponent<RectTransform> ().localPosition;
-				transform.GetComponent<RectTransform> ().offsetMax = jScrollView.offsetMax;
-				transform.GetComponent<RectTransform> ().offsetMin = jScrollView.offsetMin;
+				transform.GetComponent<RectTransform> ().offsetMax = contentRect.offsetMax;
+				transform.GetComponent<RectTransform> ().offsetMin = contentRect.offsetMin;
 				// Resizing through offsets moves the view, so its position is put back afterwards.
 				transform.GetComponent<RectTransform> ().localPosition = localPosition;
 			}

@@ -18,8 +18,8 @@ namespace view.common
 		/// </summary>
 		public void show (List<int> matchHistoryTmp)
 		{
-			var prefabInstances = GetComponent<PrefabInstance> ();
-			var objs = prefabInstances.transform.GetComponentsInChildren<Image> (true);
+			var prefabInstance = GetComponent<PrefabInstance> ();
+			var markers = prefabInstance.transform.GetComponentsInChildren<Image> (true);
 			var matchHistory = matchHistoryTmp.DeepClone ();
 			matchHistory.Reverse ();
 			
@@ -28,8 +28,8 @@ namespace view.common
 				if (i > matchHistory.Count - 1) {
 					continue;
 				}
-				objs [i].gameObject.SetActive (true);
-				colorUpdate (objs [i], matchHistory [i]);
+				markers [i].gameObject.SetActive (true);
+				colorUpdate (markers [i], matchHistory [i]);
 			}
 		}
 		

@@ -133,7 +133,7 @@ namespace view.common
 			}
 		
 			_allItems.Clear ();
-			itemContainer.transform.localPosition = (Vector2)new Vector2 (0, itemContainer.transform.localPosition.y);
+			itemContainer.transform.localPosition = new Vector2 (0, itemContainer.transform.localPosition.y);
 			totalWidth = 0;
 			for (int i = 0; i < itemCount; i++) {
 				var item = slideDelegate.getNewsSlideItem (id, i, null);

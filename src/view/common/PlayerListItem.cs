@@ -61,7 +61,7 @@ namespace view.common
 
       if(conditionSlider != null)
       {
-        conditionSlider.value = (float)playerData.condition;
+        conditionSlider.value = playerData.condition;
 
         Color barColor;
 

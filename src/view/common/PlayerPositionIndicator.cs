@@ -26,7 +26,7 @@ namespace view.common
 
     public void show(List<string> positions)
     {
-      Transform[] tempArray = new Transform[] { pos1, pos2, pos3 };
+      Transform[] badges = new Transform[] { pos1, pos2, pos3 };
 
       // These colours override the field initialisers on every call.
       ColorUtility.TryParseHtmlString("#3B67E6FF", out gkColor);
@@ -39,12 +39,12 @@ namespace view.common
         // Fewer than three positions hides the unused badges; null positions would throw.
         if(positions.Count <= i)
         {
-          tempArray[i].gameObject.SetActive(false);
+          badges[i].gameObject.SetActive(false);
         }
         else
         {
-          tempArray[i].gameObject.SetActive(true);
-          tempArray[i].GetComponentInChildren<Text>().text = positions[i];
+          badges[i].gameObject.SetActive(true);
+          badges[i].GetComponentInChildren<Text>().text = positions[i];
 
           // Unknown codes keep the image's previous colour.
           switch(positions[i])
@@ -55,7 +55,7 @@ namespace view.common
             case("MC"):
             case("ML"):
             case("MR"):
-              tempArray[i].GetComponentInChildren<Image>().color = mdColor;
+              badges[i].GetComponentInChildren<Image>().color = mdColor;
               break;
             case("DC"):
             case("DL"):
@@ -63,13 +63,13 @@ namespace view.common
             case("DMC"):
             case("DMR"):
             case("DML"):
-              tempArray[i].GetComponentInChildren<Image>().color = dfColor;
+              badges[i].GetComponentInChildren<Image>().color = dfColor;
               break;
             case("ST"):
-              tempArray[i].GetComponentInChildren<Image>().color = fwColor;
+              badges[i].GetComponentInChildren<Image>().color = fwColor;
               break;
             case("GK"):
-              tempArray[i].GetComponentInChildren<Image>().color = gkColor;
+              badges[i].GetComponentInChildren<Image>().color = gkColor;
               break;
           }
         }
