@@ -276,10 +276,10 @@ namespace view.header
                 // Clears earlier items first so that repeated opens do not stack duplicate rows.
                 meow.destroyChildren(tutorPopupContainer);
                 for (int i = 0; i < count; i++) {
-                    var obj = Instantiate(tutorPopupItemPrefab);
-                    obj.transform.SetParent(tutorPopupContainer.transform, false);
-                    var step = obj.GetComponentInChildren<Text>();
-                    var icon = obj.GetComponentInChildren<Image>();
+                    var row = Instantiate(tutorPopupItemPrefab);
+                    row.transform.SetParent(tutorPopupContainer.transform, false);
+                    var step = row.GetComponentInChildren<Text>();
+                    var icon = row.GetComponentInChildren<Image>();
                     step.text = string.Format("{0}. {1}", 1 + i, steps[i]);
                     if (idxStep <= i) {
                         icon.gameObject.SetActive(false);
@@ -439,8 +439,8 @@ namespace view.header
                 horNormPosition = 1f;
             }
 
-            ScrollRect mScrollRect = headerMenu.GetComponent<ScrollRect>();
-            mScrollRect.horizontalNormalizedPosition = horNormPosition;
+            ScrollRect scrollRect = headerMenu.GetComponent<ScrollRect>();
+            scrollRect.horizontalNormalizedPosition = horNormPosition;
         }
 
         /// <summary>
@@ -620,20 +620,20 @@ namespace view.header
 
             SocialManager socialManager = GameManager.instance.socialManager;
 
-            Color tmpLoginColor;
+            Color loginColor;
             if (GameManager.instance.userProxy.myUser.google_auth 
                 || socialManager.facebookConnector.isLoggedIn())
             {
-                ColorUtility.TryParseHtmlString("#232833FF", out tmpLoginColor);
+                ColorUtility.TryParseHtmlString("#232833FF", out loginColor);
                 loginBtn.transform.Find("Text").GetComponent<Text>().text = "LOGGED_IN".Translate();
             }
             else
             {
-                ColorUtility.TryParseHtmlString("#3EA149FF", out tmpLoginColor);
+                ColorUtility.TryParseHtmlString("#3EA149FF", out loginColor);
                 loginBtn.transform.Find("Text").GetComponent<Text>().text = "LOGIN".Translate();
             }
             
-            loginBtn.GetComponent<Image>().color = tmpLoginColor;
+            loginBtn.GetComponent<Image>().color = loginColor;
             StartCoroutine(UIHelper.instance.loadStadThumb(GameManager.instance.groundProxy.getDataById(GameManager.instance.clubProxy.myClub.stadium_id), groundBtnStadImg));
         }
 
