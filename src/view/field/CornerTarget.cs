@@ -111,8 +111,8 @@ namespace view.field
                 _isShot = true;
                 // Random.Range with ints excludes the upper bound, so x offset is -4..3 and y
                 // offset is always -1.
-                Vector3 sPos = _fieldVP.goalPostTrans.position + new Vector3(UnityEngine.Random.Range(-4, 4), UnityEngine.Random.Range(-1, 0), 0);
-                Vector3 dir = sPos - transform.position;
+                Vector3 aimPos = _fieldVP.goalPostTrans.position + new Vector3(UnityEngine.Random.Range(-4, 4), UnityEngine.Random.Range(-1, 0), 0);
+                Vector3 dir = aimPos - transform.position;
                 // Shot strength scales with the incoming ball speed; a 12 m/s ball gives a force
                 // equal to the distance to the aim point.
                 Vector3 force = dir*(_fieldVP.ball.ballRigidBody.velocity.magnitude/12);
@@ -124,7 +124,7 @@ namespace view.field
                 _fieldVP.ball.ballRigidBody.velocity = Vector3.zero;
                 _fieldVP.ball.move(force);
                 _fieldVP.goalkeeper.ballControl(force);
-                _fieldVP.sceneCam.GetComponent<FollowCam>().targetPos = sPos;
+                _fieldVP.sceneCam.GetComponent<FollowCam>().targetPos = aimPos;
             }
         }
 
@@ -167,7 +167,7 @@ namespace view.field
             float g = Physics.gravity.y;
             float time;
             Vector3 pos = new Vector3();
-            float targetX;
+            float distance;
             float targetDist = -1f;
             for (int i = 0; i < 300; i++)
             {
@@ -177,16 +177,16 @@ namespace view.field
                 // Ignores drag and spin, so the prediction drifts from the real path when the ball
                 // is curved.
                 pos.y = ivy * time + 0.5f * g * Mathf.Pow(time, 2) + _targetBall.transform.position.y;
-                targetX = Vector3.Distance(pos, transform.position);
-                if (targetX < 5f)
+                distance = Vector3.Distance(pos, transform.position);
+                if (distance < 5f)
                 {
                     if (pos.y - transform.position.y < 2.6f)
                     {
                         // Stops at the first sample that is farther than the best one, assuming
                         // distance falls then rises along the path.
-                        if (targetDist == -1f || targetX < targetDist)
+                        if (targetDist == -1f || distance < targetDist)
                         {
-                            targetDist = targetX;
+                            targetDist = distance;
                             _ballFinalPos = pos;
                             _ballArrivalTime = time;
                             if (_ballFinalPos.y < 0.13f)
@@ -286,7 +286,7 @@ namespace view.field
             _playerAnimator.Play(animName, 0, 0f);
             yield return null;
             // Moves over the clip's length so the contact pose coincides with arrival.
-            jumpTween = transform.DOMove(finalPos, (animTime)).SetEase(Ease.Linear);
+            jumpTween = transform.DOMove(finalPos, animTime).SetEase(Ease.Linear);
         }
     }
 }

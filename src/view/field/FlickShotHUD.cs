@@ -58,20 +58,20 @@ namespace view.field
             };
 
             // pointer down -> rotate indicator
-            EventTrigger.Entry slEntry = new EventTrigger.Entry();
-            slEntry.eventID = EventTriggerType.PointerDown;
-            slEntry.callback.AddListener((eventData) => {
+            EventTrigger.Entry pointerDownEntry = new EventTrigger.Entry();
+            pointerDownEntry.eventID = EventTriggerType.PointerDown;
+            pointerDownEntry.callback.AddListener((eventData) => {
                 flickVP.ball.showRotationIndicator(true, attitudeSlider.angle / -4);
             });
-            attitudeSlider.GetComponent<EventTrigger>().triggers.Add(slEntry);
+            attitudeSlider.GetComponent<EventTrigger>().triggers.Add(pointerDownEntry);
 
             // hide rotation indicator
-            EventTrigger.Entry slEntry2 = new EventTrigger.Entry();
-            slEntry2.eventID = EventTriggerType.PointerUp;
-            slEntry2.callback.AddListener((eventData) => {
+            EventTrigger.Entry pointerUpEntry = new EventTrigger.Entry();
+            pointerUpEntry.eventID = EventTriggerType.PointerUp;
+            pointerUpEntry.callback.AddListener((eventData) => {
                 flickVP.ball.showRotationIndicator(false, 0);
             });
-            attitudeSlider.GetComponent<EventTrigger>().triggers.Add(slEntry2);
+            attitudeSlider.GetComponent<EventTrigger>().triggers.Add(pointerUpEntry);
 
             // Initial lift of 26 degrees; this also sets the rotation indicator through the
             // handler above.
@@ -96,7 +96,7 @@ namespace view.field
                 // each type.
                 SpecialTrainingStat flickStat = flickPlayer.special_training[gameType];
                 playerNameTxt.text = flickPlayer.name;
-                condBar.transform.DOScaleX(((float)flickPlayer.condition)/100f, 2f);
+                condBar.transform.DOScaleX(flickPlayer.condition/100f, 2f);
                 condTxt.text = "%" + flickPlayer.condition;
                 logo.show(flickPlayer.teamObj.clubObj.kit);
                 int totalGame = flickStat.goal + flickStat.wasted;

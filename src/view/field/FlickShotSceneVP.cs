@@ -138,7 +138,7 @@ namespace view.field
                 // Higher difficulty opens farther areas; at level 3 of 4 with 7 areas the upper
                 // bound is 5, so indexes 0 to 4 (int Range excludes the bound), and level 4 opens all 7.
                 int randomIndex = UnityEngine.Random.Range(0, (int)((float)difficultyLevel / maxDifficultyLevel * shootAreas.Count));
-                MeshRenderer currentShootArea = (MeshRenderer)shootAreas[randomIndex].GetComponent<MeshRenderer>();
+                MeshRenderer currentShootArea = shootAreas[randomIndex].GetComponent<MeshRenderer>();
 
                 // Random point inside the area's bounds, lifted to ball resting height.
                 Vector3 ballPosition = currentShootArea.bounds.min + new Vector3(UnityEngine.Random.value * currentShootArea.bounds.size.x, BallY, UnityEngine.Random.value * currentShootArea.bounds.size.z);

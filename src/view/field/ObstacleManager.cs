@@ -77,9 +77,9 @@ namespace view.field
 			int blankCount = Random.Range(0,3);
 			if(count > 0) {
 				for(int i = 0 ; i < blankCount ; i ++) {
-					GameObject go = new GameObject("BlankWall");
-					wallList.Insert(Random.Range(1,(count - 1)),go);
-					go.transform.SetParent(_obstacleContainer.transform);
+					GameObject blank = new GameObject("BlankWall");
+					wallList.Insert(Random.Range(1,(count - 1)),blank);
+					blank.transform.SetParent(_obstacleContainer.transform);
 				}
 			}
 
@@ -92,7 +92,7 @@ namespace view.field
 	                // Spread walls are pulled 0-34 units further toward the target and shifted
 	                // sideways -4 to 3.
 	                wallList[i].transform.Translate(Vector3.forward * (distance - Random.Range(0,35)),Space.Self);
-	                wallList[i].transform.Translate(dir * (float)Random.Range(-4, 4) ,Space.Self);
+	                wallList[i].transform.Translate(dir * Random.Range(-4, 4) ,Space.Self);
 	                // A wall past z 99 is put back at z 95-97 on the ground.
 	                if( wallList[i].transform.position.z > 99) {
 						wallList[i].transform.position = new Vector3(wallList[i].transform.position.x,0, 99 - Random.Range(2,5)); 
@@ -113,7 +113,7 @@ namespace view.field
 	                wallList[i].transform.LookAt(ballPos);
 	                wallList[i].transform.Translate(Vector3.forward * distance,Space.Self);
 	                // Each slot adds 0.5 sideways, so four slots sit at 0, 0.5, 1.0 and 1.5.
-	                wallList[i].transform.Translate(dir * (float)i * 0.5f,Space.Self);
+	                wallList[i].transform.Translate(dir * i * 0.5f,Space.Self);
 		        }
 		    }
 

@@ -48,10 +48,10 @@ namespace view.field
                 moveTween.Kill();
                 _target.GetComponent<Rigidbody>().useGravity = true;
 
-                GameObject obj =  GameObject.Instantiate(Resources.Load<GameObject>("ScoreBubble"));
-                obj.GetComponentInChildren<UnityEngine.UI.Text>().text = "60";
-                obj.transform.position = _target.transform.position;
-                Destroy(obj.gameObject,3);
+                GameObject bubble =  GameObject.Instantiate(Resources.Load<GameObject>("ScoreBubble"));
+                bubble.GetComponentInChildren<UnityEngine.UI.Text>().text = "60";
+                bubble.transform.position = _target.transform.position;
+                Destroy(bubble.gameObject,3);
 
             }
 		}

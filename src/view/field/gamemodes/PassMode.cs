@@ -26,13 +26,13 @@ namespace view.field.gamemodes
 			// medium, and anything longer is high.
 			if(distanceToStartPos < 10.0f)
 			{
-				this._passTarget = GameObject.Instantiate(Resources.Load<GameObject>("PassStationShort").GetComponent<PassTarget>()) as PassTarget;
+				this._passTarget = GameObject.Instantiate(Resources.Load<GameObject>("PassStationShort").GetComponent<PassTarget>());
 			}else if(distanceToStartPos < 20.0f)
 			{
-				this._passTarget = GameObject.Instantiate(Resources.Load<GameObject>("PassStationMedium").GetComponent<PassTarget>()) as PassTarget;
+				this._passTarget = GameObject.Instantiate(Resources.Load<GameObject>("PassStationMedium").GetComponent<PassTarget>());
 			}else
 			{
-				this._passTarget = GameObject.Instantiate(Resources.Load<GameObject>("PassStationHigh").GetComponent<PassTarget>()) as PassTarget;
+				this._passTarget = GameObject.Instantiate(Resources.Load<GameObject>("PassStationHigh").GetComponent<PassTarget>());
 
 			}
 
@@ -58,7 +58,7 @@ namespace view.field.gamemodes
 			// maxDifficultyLevel of 3, diff is 10, and level 1 gives a distance between 10 and 20.
 			float diff = (area.bounds.max.z / 3) / flickShotVP.maxDifficultyLevel;
 
-			float _disX = UnityEngine.Random.Range(diff, diff * (flickShotVP.difficultyLevel + 1));
+			float distance = UnityEngine.Random.Range(diff, diff * (flickShotVP.difficultyLevel + 1));
 
 			// Start at a random angle and step 10 degrees at a time until the point lands inside
 			// the pass area bounds. When a whole turn finds none at this distance, the area's point
@@ -74,8 +74,8 @@ namespace view.field.gamemodes
 					deg = 0;
 
 				// 0.017453292 converts degrees to radians.
-				calculatedPos.x = ballPos.x + Mathf.Cos(0.017453292f * deg) * _disX;
-				calculatedPos.z = ballPos.z + Mathf.Sin(0.017453292f * deg) * _disX;
+				calculatedPos.x = ballPos.x + Mathf.Cos(0.017453292f * deg) * distance;
+				calculatedPos.z = ballPos.z + Mathf.Sin(0.017453292f * deg) * distance;
 
 				if((calculatedPos.x < area.bounds.min.x || calculatedPos.x > area.bounds.max.x || calculatedPos.z < area.bounds.min.z || calculatedPos.z > area.bounds.max.z) && ++steps < 36)
 					continue;
