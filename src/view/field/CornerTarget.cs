@@ -189,11 +189,11 @@ namespace view.field
                             targetDist = distance;
                             _ballFinalPos = pos;
                             _ballArrivalTime = time;
-                            if (_ballFinalPos.y < 0.13f)
+                            if (_ballFinalPos.y < FlickShotSceneVP.BallY)
                             {
                                 // Never predicts a contact point below the ball's resting height
                                 // of 0.13.
-                                _ballFinalPos.y = 0.13f;
+                                _ballFinalPos.y = FlickShotSceneVP.BallY;
                             }
                         }
                         else

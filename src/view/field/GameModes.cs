@@ -69,9 +69,9 @@ namespace view.field
 			    int random = Random.Range(0,2);
 
                 if(random == 0) {
-                    ballPos = new Vector3(-8.82f, 0.13f, 99.66f);
+                    ballPos = new Vector3(-8.82f, FlickShotSceneVP.BallY, 99.66f);
                 } else {
-                    ballPos = new Vector3(59.13f, 0.13f, 99.66f);
+                    ballPos = new Vector3(59.13f, FlickShotSceneVP.BallY, 99.66f);
                 }
 
 				flickShotVP.goalkeeper.gameObject.SetActive(true);

@@ -260,9 +260,9 @@ namespace view.field
 
             // A computed height at or below the ground is raised to 0.13, so a low shot still
             // gives a hand target above the floor.
-            if(dy < 0.13f)
+            if(dy < FlickShotSceneVP.BallY)
             {
-                dy = 0.13f;
+                dy = FlickShotSceneVP.BallY;
             }
 
             _ballFinalPos = new Vector3(hit.point.x, dy, hit.point.z);

@@ -73,9 +73,8 @@ namespace view.field.gamemodes
 				if(deg >= 360)
 					deg = 0;
 
-				// 0.017453292 converts degrees to radians.
-				calculatedPos.x = ballPos.x + Mathf.Cos(0.017453292f * deg) * distance;
-				calculatedPos.z = ballPos.z + Mathf.Sin(0.017453292f * deg) * distance;
+				calculatedPos.x = ballPos.x + Mathf.Cos(Mathf.Deg2Rad * deg) * distance;
+				calculatedPos.z = ballPos.z + Mathf.Sin(Mathf.Deg2Rad * deg) * distance;
 
 				if((calculatedPos.x < area.bounds.min.x || calculatedPos.x > area.bounds.max.x || calculatedPos.z < area.bounds.min.z || calculatedPos.z > area.bounds.max.z) && ++steps < 36)
 					continue;

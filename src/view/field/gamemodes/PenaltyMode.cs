@@ -15,7 +15,7 @@ namespace view.field.gamemodes
 		public override void setup(Vector3 ballPos)
 		{
 			// The ballPos argument is ignored, so every penalty is taken from this fixed spot.
-			ballPos = new Vector3(25.095f, 0.13f, 89.244f);
+			ballPos = new Vector3(25.095f, FlickShotSceneVP.BallY, 89.244f);
 
 			flickShotVP.goalPostTrans.gameObject.SetActive(true);
 			this._goalTarget = flickShotVP.goalPostTrans.GetComponent<GoalPostTarget>();
