@@ -75,7 +75,7 @@ namespace view.clubscreen
 		public GameObject getListItem(int listId, int index) 
 		{
 			// Rows are clones of the hidden template, so each copy must be activated.
-			ClubScreenDetailListItem item = Instantiate(itemSample) as ClubScreenDetailListItem;
+			ClubScreenDetailListItem item = Instantiate(itemSample);
 			item.gameObject.SetActive(true);
 			item.fieldName = _clubFields[index];
 			item.titleTxt.text = _clubFieldStrings[index];

@@ -81,22 +81,22 @@ namespace view.financescreen
 
             // Income is investment plus ticket sales plus sponsorship plus transfers out. These
             // totals fill the income texts.
-            int totalInvestmentToday = finance.investment[0] + finance.ticket_sales[0] + finance.sponsorship[0] + finance.transfers_out[0];
-            int totalInvestmentSeason = finance.investment[1] + finance.ticket_sales[1] + finance.sponsorship[1] + finance.transfers_out[1];
+            int totalIncomeToday = finance.investment[0] + finance.ticket_sales[0] + finance.sponsorship[0] + finance.transfers_out[0];
+            int totalIncomeSeason = finance.investment[1] + finance.ticket_sales[1] + finance.sponsorship[1] + finance.transfers_out[1];
             // Expenses are player wages plus transfers in plus win bonuses plus construction.
             int totalExpensesToday = finance.player_wages[0] + finance.transfers_in[0] + finance.win_bonusses[0] + finance.construction[0];
             int totalExpensesSeason = finance.player_wages[1] + finance.transfers_in[1] + finance.win_bonusses[1] + finance.construction[1];
 
-            totalIncomeTodayTxt.text = totalInvestmentToday.ToString().ToFormatedDigit();
-            totalIncomeSeasonTxt.text = totalInvestmentSeason.ToString().ToFormatedDigit();
+            totalIncomeTodayTxt.text = totalIncomeToday.ToString().ToFormatedDigit();
+            totalIncomeSeasonTxt.text = totalIncomeSeason.ToString().ToFormatedDigit();
 
 			totalExpenseTodayTxt.text = totalExpensesToday.ToString().ToFormatedDigit();
 			totalExpenseSeasonTxt.text = totalExpensesSeason.ToString().ToFormatedDigit();
 
             // Balance is income minus expenses, so it can be negative. For example, an income of
             // 500 and expenses of 800 give -300.
-            balanceTodayTxt.text = (totalInvestmentToday - totalExpensesToday).ToString().ToFormatedDigit();
-            balanceSeasonTxt.text = (totalInvestmentSeason - totalExpensesSeason).ToString().ToFormatedDigit();
+            balanceTodayTxt.text = (totalIncomeToday - totalExpensesToday).ToString().ToFormatedDigit();
+            balanceSeasonTxt.text = (totalIncomeSeason - totalExpensesSeason).ToString().ToFormatedDigit();
         }
     }
 }

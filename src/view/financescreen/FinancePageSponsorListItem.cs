@@ -53,7 +53,7 @@ namespace view.financescreen
 
 			StartCoroutine (this.loadThumImg ());
 
-			Color col2;
+			Color signColor;
 			// A sponsorship counts as signed when its id is in the club's signed_sponsorships
 			// list.
 			if (GameManager.instance.clubProxy.myClub.signed_sponsorships.IndexOf (this.sponsorship.id) > -1) {
@@ -61,14 +61,14 @@ namespace view.financescreen
 				signBtn.enabled = false;
 
 				this.signBtn.GetComponent<SimpleBtn>().updateButtonText("SIGNED");
-				ColorUtility.TryParseHtmlString("#EE8B32FF", out col2);
+				ColorUtility.TryParseHtmlString("#EE8B32FF", out signColor);
 			}
 			else {
 				this.signBtn.GetComponent<SimpleBtn>().updateButtonText("SIGN");
-				ColorUtility.TryParseHtmlString("#FBBA2CFF", out col2);
+				ColorUtility.TryParseHtmlString("#FBBA2CFF", out signColor);
 			}
 
-			this.signBtn.GetComponent<SimpleBtn>().btn.targetGraphic.color = col2;
+			this.signBtn.GetComponent<SimpleBtn>().btn.targetGraphic.color = signColor;
 		}
 
 		void OnDestroy()
