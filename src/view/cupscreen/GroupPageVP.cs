@@ -147,12 +147,12 @@ namespace view.cupscreen {
 		}
 
 		private int getMyTeamGroupIndex(){
-			List<Standing> st;
+			List<Standing> groupStandings;
 			for (int i = 0; i < _groups.Count; i++) {
-				st = GameManager.instance.standingProxy.getStandingsByGroupId(_groups[i].id, _groups[i].fixtures[0].league).Values.ToList();
+				groupStandings = GameManager.instance.standingProxy.getStandingsByGroupId(_groups[i].id, _groups[i].fixtures[0].league).Values.ToList();
 
-				for (int ii = 0; ii < st.Count; ii++) {
-					if (st[ii].teamObj.club_id == GameManager.instance.teamProxy.myCurrentTeam.club_id) {
+				for (int j = 0; j < groupStandings.Count; j++) {
+					if (groupStandings[j].teamObj.club_id == GameManager.instance.teamProxy.myCurrentTeam.club_id) {
 						return i;
 					}
 				}

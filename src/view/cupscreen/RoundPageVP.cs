@@ -309,10 +309,10 @@ namespace view.cupscreen {
 			}
 
 			// Row 2 of 8 scrolls to 0.75, because verticalNormalizedPosition 1 is the top.
-			float temp = (float) row / (float) roundCount;
+			float rowFraction = (float) row / (float) roundCount;
 			DOTween.To(delegate (float x) {
 				roundView.verticalNormalizedPosition = x;
-			}, roundView.verticalNormalizedPosition, 1f - temp, 0.50f);
+			}, roundView.verticalNormalizedPosition, 1f - rowFraction, 0.50f);
 			
 			int count = 0;
 			if (_isTemplateAvailable) {

@@ -123,7 +123,7 @@ namespace view.matchscreen
         void createLinesup(bool isHome)
         {
             Image newImg;
-            Color c;
+            Color markerColor;
             // Exactly 11 markers per side; updateLineups indexes these pools by the same slot
             // position.
             for (int i = 0; i < 11; i++)
@@ -133,19 +133,19 @@ namespace view.matchscreen
                 {
                     _pitchPlayerHomePool.Add(newImg);
                     newImg.transform.SetParent(homePitch.transform);
-                    ColorUtility.TryParseHtmlString("#A02323FF", out c); // temp 
+                    ColorUtility.TryParseHtmlString("#A02323FF", out markerColor); // temp 
                 }
                 else
                 {
                     _pitchPlayerVisitorPool.Add(newImg);
                     newImg.transform.SetParent(visitorPitch.transform);
-                    ColorUtility.TryParseHtmlString("#2F61CBFF", out c); // temp
+                    ColorUtility.TryParseHtmlString("#2F61CBFF", out markerColor); // temp
                 }
                 // All markers start stacked at the pitch origin until a lineup places them.
                 newImg.gameObject.SetActive(true);
                 newImg.transform.localScale = Vector3.one;
                 newImg.transform.localPosition = Vector3.zero;
-                newImg.color = c;
+                newImg.color = markerColor;
 
             }
         }

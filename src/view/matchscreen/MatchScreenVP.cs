@@ -76,7 +76,7 @@ namespace view.matchscreen
         public void updateViaChanges(List<string> changes = null)
         {
             // Read as the home share of attack, on the slider's own range.
-            attackBar.value = (float)_match.home_team_attack_ratio;
+            attackBar.value = _match.home_team_attack_ratio;
             homeChallengeToggle.isOn = _match.home_challenge;
             visitorChallengeToggle.isOn = _match.visitor_challenge;
         }
