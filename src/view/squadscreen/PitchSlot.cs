@@ -75,8 +75,8 @@ void FixedUpdate()
     // ghosts being made.
     if(this._isPointerDown && Time.time-this._selectionTime>=this.dragActivateTime)
     {
-        SquadFormationPageVP instance = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-        instance.createGhost(this.playerId);
+        SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+        formationPage.createGhost(this.playerId);
         this._isPointerDown = false;
     }
 }
@@ -96,8 +96,8 @@ private void refresh()
 {
     if(this._playerId!=-1)
     {
-        SquadFormationPageVP instance = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-        Player playerObj = instance.getPlayerById(this.playerId);
+        SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+        Player playerObj = formationPage.getPlayerById(this.playerId);
         this.playerState.gameObject.SetActive(true);
         this.emptyState.gameObject.SetActive(false);
 
@@ -153,8 +153,8 @@ private void refresh()
 /***********INTERFACE IMPLEMENTATION***********/
 public void OnDrop(PointerEventData eventData)
 {
-    SquadFormationPageVP instance = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-    instance.onDropOverPitchSlot(this.gameObject.GetComponent<PitchSlot>());
+    SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+    formationPage.onDropOverPitchSlot(this.gameObject.GetComponent<PitchSlot>());
 }
 
 public void OnPointerDown(PointerEventData eventData)
@@ -169,7 +169,7 @@ public void OnPointerUp(PointerEventData eventData){
     this._isPointerDown = false;
     // A tap is a short, near-still press: under 10 pixels of movement and released before the drag
     // time.
-    if(this._playerId!=-1 && Vector3.Distance(this._mouseDownPos, Input.mousePosition)<10 && (Time.time-this._selectionTime)<this.dragActivateTime && this._playerId!=-1)
+    if(this._playerId!=-1 && Vector3.Distance(this._mouseDownPos, Input.mousePosition)<10 && (Time.time-this._selectionTime)<this.dragActivateTime)
     {
         controller.popup.PlayerDetailPopupVC popupVC = new controller.popup.PlayerDetailPopupVC();
         popupVC.playerId = this._playerId;

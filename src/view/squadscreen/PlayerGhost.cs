@@ -58,8 +58,8 @@ private IEnumerator remove()
 {
     // Waiting one frame lets OnDrop on slots fire before the page is told the ghost is gone.
     yield return null;
-    SquadFormationPageVP manager = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-    manager.onGhostDestroyed();
+    SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+    formationPage.onGhostDestroyed();
 
     //enable formation screen to be swiped
     GameObject.FindObjectOfType<SquadScreenVP>().pageView.GetComponent<ScrollPaging>().enabled = true;

@@ -37,8 +37,8 @@ void Awake()
 public void show()
 {
     // playerId must be set first; the player data loaded here is needed by drag and tap handling.
-    SquadFormationPageVP instance = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-    this._playerData = instance.getPlayerById(this.playerId);
+    SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+    this._playerData = formationPage.getPlayerById(this.playerId);
     this.positionIndicator.show(this._playerData.positions);
     this._squadPlayer.playerId = this.playerId;
     this._squadPlayer.refresh();
@@ -54,8 +54,8 @@ void FixedUpdate()
         bool unable = this._playerData.unable || (GameManager.instance.matchProxy.match.home_unavailable.Contains(this._playerData.id)
                                                 || GameManager.instance.matchProxy.match.visitor_unavailable.Contains(this._playerData.id));
         if(unable) { return; }
-        SquadFormationPageVP instance = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-        instance.createGhost(this.playerId);
+        SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+        formationPage.createGhost(this.playerId);
     }
 }
 
@@ -66,8 +66,8 @@ void OnDestroy()
 /***********INTERFACE IMPLEMENTATION***********/
 public void OnDrop(PointerEventData eventData)
 {
-    SquadFormationPageVP instance = GameObject.FindObjectOfType<SquadFormationPageVP>() as SquadFormationPageVP;
-    instance.onDropOverPlayerSlot(this.gameObject.GetComponent<PlayerSlot>());
+    SquadFormationPageVP formationPage = GameObject.FindObjectOfType<SquadFormationPageVP>();
+    formationPage.onDropOverPlayerSlot(this.gameObject.GetComponent<PlayerSlot>());
 }
 
 public void OnPointerDown(PointerEventData eventData)

@@ -92,19 +92,19 @@ namespace view.squadscreen
 			// The force-counter and offside sliders act as toggles on pointer release rather than
 			// on value change, so they are wired through an EventTrigger that must already exist
 			// on the slider object.
-			EventTrigger.Entry entry = new EventTrigger.Entry();
-			entry.eventID = EventTriggerType.PointerUp;
+			EventTrigger.Entry counterEntry = new EventTrigger.Entry();
+			counterEntry.eventID = EventTriggerType.PointerUp;
 			// Toggle first so _strategy is updated before the change comparison runs.
-			entry.callback.AddListener( (eventData) => { onForceCounterChanged(); onAnySliderChanged();} );
-			forceCounterSlider.GetComponent<EventTrigger>().triggers.Add(entry);			
+			counterEntry.callback.AddListener( (eventData) => { onForceCounterChanged(); onAnySliderChanged();} );
+			forceCounterSlider.GetComponent<EventTrigger>().triggers.Add(counterEntry);			
 			
 			forceCounterTxt.text = LocalizationManager.instance.translate("FORCE_COUNTER");
 			
 			
-			EventTrigger.Entry entry2 = new EventTrigger.Entry();
-			entry2.eventID = EventTriggerType.PointerUp;
-			entry2.callback.AddListener( (eventData) => { onOffsideTrapChanged(); onAnySliderChanged(); } );
-			offsideSlider.GetComponent<EventTrigger>().triggers.Add(entry2);			
+			EventTrigger.Entry offsideEntry = new EventTrigger.Entry();
+			offsideEntry.eventID = EventTriggerType.PointerUp;
+			offsideEntry.callback.AddListener( (eventData) => { onOffsideTrapChanged(); onAnySliderChanged(); } );
+			offsideSlider.GetComponent<EventTrigger>().triggers.Add(offsideEntry);			
 			
 			offsideTxt.text = LocalizationManager.instance.translate("OFFSIDE_TRAP");
 		}

@@ -66,7 +66,7 @@ namespace view.squadscreen
 		public GameObject getListItem(int listId, int index)
 		{
 
-			TakersSlot takerSlot = Instantiate<TakersSlot>(slotSample);
+			TakersSlot takerSlot = Instantiate(slotSample);
 			takerSlot.gameObject.SetActive(true);
 			
 			
