@@ -231,11 +231,11 @@ namespace view.ground
                 break;
             }
 
-            Collider c = getBuildingCollider(type);
-            if(c == null)
+            Collider buildingCollider = getBuildingCollider(type);
+            if(buildingCollider == null)
                 return;
-            _constructionVisual = GameObject.Instantiate(Resources.Load<GameObject>("ConstructionBuilding")) as GameObject;
-            _constructionVisual.transform.position = c.transform.position;
+            _constructionVisual = GameObject.Instantiate(Resources.Load<GameObject>("ConstructionBuilding"));
+            _constructionVisual.transform.position = buildingCollider.transform.position;
             // The construction marker billboards toward the orbit camera.
             _constructionVisual.GetComponent<common.BilboardFaceToCam>().cam = orbitCam.gameObject.GetComponent<Camera>();
         }

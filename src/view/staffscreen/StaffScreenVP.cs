@@ -69,7 +69,7 @@ namespace view.staffscreen
 		{
 			Staff staffData = _staffs[index];
 
-			StaffListItem item = Instantiate<StaffListItem>(listItemSample);
+			StaffListItem item = Instantiate(listItemSample);
 			
 			item.gameObject.SetActive(true);
 			item.staffData = staffData;

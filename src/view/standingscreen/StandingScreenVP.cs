@@ -77,7 +77,7 @@ namespace view.standingscreen
 			// passed back for reuse.
 			if(itemWillUpdated == null)
 			{
-				item = Instantiate<StandingListItem>(listItemSample);
+				item = Instantiate(listItemSample);
 				item.gameObject.SetActive(true);
 			}
 			else

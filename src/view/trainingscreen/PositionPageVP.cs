@@ -80,14 +80,14 @@ namespace view.trainingscreen {
                     // positions. The rule needs a selected player, so selectedPlayer must be set
                     // before any pitch click.
                     if (item.order == null && selectedPlayer.positions.Count >= 3) {
-                        AlertPopupVC action = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "TRAINING_ALREADY_FULL_POSITION", false);
-                        GameManager.instance.popupManager.show(action);
+                        AlertPopupVC alert = new AlertPopupVC(AlertTypes.OK_DESCRIPTION, "INFO", "TRAINING_ALREADY_FULL_POSITION", false);
+                        GameManager.instance.popupManager.show(alert);
                         return;
                     }
-                    TrainingPositionPopupVC data = new TrainingPositionPopupVC();
-                    data.trainingId = item.training.id;
-                    data.playerId = selectedPlayer.id;
-                    GameManager.instance.popupManager.show(data);
+                    TrainingPositionPopupVC popup = new TrainingPositionPopupVC();
+                    popup.trainingId = item.training.id;
+                    popup.playerId = selectedPlayer.id;
+                    GameManager.instance.popupManager.show(popup);
                 });
             }
         }

@@ -127,13 +127,13 @@ namespace view.trainingscreen
         /// Only the single == null case changes check boxes; either way the preselection is
         /// dropped, so rebuilt rows keep their own state instead of following it.
         /// </summary>
-        private void doSelect(bool yes, model.data.team.Player single = null)
+        private void doSelect(bool isChecked, model.data.team.Player single = null)
         {
             if (single == null)
             {
                 foreach (GameObject go in playerList.getAllItems())
                 {
-                    go.GetComponent<view.common.CommonPlayerListItem>().checkBtn.isOn = yes;
+                    go.GetComponent<view.common.CommonPlayerListItem>().checkBtn.isOn = isChecked;
                 }
             }
             preSelectedPlayer = null;
@@ -370,19 +370,19 @@ namespace view.trainingscreen
             {
                 for (int i = 0; i < _trainings.Count; i++)
                 {
-                    bool yes = true;
+                    bool suitsAll = true;
                     for (int j = 0; j < players.Count; j++)
                     {
                         // One player with no shared position removes the drill; with a drill for
                         // ["DC"] and players at ["DC"] and ["ST"], the drill is dropped.
                         if (_trainings[i].positions.Intersect(players[j].positions).Count() == 0)
                         {
-                            yes = false;
+                            suitsAll = false;
                             break;
                         }
                     }
 
-                    if (yes)
+                    if (suitsAll)
                     {
                         _filteredTrainings.Add(_trainings[i]);
                     }

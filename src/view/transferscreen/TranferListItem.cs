@@ -93,12 +93,12 @@ namespace view.transferscreen
 
             if (priceTxt != null)
             {
-                priceTxt.text = this.playerData.price.ToString().ToFormatedDigit(); ;
+                priceTxt.text = this.playerData.price.ToString().ToFormatedDigit();
             }
 
             if (wageTxt != null)
             {
-                wageTxt.text = this.playerData.wage.ToString().ToFormatedDigit(); ;
+                wageTxt.text = this.playerData.wage.ToString().ToFormatedDigit();
             }
 
             if (noTxt != null)
@@ -109,7 +109,7 @@ namespace view.transferscreen
 
         void OnDestroy()
         {
-            base.GetComponent<Button>().onClick.RemoveAllListeners();
+            GetComponent<Button>().onClick.RemoveAllListeners();
         }
 
     }
