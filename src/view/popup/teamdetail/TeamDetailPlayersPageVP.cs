@@ -90,16 +90,16 @@ namespace view.popup.teamdetail
             Rect rect = this.positionPitchPanel.GetComponent<RectTransform>().rect;
             for (int i = 0; i < formation.Count; i++)
             {
-                GameObject obj2 = UnityEngine.Object.Instantiate(this.pitchPosItemSample);
-                obj2.SetActive(true);
+                GameObject pitchMarker = UnityEngine.Object.Instantiate(this.pitchPosItemSample);
+                pitchMarker.SetActive(true);
                 // The marker label is the shirt number of the player assigned to that formation
                 // slot.
-                obj2.transform.GetComponentInChildren<Text>().text = GameManager.instance.playerProxy.getDataById(formation[i].player_id).number.ToString();
-                obj2.transform.SetParent(this.positionPitchPanel);
-                obj2.transform.localScale = Vector3.one;
+                pitchMarker.transform.GetComponentInChildren<Text>().text = GameManager.instance.playerProxy.getDataById(formation[i].player_id).number.ToString();
+                pitchMarker.transform.SetParent(this.positionPitchPanel);
+                pitchMarker.transform.localScale = Vector3.one;
                 // Grid coordinates map to pixels: x steps 90 offset by 2 columns plus 35, y steps
                 // 120 plus 45; for example x = 0, y = 1 gives (215, 165).
-                obj2.transform.localPosition = new Vector3((float) ((formation[i].x + 2) * 90 + 0x23), (float) (120 * formation[i].y + 0x2d), 0f);
+                pitchMarker.transform.localPosition = new Vector3((formation[i].x + 2) * 90 + 35, 120 * formation[i].y + 45, 0f);
                 Color color = new Color();
                 if (formation[i].y == 0)
                 {
@@ -117,7 +117,7 @@ namespace view.popup.teamdetail
                 {
                     ColorUtility.TryParseHtmlString(this.pitchItemColors[3], out color);
                 }
-                obj2.GetComponentInChildren<Image>().color = color;
+                pitchMarker.GetComponentInChildren<Image>().color = color;
             }
             this.positionPitchPanel.gameObject.SetActive(true);
         }
@@ -130,30 +130,30 @@ namespace view.popup.teamdetail
         public GameObject getListItem(int listId, int index, GameObject itemWillUpdated)
         {
             Player player = this._players[index];
-            CommonPlayerListItem component = null;
+            CommonPlayerListItem playerItem = null;
             // A fresh item is only instantiated and activated; data and click handler are attached
             // when it is reused.
             if (itemWillUpdated == null)
             {
-                component = UnityEngine.Object.Instantiate<CommonPlayerListItem>(this.playerListItemSample);
-                component.gameObject.SetActive(true);
+                playerItem = UnityEngine.Object.Instantiate(this.playerListItemSample);
+                playerItem.gameObject.SetActive(true);
             }
             else
             {
-                component = itemWillUpdated.GetComponent<CommonPlayerListItem>();
-                component.playerData = player;
-                component.refresh();
+                playerItem = itemWillUpdated.GetComponent<CommonPlayerListItem>();
+                playerItem.playerData = player;
+                playerItem.refresh();
                 // Old listener is removed because recycled rows would otherwise keep opening
                 // earlier players.
-                component.transform.Find("detailBtn").GetComponent<Button>().onClick.RemoveAllListeners();
-                component.transform.Find("detailBtn").GetComponent<Button>().onClick.AddListener(delegate {
+                playerItem.transform.Find("detailBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+                playerItem.transform.Find("detailBtn").GetComponent<Button>().onClick.AddListener(delegate {
                     PlayerDetailPopupVC vc = new PlayerDetailPopupVC {
                         playerId = player.id
                     };
                     GameManager.instance.popupManager.show(vc, false);
                 });
             }
-            return component.gameObject;
+            return playerItem.gameObject;
         }
 
         /// <summary>
@@ -169,23 +169,23 @@ namespace view.popup.teamdetail
             else if (sortBtn == this.sortPositionsBtn)
             {
                 // Sorts by the first listed position, so every player needs at least one position.
-                this._players = (from o in this._players orderby o.positions[0] select o).ToList<Player>();
+                this._players = (from o in this._players orderby o.positions[0] select o).ToList();
             }
             else if (sortBtn == this.sortNameBtn)
             {
-                this._players = (from o in this._players orderby o.name select o).ToList<Player>();
+                this._players = (from o in this._players orderby o.name select o).ToList();
             }
             else if (sortBtn == this.sortNoBtn)
             {
-                this._players = (from o in this._players orderby o.number select o).ToList<Player>();
+                this._players = (from o in this._players orderby o.number select o).ToList();
             }
             else if (sortBtn == this.sortCondBtn)
             {
-                this._players = (from o in this._players orderby o.condition select o).ToList<Player>();
+                this._players = (from o in this._players orderby o.condition select o).ToList();
             }
             else if (sortBtn == this.sortOverallBtn)
             {
-                this._players = (from o in this._players orderby o.overall select o).ToList<Player>();
+                this._players = (from o in this._players orderby o.overall select o).ToList();
             }
             // Remembered so the next press of this button toggles direction.
             this._lastSortBtn = sortBtn;
