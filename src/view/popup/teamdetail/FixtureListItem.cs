@@ -58,10 +58,10 @@ namespace view.popup.teamdetail
                     {
                         id = this.fixture.visitor;
                     }
-                    TeamDetailPopupVC vc2 = new TeamDetailPopupVC {
+                    TeamDetailPopupVC vc = new TeamDetailPopupVC {
                         teamId = id
                     };
-                    GameManager.instance.popupManager.show(vc2, false);
+                    GameManager.instance.popupManager.show(vc, false);
                 }
             });
             this.homeNameTxt.text = this.fixture.homeTeamObj.clubObj.name;
@@ -73,34 +73,32 @@ namespace view.popup.teamdetail
             // A default DateTime is used only as the receiver for the extension helpers that turn
             // match_time into strings.
             DateTime epoch = new DateTime();
-            string[] strArray = epoch.GetDateStr(this.fixture.match_time);
-            DateTime time2 = epoch.ConvertFromUnixTimestamp(this.fixture.match_time);
-            this.timeTxt.text = strArray[1];
+            string[] dateStrs = epoch.GetDateStr(this.fixture.match_time);
+            DateTime matchTime = epoch.ConvertFromUnixTimestamp(this.fixture.match_time);
+            this.timeTxt.text = dateStrs[1];
             // Builds the day label as day number, short month name, then the first part returned
             // by GetDateStr.
-            this.dayTxt.text = string.Concat(new object[] { time2.Day, " ", time2.ToShortMonthName(), ", ", strArray[0] });
+            this.dayTxt.text = matchTime.Day + " " + matchTime.ToShortMonthName() + ", " + dateStrs[0];
             // Names are reset to white first because a recycled row may still carry the highlight
             // from its previous fixture.
-            Color white = Color.white;
-            this.homeNameTxt.color = white;
-            this.visitorNameTxt.color = white;
-            Color color3 = new Color();
-            ColorUtility.TryParseHtmlString("#FFBC2CFF", out color3);
+            this.homeNameTxt.color = Color.white;
+            this.visitorNameTxt.color = Color.white;
+            Color highlightColor = new Color();
+            ColorUtility.TryParseHtmlString("#FFBC2CFF", out highlightColor);
             // Only one side is highlighted; home is checked first, so a fixture where both clubs
             // match marks only home.
             if (this.fixture.homeTeamObj.clubObj.id == this.team.clubObj.id)
             {
-                this.homeNameTxt.color = color3;
+                this.homeNameTxt.color = highlightColor;
             }
             else if (this.fixture.visitorTeamObj.clubObj.id == this.team.clubObj.id)
             {
-                this.visitorNameTxt.color = color3;
+                this.visitorNameTxt.color = highlightColor;
             }
             // Re-enabled on every call because the default case hides it and the row may be
             // reused.
             this.matchTypeImg.gameObject.SetActive(true);
-            string league_type = this.fixture.leagueObj.league_type;
-            switch (league_type)
+            switch (this.fixture.leagueObj.league_type)
             {
                 case "champions":
                     this.matchTypeImg.sprite = this.champLeagSpr;

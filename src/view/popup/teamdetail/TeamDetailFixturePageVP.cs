@@ -42,7 +42,7 @@ namespace view.popup.teamdetail
         {
             // Fixtures are copied into a list sorted by match_time, earliest first; the caller's
             // list is left in its order.
-            this._fixtures = (from fix in fixtures orderby fix.match_time select fix).ToList<Fixture>();
+            this._fixtures = (from fix in fixtures orderby fix.match_time select fix).ToList();
             this._team = team;
             this.fixtureList.showItems(0.05f, -1f);
         }
@@ -55,22 +55,22 @@ namespace view.popup.teamdetail
         public GameObject getListItem(int listId, int index, GameObject itemWillUpdated)
         {
             Fixture fixture = this._fixtures[index];
-            FixtureListItem component = null;
+            FixtureListItem fixtureItem = null;
             // A new instance is only created and activated here; its data is filled when the list
             // hands it back as itemWillUpdated.
             if (itemWillUpdated == null)
             {
-                component = UnityEngine.Object.Instantiate<FixtureListItem>(this.fixtureListItemSample);
-                component.gameObject.SetActive(true);
+                fixtureItem = UnityEngine.Object.Instantiate(this.fixtureListItemSample);
+                fixtureItem.gameObject.SetActive(true);
             }
             else
             {
-                component = itemWillUpdated.GetComponent<FixtureListItem>();
-                component.fixture = fixture;
-                component.team = this._team;
-                component.show();
+                fixtureItem = itemWillUpdated.GetComponent<FixtureListItem>();
+                fixtureItem.fixture = fixture;
+                fixtureItem.team = this._team;
+                fixtureItem.show();
             }
-            return component.gameObject;
+            return fixtureItem.gameObject;
         }
     }
 }
