@@ -79,16 +79,16 @@ namespace view.popup.teamdetail
         /// </summary>
         private int getHighestAbility(Team team)
         {
-            List<int> list = new List<int> { team.attack, team.dribbling, team.speed, team.physical, team.defense, team.set, team.pass, team.shoot };
-            int num = 0;
-            for (int i = 0; i < list.Count; i++)
+            List<int> abilityVals = new List<int> { team.attack, team.dribbling, team.speed, team.physical, team.defense, team.set, team.pass, team.shoot };
+            int highest = 0;
+            for (int i = 0; i < abilityVals.Count; i++)
             {
-                if (list[i] > num)
+                if (abilityVals[i] > highest)
                 {
-                    num = list[i];
+                    highest = abilityVals[i];
                 }
             }
-            return num;
+            return highest;
         }
     }
 }
