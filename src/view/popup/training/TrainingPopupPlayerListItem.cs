@@ -60,14 +60,14 @@ namespace view.popup.training
         {
             // Condition after training is current condition minus the cost per level times the
             // level, clamped to 0–100 and scaled to 0–1; for example 80 − 15 × 2 = 50 gives 0.5.
-            float num = Mathf.Clamp((this.player.condition - (this.training.require.condition * level)), 0, 100) / 100f;
-            Image component = this.conditionBar.Find("currConditionFill").GetComponent<Image>();
-            Image image2 = this.conditionBar.Find("nextConditionFill").GetComponent<Image>();
+            float nextCondition = Mathf.Clamp((this.player.condition - (this.training.require.condition * level)), 0, 100) / 100f;
+            Image currFill = this.conditionBar.Find("currConditionFill").GetComponent<Image>();
+            Image nextFill = this.conditionBar.Find("nextConditionFill").GetComponent<Image>();
             // The next-condition bar is drawn over the current-condition bar, so the drop from
             // training shows as the gap between them.
-            image2.transform.DOScaleX(num, 1f);
-            image2.updateValueColor((int) (num * 100f));
-            component.transform.DOScaleX(((float) this.player.condition) / 100f, 1f);
+            nextFill.transform.DOScaleX(nextCondition, 1f);
+            nextFill.updateValueColor((int) (nextCondition * 100f));
+            currFill.transform.DOScaleX(this.player.condition / 100f, 1f);
         }
     }
 }

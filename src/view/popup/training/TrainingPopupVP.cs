@@ -197,7 +197,7 @@ namespace view.popup.training
         {            
             // A new row is created for each index requested by the list. Each row holds the player
             // and training it was given.
-            TrainingPopupPlayerListItem item = Instantiate<TrainingPopupPlayerListItem>(itemSample);
+            TrainingPopupPlayerListItem item = Instantiate(itemSample);
             item.gameObject.SetActive(true);
             item.init(players[index], training);
             return item.gameObject;
@@ -289,32 +289,32 @@ namespace view.popup.training
         /// </summary>
         public List<int> getAvailablePlayers()
         {
-            List<int> uplayers = new List<int>();
+            List<int> playerIds = new List<int>();
 
             for (int i = 0; i < players.Count; i++)
             {
                 if (!isPlayerAvailable(players[i]))
                     continue;
 
-                uplayers.Add(players[i].id);
+                playerIds.Add(players[i].id);
             }
 
-            return uplayers;
+            return playerIds;
         }
 
         public List<int> getUnavailablePlayers()
         {
-            List<int> uplayers = new List<int>();
+            List<int> playerIds = new List<int>();
 
             for (int i = 0; i < players.Count; i++)
             {
                 if (isPlayerAvailable(players[i]))
                     continue;
 
-                uplayers.Add(players[i].id);
+                playerIds.Add(players[i].id);
             }
 
-            return uplayers;
+            return playerIds;
         }
 
         public bool isPlayerAvailable(Player player)
@@ -324,12 +324,12 @@ namespace view.popup.training
             int level = (int)levelSlider.value;
             // The cost scales linearly with level, so at level 0 every member with at least the
             // settings' minimum condition qualifies.
-            int t_condition = training.require.condition * level;
+            int conditionCost = training.require.condition * level;
 
             // A member qualifies only if at least player_min_attribute (30) condition would remain
             // after paying the cost. With require.condition 10 at level 3 the cost is 30, so 60
             // qualifies (30 left) and 59 does not (29 left).
-            if (player.condition - t_condition < GameManager.instance.settingsProxy.data.player_min_attribute)
+            if (player.condition - conditionCost < GameManager.instance.settingsProxy.data.player_min_attribute)
                 return false;
 
             return true;
