@@ -79,7 +79,7 @@ namespace view.popover
 
 		public GameObject getListItem(int listId, int index)
 		{
-			Toggle item = UnityEngine.Object.Instantiate<Toggle>(colorItemSample);
+			Toggle item = UnityEngine.Object.Instantiate(colorItemSample);
 			item.transform.Find("clrImg").GetComponent<Image>().color = colorPalette[index];
 			item.onValueChanged.AddListener(delegate (bool selected)
 			{

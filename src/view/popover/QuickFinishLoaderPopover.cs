@@ -56,7 +56,7 @@ namespace view.popover
         {
             // remainingTime is read as seconds.
             TimeSpan ts = TimeSpan.FromSeconds(timer.remainingTime);
-            loaderBar.value = (float)timer.completedPercent;
+            loaderBar.value = timer.completedPercent;
             timeTxt.text = ts.ToString();
 
             // At zero or below the popover destroys itself.

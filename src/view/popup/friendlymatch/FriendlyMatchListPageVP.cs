@@ -72,7 +72,7 @@ namespace view.popup.friendlymatch
             Team team = GameManager.instance.teamProxy.getTeamByClubId(_friendlyClubs[index].id, "standard");
 
            
-            List<Fixture> teamFixtures = GameManager.instance.fixtureProxy.getFixturesByTeamId(team.id).Values.ToList<Fixture>();
+            List<Fixture> teamFixtures = GameManager.instance.fixtureProxy.getFixturesByTeamId(team.id).Values.ToList();
             listItem.fixture = null;
 
             for(int i = 0 ; i < teamFixtures.Count ; i++){

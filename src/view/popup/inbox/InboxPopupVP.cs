@@ -57,7 +57,7 @@ namespace view.popup.inbox
 
         public UnityEngine.GameObject getListItem (int listId, int index)
         {
-            InboxListItem item = Instantiate<InboxListItem>(itemSample);
+            InboxListItem item = Instantiate(itemSample);
             item.gameObject.SetActive(true);
             item.init(messages[index], lastReadTime);
 

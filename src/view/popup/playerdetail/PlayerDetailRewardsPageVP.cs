@@ -129,14 +129,14 @@ namespace view.popup.playerdetail
 			GameObject go;
 			Achivement reward;
 			if (listId == 0) {
-				go = GameObject.Instantiate (teamListItemSample) as GameObject;
+				go = GameObject.Instantiate (teamListItemSample);
 				reward = _teamRewards [index];
 				// An award missing from the earned list is drawn at 0.3 alpha.
 				if (_player.teamObj.achievements.Find (info => info.achievement_id == reward.id) == null) {
 					go.GetComponent<CanvasGroup> ().alpha = 0.3f;
 				} 
 			} else {
-				go = GameObject.Instantiate (playerListItemSample) as GameObject;
+				go = GameObject.Instantiate (playerListItemSample);
 				reward = _playerRewards [index];
 				if (_player.achievements.Find (info => info.achievement_id == reward.id) == null) {
 					go.GetComponent<CanvasGroup> ().alpha = 0.3f;

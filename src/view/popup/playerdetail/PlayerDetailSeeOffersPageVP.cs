@@ -76,7 +76,7 @@ namespace view.popup.playerdetail
 
 		public GameObject getListItem(int listId, int index)
 		{
-			PlayerDetailOfferItem item = GameObject.Instantiate<PlayerDetailOfferItem> (offerItemSample);
+			PlayerDetailOfferItem item = GameObject.Instantiate (offerItemSample);
 			item.gameObject.SetActive (true);
 
 			item.offer = _player.offers[index];
