@@ -40,7 +40,7 @@ namespace controller
         public void updateView()
         {
             // Sorting by type gives a fixed staff order whatever order the dictionary returns.
-            view.updatePage(GameManager.instance.clubProxy.myClub.staffObjs.Values.ToList<model.data.Staff>().OrderBy(item => item.type).ToList());
+            view.updatePage(GameManager.instance.clubProxy.myClub.staffObjs.Values.OrderBy(item => item.type).ToList());
         }
 
         private void onStaffUpgraded(JSONClass json)

@@ -14,7 +14,7 @@ namespace model
         public List<data.Achivement> getAchivementsByType(data.AchivementType achivementType)
         {
             // Compares against the int value of the enum, since item.type is stored as an int.
-            return this.dataDic.Values.ToList<Achivement>().FindAll(delegate(Achivement item) { return item.type == (int)achivementType; });
+            return this.dataDic.Values.ToList().FindAll(delegate(Achivement item) { return item.type == (int)achivementType; });
         }
 	}
 }
